@@ -1,0 +1,14 @@
+/// <summary>
+/// Values the graph debug display can show.
+/// </summary>
+public enum GraphDebugMode
+{
+    Areas,
+    G,
+    H,
+    F,
+    Penalty,
+    Connections,
+
+    Tags
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Weapon is 0 and Support is 1.
+/// </summary>
+public enum ItemType
+{
+    Weapon,
+    Support
+};

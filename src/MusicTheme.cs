@@ -1,0 +1,9 @@
+/// <summary>
+/// Background music choice: Normal or Battle.
+/// </summary>
+public enum MusicTheme
+{
+    Normal,
+
+    Battle
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Skill target: either self or the current target.
+/// </summary>
+public enum SkillTargeting
+{
+    Self,
+
+    CurrentTarget,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Mailbox item kinds from 0 to 2.
+/// </summary>
+public enum TypeBox
+{
+    Message = 0,
+
+    Gift = 1,
+
+    MembershipReward = 2,
+}
