@@ -51,10 +51,28 @@ namespace SmartFoxStandIn
             get { lock (instanceGate) return instance ?? (instance = new GameServer()); }
         }
 
-        /// <summary>Starts over with a new server (no users, only The Lobby, no replies); clients connected before keep the old one.</summary>
+        /// <summary>Starts over with a new server (no users, only The Lobby, no replies); the connections to the old
+        /// one are dropped (CONNECTION_LOST with reason "reset").</summary>
         public static GameServer Reset()
         {
-            lock (instanceGate) return instance = new GameServer();
+            GameServer old;
+            lock (instanceGate)
+            {
+                old = instance;
+                instance = new GameServer();
+            }
+            if (old != null)
+            {
+                lock (old.gate)
+                {
+                    foreach (Session s in old.sessions.ToList())
+                    {
+                        s.Client.ConnectionLost("reset");
+                        old.Disconnect(s);
+                    }
+                }
+            }
+            return Instance;
         }
 
         #region State
@@ -110,7 +128,7 @@ namespace SmartFoxStandIn
         readonly Dictionary<string, ISFSObject> commandReplies = new Dictionary<string, ISFSObject>();
         int lastUserId, lastRoomId, lastInviteId;
 
-        public GameServer()
+        GameServer()
         {
             Accepting = true;
             ErrorCode = -1;
