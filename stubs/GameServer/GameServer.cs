@@ -294,6 +294,19 @@ namespace SmartFoxStandIn
             }
         }
 
+        /// <summary>Takes a user out of a room, as the zone extension does; everyone in it (the user too) gets USER_EXIT_ROOM.</summary>
+        public bool LeaveRoom(string userName, string roomName)
+        {
+            lock (gate)
+            {
+                SUser u = UserByName(userName);
+                SRoom r = RoomByName(roomName);
+                if (u == null || r == null || !r.Users.Contains(u)) return false;
+                Leave(u, r);
+                return true;
+            }
+        }
+
         /// <summary>Sets room variables (a null value removes one); the users in the room get one ROOM_VARIABLES_UPDATE.</summary>
         public void SetRoomVariables(string roomName, IDictionary<string, object> variables)
         {
