@@ -1,0 +1,76 @@
+// Stand-in engine driver (not Unity API): what the start program (example/) and the tests use to run the game.
+//   SceneBuilder         called when a scene loads, with the scene's name; it makes the scene's root objects with Root(...)
+//   Root(name, types)    a scene root object with these components (a placeholder object: see GameObject)
+//   Assets               Resources paths -> the component types on that prefab's root object, or one ScriptableObject type
+//                        (Resources.Load/LoadAll answer from it; an unknown prefab path gives a blank prefab)
+//   LoadFirstScene(name) loads the first scene at once; Step() runs one frame of FrameLength seconds;
+//   RunFrames(n), RunSeconds(s) run frames until done or QuitRequested (Application.Quit)
+//   Reset()              destroys every object and clears all engine state (hooks and assets too), for the next scenario
+//   Show(c, text)        what the player sees: writes "<object path>: <text>" (used by the UI/TMPro stand-ins)
+//   EachFrame, Resetting events for other stand-ins: per-frame work, and clearing their own static state
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class StandIn
+    {
+        public static float FrameLength = 1f / 30;
+        public static Action<string> SceneBuilder;
+        public static readonly Dictionary<string, Type[]> Assets = new Dictionary<string, Type[]>(StringComparer.OrdinalIgnoreCase);
+        public static bool QuitRequested { get; internal set; }
+        public static event Action EachFrame;
+        public static event Action Resetting;
+
+        public static GameObject Root(string name, params Type[] components)
+        {
+            var g = new GameObject(name) { placeholder = true };
+            foreach (var t in components) g.AddComponent(t);
+            return g;
+        }
+
+        public static void LoadFirstScene(string name) => SceneManagement.SceneManager.Load(name);
+        public static void Step() => Loop.Step(FrameLength);
+        public static void RunFrames(int frames)
+        {
+            for (int i = 0; i < frames && !QuitRequested; i++) Step();
+        }
+        public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / FrameLength - 1e-4));
+
+        public static void Reset()
+        {
+            foreach (var g in Engine.gameObjects.Where(g => g.tr.par == null).ToList())
+                try { Engine.DestroyNow(g); } catch (Exception e) { Engine.Log(e); }
+            Engine.Clear();
+            Loop.Clear();
+            SceneManagement.SceneManager.Clear();
+            Time.Reset();
+            PlayerPrefs.DeleteAll();
+            Resources.Clear();
+            Debug.Reset();
+            GUI.skin = null;
+            SceneBuilder = null;
+            Assets.Clear();
+            QuitRequested = false;
+            Resetting?.Invoke();
+        }
+
+        internal static void RaiseEachFrame()
+        {
+            try { EachFrame?.Invoke(); } catch (Exception e) { Engine.Log(e); }
+        }
+
+        public static void Show(Component c, string text) =>
+            Console.Out.WriteLine(PathOf(c == null ? null : c.gameObject) + ": " + (text ?? "").Replace("\r", "").Replace("\n", "\\n"));
+
+        public static string PathOf(GameObject g)
+        {
+            if (g == null) return "";
+            var parts = new List<string>();
+            for (var t = g.transform; t != null; t = t.parent) parts.Add(t.gameObject.name);
+            parts.Reverse();
+            return string.Join("/", parts);
+        }
+    }
+}
