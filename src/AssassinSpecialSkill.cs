@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
+using PathologicalGames;
 
 /// <summary>
 /// Stealth ability: hides the car until it fires, takes non-ally damage, or the boosted duration
@@ -305,7 +306,7 @@ public class AssassinSpecialSkill : BaseSpecialSkill
 		isFiredInAssassinMode = true;
 
 		if (bullet.isMissileType ()) {
-			CustomMusicController.instance.Play3DSFX (stealthAttackVoice, base.transform.position, priority: true, volume: CustomMusicController.VOLUME_SFX);
+			CustomMusicController.instance.Play3DSFX (stealthAttackVoice, base.transform.position, isVoice: true, volume: CustomMusicController.VOLUME_SFX);
 		}
 	}
 

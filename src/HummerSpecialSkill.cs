@@ -168,7 +168,7 @@ public class HummerSpecialSkill : BaseSpecialSkill
                 CustomMusicController.instance.Play3DSFX(activeSound,
                                                          trans.position,
                                                          0f,
-                                                         loop: false,
+                                                         isVoice: false,
                                                          volume: CustomMusicController.VOLUME_SFX);
             }
         }
@@ -229,7 +229,7 @@ public class HummerSpecialSkill : BaseSpecialSkill
             CustomMusicController.instance.Play3DSFX(activeSound,
                                                      trans.position,
                                                      0f,
-                                                     loop: false,
+                                                     isVoice: false,
                                                      volume: CustomMusicController.VOLUME_SFX);
         }
     }

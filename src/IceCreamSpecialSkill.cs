@@ -76,7 +76,7 @@ public class IceCreamSpecialSkill : BaseSpecialSkill
         CustomMusicController.instance.Play3DSFX(activeSound,
                                                  ((IceProjectile)bullet).transform.position,
                                                  0f,
-                                                 loop: false,
+                                                 isVoice: false,
                                                  volume: CustomMusicController.VOLUME_SFX);
         var pool = PoolManager.Pools[DefinedPoolName.PROJECTILES];
         var projectileTrans = pool.Spawn(projectileName);

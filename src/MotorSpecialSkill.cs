@@ -94,7 +94,7 @@ public class MotorSpecialSkill : BaseSpecialSkill
         CustomMusicController.instance.Play3DSFX(activeSound,
                                                  transform.position,
                                                  0f,
-                                                 loop: false,
+                                                 isVoice: false,
                                                  volume: CustomMusicController.VOLUME_SFX);
 
         bullet.OwnerId = ownerId;

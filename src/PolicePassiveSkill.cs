@@ -32,7 +32,7 @@ public class PolicePassiveSkill : BaseSkill
 			if (param is BaseProjectile) {
 				targetId = (param as BaseProjectile).OwnerId;
 			} else if (param is ForceData) {
-				targetId = (param as ForceData).ownerId;
+				targetId = ((ForceData)param).ownerId;
 			}
 
 			if(caster.GetComponent<BaseController>() != null)

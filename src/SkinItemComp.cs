@@ -88,7 +88,7 @@ public class SkinItemComp : MonoBehaviour
 		{
 			return;
 		}
-		refInfoUI.ShowUnlockMenu(value: false);
+		refInfoUI.ShowUnlockMenu(isActive: false);
 		refInfoUI.objBtnToShopPackage.SetActive(value: false);
 		// Skins for sale show the unlock menu only while locked and outside battle prep; unsold
 		// skins instead offer the shop-package button, hidden again once the player owns the skin.
@@ -96,12 +96,12 @@ public class SkinItemComp : MonoBehaviour
 		{
 			if (_imgLock.gameObject.activeSelf && !prepareBattleUI.gameObject.activeSelf && !ManualSingletonMono<GarageSceneController>.Instance.isOfflineMode)
 			{
-				refInfoUI.ShowUnlockMenu(value: true);
+				refInfoUI.ShowUnlockMenu(isActive: true);
 				skinIdInConfig = configSkins[idxSkin].id;
 			}
 			else
 			{
-				refInfoUI.ShowUnlockMenu(value: false);
+				refInfoUI.ShowUnlockMenu(isActive: false);
 			}
 		}
 		else

@@ -370,7 +370,7 @@ public class SkinListComp : MonoBehaviour
 					// On success the lock and menu are cleared, balances come from the server
 					// response, and the group's owned-skin string is replaced by the server's copy
 					// before reloading the model.
-					listSkinItem[selectedIdxSkin].refInfoUI.ShowUnlockMenu(value: false);
+					listSkinItem[selectedIdxSkin].refInfoUI.ShowUnlockMenu(isActive: false);
 					listSkinItem[selectedIdxSkin].imgLock.gameObject.SetActive(value: false);
 					ManualSingletonMono<GarageSceneController>.Instance.playerPropComp.lbScraftSkin.text = res.userCraftSkin.ToString();
 					ManualSingletonMono<GarageSceneController>.Instance.playerPropComp.lbGem.text = res.userGem.ToString();
