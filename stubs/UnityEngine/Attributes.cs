@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's attributes (SerializeField, HideInInspector, Header, Tooltip, Range, RequireComponent,
-// CreateAssetMenu, AddComponentMenu, ExecuteInEditMode, DisallowMultipleComponent). SerializeField and RequireComponent
+// CreateAssetMenu, AddComponentMenu, ExecuteInEditMode). SerializeField and RequireComponent
 // are honoured by the stand-in engine (placeholders, Instantiate, AddComponent); the others only mark code.
 using System;
 
@@ -8,7 +8,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
@@ -36,7 +35,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
         public int order { get; set; }
     }
 

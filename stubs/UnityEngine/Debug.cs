@@ -9,29 +9,25 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
     }
 
     sealed class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
     }
 
     public static class Debug
     {
         static readonly Logger log = new Logger();
         public static ILogger logger => log;
-        public static ILogger unityLogger => log;
-        public static bool isDebugBuild => false;
 
         static string Text(object message) => message == null ? "Null" : message.ToString();
         static void Write(LogType type, string text)
         {
-            if (!log.logEnabled || type > log.filterLogType) return;
+            if (!log.logEnabled) return;
             (type == LogType.Log || type == LogType.Warning ? Console.Out : Console.Error).WriteLine(text);
         }
-        internal static void Reset() { log.logEnabled = true; log.filterLogType = LogType.Log; }
+        internal static void Reset() => log.logEnabled = true;
 
         public static void Log(object message) => Write(LogType.Log, Text(message));
         public static void Log(object message, Object context) => Log(message);
@@ -45,9 +41,6 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 
     public class UnityException : Exception

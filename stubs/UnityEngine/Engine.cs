@@ -288,7 +288,7 @@ namespace UnityEngine
             try
             {
                 if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
-                if (typeof(Transform).IsAssignableFrom(ft)) return ft == typeof(RectTransform) ? ToRect(PlaceholderChild(owner, name)) : PlaceholderChild(owner, name).tr;
+                if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
                 if (ft.IsAbstract) return null;
                 if (typeof(Component).IsAssignableFrom(ft))
                 {
@@ -308,12 +308,12 @@ namespace UnityEngine
             catch (Exception e) { Log(e); return null; }
         }
 
-        // A blank child of owner (or, without an owner, a blank asset outside the scene).
+        // A blank child of owner (or, without an owner, a blank asset outside the scene). Placeholders have a
+        // RectTransform (a Transform that also serves where the code expects a UI object's).
         internal static GameObject PlaceholderChild(GameObject owner, string name)
         {
-            var g = new GameObject(name) { placeholder = true };
+            var g = new GameObject(name, typeof(RectTransform)) { placeholder = true };
             if (owner == null) { g.asset = true; return g; }
-            if (owner.tr is RectTransform) ToRect(g);
             g.tr.par = owner.tr;
             owner.tr.kids.Add(g.tr);
             return g;
@@ -324,7 +324,6 @@ namespace UnityEngine
             var t = from;
             foreach (var part in path.Split('/'))
                 if (part.Length > 0) t = t.FindExisting(part) ?? PlaceholderChild(t.go, part).tr;
-            Refresh(t.root.go, true);
             return t;
         }
         #endregion
@@ -368,7 +367,7 @@ namespace UnityEngine
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);
-                r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.pivot = sr.pivot; r.sizeDelta = sr.sizeDelta;
+                r.pivot = sr.pivot; r.sizeDelta = sr.sizeDelta;
             }
             g.tr.localPosition = s.tr.localPosition; g.tr.localRotation = s.tr.localRotation; g.tr.localScale = s.tr.localScale;
             map[s] = g; map[s.tr] = g.tr;

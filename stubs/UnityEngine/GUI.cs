@@ -42,7 +42,6 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => false;
     }
 }

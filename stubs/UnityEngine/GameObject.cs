@@ -40,7 +40,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => tagName == t;
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => selfActive && (tr.parent == null ? !asset && !destroyed : tr.parent.go.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -59,7 +58,6 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
 
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
@@ -80,14 +78,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = tr; t != null; t = t.parent)
-                if (includeInactive || t.go.activeInHierarchy) list.AddRange(t.go.comps.OfType<T>());
-            return list.ToArray();
-        }
-
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
@@ -98,11 +88,6 @@ namespace UnityEngine
                 any |= Engine.Send(c, methodName, value);
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in Engine.InChildren(this, typeof(MonoBehaviour), false).ToArray())
-                Engine.Send((MonoBehaviour)c, methodName, value);
         }
 
         public static GameObject Find(string name)

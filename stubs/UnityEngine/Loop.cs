@@ -62,14 +62,13 @@ namespace UnityEngine
 
         static void Finish(Coroutine co) { co.done = true; coroutines.Remove(co); }
 
-        enum Phase { Update, Fixed, EndOfFrame }
+        enum Phase { Update, EndOfFrame }
 
         static bool Ready(Coroutine co, Phase phase)
         {
             switch (co.wait)
             {
                 case WaitForEndOfFrame _: return phase == Phase.EndOfFrame;
-                case WaitForFixedUpdate _: return phase == Phase.Fixed;
                 case WaitForSeconds _: return phase == Phase.Update && Time.time >= co.until && Time.frameCount > co.frame;
                 case Coroutine c: return phase == Phase.Update && c.done;
                 case AsyncOperation op: return phase == Phase.Update && op.isDone;
@@ -149,7 +148,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time.unscaledDeltaTime = length;
             Time.unscaledTime += length;
-            Time.deltaTime = Math.Min(length, Time.maximumDeltaTime) * Time.timeScale;
+            Time.deltaTime = Math.Min(length, 1f / 3) * Time.timeScale;
             Time.time += Time.deltaTime;
             StandIn.RaiseEachFrame();
             StartNew();
@@ -160,7 +159,6 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Each("FixedUpdate", true);
-                Resume(Phase.Fixed);
             }
             if (Time.fixedTime + Time.fixedDeltaTime <= Time.time) Time.fixedTime = Time.time;
             Time.deltaTime = frameDelta;

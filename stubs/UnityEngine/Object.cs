@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int lastId;
@@ -20,8 +18,6 @@ namespace UnityEngine
             get { return this is Component c && c.go != null ? c.go.name : objName; }
             set { if (this is Component c && c.go != null) c.go.name = value; else objName = value ?? ""; }
         }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
 
         static bool Dead(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object x, Object y) { bool dx = Dead(x), dy = Dead(y); return dx || dy ? dx && dy : ReferenceEquals(x, y); }

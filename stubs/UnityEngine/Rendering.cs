@@ -17,14 +17,16 @@ namespace UnityEngine
         public int pixelHeight => Screen.height;
         public float aspect => (float)Screen.width / Screen.height;
 
+        static Camera mainCam;
         public static Camera main
         {
             get
             {
-                var cam = Engine.FindObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-                if (cam != null) return cam;
-                var g = new GameObject("Main Camera") { tag = "MainCamera", placeholder = true };
-                return g.AddComponent<Camera>();
+                if (mainCam != null && mainCam.isActiveAndEnabled && mainCam.CompareTag("MainCamera")) return mainCam;
+                mainCam = Engine.FindObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+                if (mainCam == null)
+                    mainCam = new GameObject("Main Camera", typeof(RectTransform)) { tag = "MainCamera", placeholder = true }.AddComponent<Camera>();
+                return mainCam;
             }
         }
         public static Camera[] allCameras => Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray();
@@ -32,14 +34,14 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             var l = transform.InverseTransformDirection(p - transform.position);
-            float h = orthographic ? orthographicSize : Math.Abs(l.z) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float h = orthographic ? orthographicSize : Math.Abs(l.z) * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             if (h == 0) return new Vector3(0.5f, 0.5f, l.z);
             return new Vector3(0.5f + l.x / (h * aspect) * 0.5f, 0.5f + l.y / h * 0.5f, l.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float h = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float h = orthographic ? orthographicSize : v.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             var l = new Vector3((v.x - 0.5f) * 2 * h * aspect, (v.y - 0.5f) * 2 * h, v.z);
             return transform.position + transform.TransformDirection(l);
         }
@@ -50,7 +52,6 @@ namespace UnityEngine
     {
         Material mat;
         public bool enabled { get; set; } = true;
-        public bool isVisible => false;
         public Material material { get { return mat ?? (mat = new Material { name = name }); } set { mat = value; } }
     }
 
@@ -76,14 +77,12 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public static class RectTransformUtility

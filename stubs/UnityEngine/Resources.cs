@@ -73,7 +73,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 
         static TextAsset ReadText(string path)
         {
@@ -109,7 +108,7 @@ namespace UnityEngine
                 if (type != typeof(GameObject) && loaded.TryGetValue(path + "|" + typeof(GameObject).FullName, out var p) && p) prefab = (GameObject)p;
                 if (prefab == null)
                 {
-                    prefab = new GameObject(name) { placeholder = true, asset = true };
+                    prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true };
                     foreach (var t in types) prefab.AddComponent(t);
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
                 }
@@ -125,7 +124,5 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         public T[] LoadAllAssets<T>() where T : Object => new T[0];
-        public Object[] LoadAllAssets() => new Object[0];
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

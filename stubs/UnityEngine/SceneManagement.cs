@@ -14,9 +14,6 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
         internal int index;
         public string name => sceneName;
-        public int buildIndex => index;
-        public bool isLoaded => sceneName != null;
-        public bool IsValid() => sceneName != null;
     }
 
     public static class SceneManager
@@ -55,7 +52,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var g in Engine.gameObjects.Where(g => g.tr.par == null && !g.keep && !g.asset).ToList()) Engine.DestroyNow(g);
             active = new Scene { sceneName = name, index = loads++ };
-            Time.levelStart = Time.time;
             int before = Engine.gameObjects.Count;
             Engine.hold++;
             Engine.deferred = new List<Action>();

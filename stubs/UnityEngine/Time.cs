@@ -11,14 +11,11 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelStart;
         public static int frameCount { get; internal set; }
-        public static float maximumDeltaTime { get; set; } = 1f / 3;
-        internal static float levelStart;
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = levelStart = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0;
             fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0;
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy (parent, children in sibling order, Find by path)
-// and local/world position, rotation and scale, computed for real. A RectTransform keeps its anchors, pivot and size;
-// its anchoredPosition is the local x/y (as when the anchors meet at the parent's pivot).
+// and local/world position, rotation and scale, computed for real. A RectTransform keeps its pivot and size;
+// its anchoredPosition is the local x/y (as when its anchors meet at the parent's pivot).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,8 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform par;
@@ -29,7 +27,6 @@ namespace UnityEngine
             return kids[index];
         }
         public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.par) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -49,7 +46,6 @@ namespace UnityEngine
             Engine.Refresh(go, true);
         }
         static float Div(float a, float b) => b == 0 ? a : a / b;
-        public void DetachChildren() { foreach (var k in kids.ToList()) k.SetParent(null); }
 
         public int GetSiblingIndex() => par == null ? Engine.RootIndex(this) : par.kids.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -108,17 +104,10 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
 
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(Vector3 euler, Space relativeTo)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) localRotation = lrot * q; else rotation = q * rotation;
-        }
+        public void Translate(Vector3 t) => position += TransformDirection(t);
+        public void Rotate(Vector3 euler) => localRotation = lrot * Quaternion.Euler(euler);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
@@ -146,8 +135,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         Vector2 size = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 anchoredPosition
@@ -155,7 +142,6 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
         public Rect rect => new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
         public Vector2 offsetMin
         {
@@ -166,14 +152,6 @@ namespace UnityEngine
         {
             get { return anchoredPosition + Vector2.Scale(size, Vector2.one - pivot); }
             set { var min = offsetMin; size = value - min; anchoredPosition = min + Vector2.Scale(size, pivot); }
-        }
-        public enum Axis { Horizontal, Vertical }
-        public void SetSizeWithCurrentAnchors(Axis axis, float s) { if (axis == Axis.Horizontal) size.x = s; else size.y = s; }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
     }
 }

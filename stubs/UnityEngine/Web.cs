@@ -42,7 +42,6 @@ namespace UnityEngine
                 using (var resp = await http.SendAsync(req))
                 {
                     data = await resp.Content.ReadAsByteArrayAsync();
-                    responseHeaders = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(", ", h.Value));
                     if (!resp.IsSuccessStatusCode) failure = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }
@@ -65,10 +64,8 @@ namespace UnityEngine
             }
         }
         public Texture2D texture => new Texture2D(2, 2);
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public override bool keepWaiting => !done;
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
     }
 
     public class WWWForm
@@ -92,7 +89,7 @@ namespace UnityEngine
             get
             {
                 if (files.Count == 0)
-                    return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
+                    return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
                 var body = new List<byte>();
                 void Put(string s) => body.AddRange(Encoding.UTF8.GetBytes(s));
                 foreach (var f in fields)
