@@ -26,6 +26,24 @@ namespace UnityEngine
             gameObjects.Clear(); behaviours.Clear(); scriptables.Clear(); doomed.Clear(); hold = 0; deferred = null;
         }
 
+        // Makes objects as a scene or prefab would hold them: placeholders are given once all its components exist,
+        // and no Awake runs until the caller refreshes the new objects.
+        internal static void Build(Action make)
+        {
+            var outer = deferred;
+            hold++;
+            deferred = new List<Action>();
+            try
+            {
+                make();
+                var fills = deferred;
+                deferred = null;
+                foreach (var fill in fills) fill();
+            }
+            catch (Exception e) { Log(e); }
+            finally { hold--; deferred = outer; }
+        }
+
         internal static void Log(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
@@ -33,13 +51,13 @@ namespace UnityEngine
         }
 
         #region messages
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         static bool Core(Type t) => t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(ScriptableObject) || t == typeof(Object) || t == typeof(object);
 
         internal static MethodInfo Method(Type type, string name)
         {
-            var key = new KeyValuePair<Type, string>(type, name);
+            var key = (type, name);
             if (!methods.TryGetValue(key, out var m))
             {
                 for (var t = type; m == null && t != null && !Core(t); t = t.BaseType)
@@ -61,11 +79,8 @@ namespace UnityEngine
         {
             try
             {
-                var ps = m.GetParameters();
-                object[] args = null;
-                if (ps.Length == 1)
-                    args = new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-                return m.Invoke(target, args);
+                if (m.GetParameters() is var ps && ps.Length == 0) return m.Invoke(target, null);
+                return m.Invoke(target, new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
             }
             catch (Exception e) { Log(e); return null; }
         }
@@ -292,10 +307,11 @@ namespace UnityEngine
                 if (ft.IsAbstract) return null;
                 if (typeof(Component).IsAssignableFrom(ft))
                 {
-                    // A project's own behaviour: the scene would have pointed at the one it holds, if there is one.
-                    if (ft.Assembly != stubs && owner != null && !IsAsset(owner))
+                    // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is
+                    // one (first in the owner's own object tree, then anywhere in the scene).
+                    if (ft.Assembly != stubs && owner != null)
                     {
-                        var there = FindObjects(ft).FirstOrDefault();
+                        var there = InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null : FindObjects(ft).FirstOrDefault());
                         if (there != null) return there;
                     }
                     return AddComponent(PlaceholderChild(owner, name), ft, depth);
@@ -363,7 +379,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, layer = s.layer, selfActive = s.selfActive, placeholder = s.placeholder };
+            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder };
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);

@@ -108,8 +108,8 @@ namespace UnityEngine
                 if (type != typeof(GameObject) && loaded.TryGetValue(path + "|" + typeof(GameObject).FullName, out var p) && p) prefab = (GameObject)p;
                 if (prefab == null)
                 {
-                    prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true };
-                    foreach (var t in types) prefab.AddComponent(t);
+                    var made = prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true };
+                    Engine.Build(() => { foreach (var t in types) made.AddComponent(t); });
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
                 }
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);

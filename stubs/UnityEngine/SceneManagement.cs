@@ -2,7 +2,6 @@
 // the frame: the scene's objects (all but DontDestroyOnLoad ones) are destroyed, then StandIn.SceneBuilder (filled by
 // the start program) makes the new scene's root objects; their Awake/OnEnable run, then sceneLoaded is raised.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
@@ -12,14 +11,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string sceneName;
-        internal int index;
         public string name => sceneName;
     }
 
     public static class SceneManager
     {
         static Scene active;
-        static int loads;
         static string pending;
         static AsyncOperation pendingOp;
 
@@ -27,7 +24,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
 
         public static void LoadScene(string sceneName) { pending = sceneName; pendingOp = null; }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             pending = sceneName;
@@ -35,7 +31,7 @@ namespace UnityEngine.SceneManagement
             return pendingOp;
         }
 
-        internal static void Clear() { active = default(Scene); loads = 0; pending = null; pendingOp = null; sceneLoaded = null; }
+        internal static void Clear() { active = default(Scene); pending = null; pendingOp = null; sceneLoaded = null; }
 
         internal static void EndOfFrame()
         {
@@ -51,21 +47,12 @@ namespace UnityEngine.SceneManagement
         internal static void Load(string name)
         {
             foreach (var g in Engine.gameObjects.Where(g => g.tr.par == null && !g.keep && !g.asset).ToList()) Engine.DestroyNow(g);
-            active = new Scene { sceneName = name, index = loads++ };
+            active = new Scene { sceneName = name };
             int before = Engine.gameObjects.Count;
-            Engine.hold++;
-            Engine.deferred = new List<Action>();
-            try
-            {
-                StandIn.SceneBuilder?.Invoke(name);
-                var fills = Engine.deferred;
-                Engine.deferred = null;
-                foreach (var fill in fills) fill();
-            }
-            catch (Exception e) { Engine.Log(e); }
-            finally { Engine.hold--; Engine.deferred = null; }
+            Engine.Build(() => StandIn.SceneBuilder?.Invoke(name));
             foreach (var g in Engine.gameObjects.Skip(before).Where(g => g.tr.par == null).ToList()) Engine.Refresh(g, true);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            try { sceneLoaded?.Invoke(active, LoadSceneMode.Single); }
+            catch (Exception e) { Engine.Log(e); }
         }
     }
 }

@@ -53,6 +53,7 @@ namespace UnityEngine
             SceneBuilder = null;
             Assets.Clear();
             QuitRequested = false;
+            FrameLength = 1f / 30;
             Resetting?.Invoke();
         }
 
