@@ -38,8 +38,8 @@ namespace UnityEngine.UI
     public abstract class LoopScrollRect : UIBehaviour
     {
         [SerializeField] RectTransform m_Content;
-        [NonSerialized] public GameObject prefabSource;
-        public int totalCount;
+        public GameObject prefabSource { get; set; }
+        public int totalCount { get; set; }
 
         protected int directionSign;
         protected float threshold;
