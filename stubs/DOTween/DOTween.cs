@@ -16,7 +16,7 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Tweener.To(null, () => getter(), x => setter(x), endValue, duration, Mathf.LerpUnclamped);
+            Tweener.To(null, () => getter(), x => setter(x), endValue, duration, Tweener.Lerp);
 
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) =>
             Tweener.To(null, () => getter(), x => setter(x), endValue, duration, (a, b, p) => Mathf.RoundToInt(a + (b - a) * p));

@@ -8,16 +8,16 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Tweener.To(target, () => target.position, x => target.position = x, endValue, duration, Vector3.LerpUnclamped);
+            Tweener.To(target, () => target.position, x => target.position = x, endValue, duration, Tweener.Lerp);
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweener.To(target, () => target.localPosition.x, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue, duration, Mathf.LerpUnclamped);
+            Tweener.To(target, () => target.localPosition.x, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue, duration, Tweener.Lerp);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweener.To(target, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration, Mathf.LerpUnclamped);
+            Tweener.To(target, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration, Tweener.Lerp);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
-            Tweener.To(target, () => target.localScale, x => target.localScale = x, endValue, duration, Vector3.LerpUnclamped);
+            Tweener.To(target, () => target.localScale, x => target.localScale = x, endValue, duration, Tweener.Lerp);
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
 
@@ -46,7 +46,7 @@ namespace DG.Tweening
     public static partial class ShortcutExtensions46
     {
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            Tweener.To(target, () => target.alpha, x => target.alpha = x, endValue, duration, Mathf.LerpUnclamped);
+            Tweener.To(target, () => target.alpha, x => target.alpha = x, endValue, duration, Tweener.Lerp);
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
             Tweener.To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration, (a, b, p) => a + (b - a) * p);

@@ -100,6 +100,9 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
+        internal static float Lerp(float a, float b, float p) => a + (b - a) * p;
+        internal static Vector3 Lerp(Vector3 a, Vector3 b, float p) => a + (b - a) * p;
+
         internal static Tweener To<T>(object target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> between)
         {
             var start = default(T);

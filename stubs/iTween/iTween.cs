@@ -51,8 +51,8 @@ public class iTween : MonoBehaviour
     {
         elapsed += Time.deltaTime;
         float p = time > 0 ? Mathf.Clamp01(elapsed / time) : 1;
-        if (kind == "move") transform.position = Vector3.LerpUnclamped(start, end, p);
-        else if (onUpdate != null) SendMessage(onUpdate, Mathf.LerpUnclamped(from, to, p), SendMessageOptions.DontRequireReceiver);
+        if (kind == "move") transform.position = start + (end - start) * p;
+        else if (onUpdate != null) SendMessage(onUpdate, from + (to - from) * p, SendMessageOptions.DontRequireReceiver);
         if (p >= 1) Destroy(this);
     }
 }
