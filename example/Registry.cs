@@ -1,0 +1,193 @@
+// The engine's part that scene and prefab files would hold: for each scene the component types on its root objects,
+// for each prefab path a job loads the component types on its root (no layout, no art). Types are named as strings
+// and resolved in the game (or, with a namespace, the stand-in) assembly when used, so files still out of the build
+// are skipped until they join it.
+//
+// A root is written "Name#Tag: TypeA TypeB member=value"; a lone "Type" is a root of that name with that one type.
+// A member=value is set on the root's components that have that member, before their Awake (a scene's saved value).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+static class Registry
+{
+    const string Identity = "UnityEngine.Networking.NetworkIdentity";
+
+    // Persistent objects (DontDestroyOnLoad): GlobalData, first on its object, destroys a second copy by name before
+    // the other components wake; OverloadAssetBundle and Purchaser guard themselves (ManualSingletonMono, instance check).
+    static readonly string[] Login =
+    {
+        "GlobalObjects: GlobalData OverloadSFS SGConfigManager HttpRequestManager GlobalTimer SpriteRepository AppsflyerManager SGGoogleAuth SGNativeCallback",
+        "UIRoot: GlobalData UIManager UIDialogManager",
+        "AssetBundleManager: OverloadAssetBundle",
+        "LoginUI: LoginUIController ProcessDownloadAsset",
+        "Music: CustomMusicController",
+    };
+
+    static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
+
+    static readonly string[] Garage =
+    {
+        "GarageUI: GarageSceneController InvitationController",
+        "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
+        "CarListComp", "CharacterListComp", "SkinListComp", "InfoUIController", "UnlockCarUI", "UnlockSkinUI", "PlayerPropComp",
+        "CharacterInforUI", "PlayModeUI", "QuickPlayUI", "ListCustomRoomUI", "CreateRoomUI", "CustomLobbyHandler", "BuddyController",
+        "PrepareBattleUI", "ChipListUI", "ChipMenuUI", "InventoryUI", "UpgradeUI", "BreakChipUI", "TotalBonusUI", "SkillTreeUI",
+        "SkillPageList", "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
+        "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
+        "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",
+        "PurchaseUI Package: PurchaseUI typeBuy=Package", "PurchaseUI Membership: PurchaseUI typeBuy=Membership",
+        "PurchaseUI RentCarPackage: PurchaseUI typeBuy=RentCarPackage",
+        "UserInfoController", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp", "InfoRewardRankingPopup",
+        "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup",
+        "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
+        "Purchaser",
+        "Music: CustomMusicController",
+    };
+
+    // What every battle scene shows; the objects the code finds by tag carry it.
+    static readonly string[] BattleHud =
+    {
+        "MainUI", "PlayerInfoUI", "MainGameNotification", "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
+        "CamTarget#CamTarget: UnityEngine.Camera SmoothFollow",
+        "CameraCanvas#CameraCanvas: UnityEngine.Canvas",
+        "Music: CustomMusicController",
+    };
+
+    static readonly string[] Network =
+    {
+        "NetworkManager#Unet: OverloadUnet CustomNetworkHUD",
+        "MainGameObserver: MainGameObserver " + Identity,
+        "BotUnetManager: BotUnetManager " + Identity,
+    };
+
+    static readonly string[] Online = Network.Concat(BattleHud).Concat(new[]
+    {
+        "TeammateInfoUI", "RankingInGame", "RankingUI", "EmoticonUI", "CaptureFlagUI",
+    }).ToArray();
+
+    static readonly string[] Practice = BattleHud.Concat(new[]
+    {
+        "SpawnManager", "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "ButtonShareFB", "Cameras: ",
+    }).ToArray();
+
+    static readonly string[] Tutorial = BattleHud.Concat(new[]
+    {
+        "SpawnManager: SpawnManager isTutorial=true", "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "Cameras: ",
+        "TutorialCity: Tutorial_Routine_City CustomTutorialUI_City", "CheckPointTrigger",
+    }).ToArray();
+
+    // OverloadSFS first: its Awake decides isServerHeadless, which SGConfigManager's Awake reads.
+    static readonly string[] ServerOnly = new[]
+    {
+        "Managers: OverloadSFS SGConfigManager",
+        "SFSUnetConnector",
+    }.Concat(Network).ToArray();
+
+    public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+    {
+        { "scene_login", Login },
+        { "scene_loading", Loading },
+        { "scene_garage", Garage },
+        { "scene_tutorial_city", Tutorial },
+        { "scene_server_only", ServerOnly },
+    };
+
+    /// <summary>Settings the scenes hold on every instance of a type (hosts point at this machine).</summary>
+    public static readonly List<(string type, string member, string value)> Settings = new List<(string, string, string)>();
+
+    public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "PlayerSkillSettings", new[] { "PlayerSkillSettings" } },
+        { "Prefabs/Gunner", new[] { "GunnerController" } },
+        { "Prefabs/GameStuffs/SpriteEmoji", new[] { "EmoticonController", "UnityEngine.Animator", "UnityEngine.SpriteRenderer" } },
+        { "Prefabs/Online/ColosseumTrap", new[] { "ColosseumTrapHandler", Identity } },
+        // Status effects, loaded untyped and instantiated as their ScriptableObject type.
+        { "Ability/StatusEffect/Guilty", new[] { "GuiltyEffect" } },
+        { "Ability/StatusEffect/Disable", new[] { "DisableEffect" } },
+        { "Ability/StatusEffect/StunTesla", new[] { "StunEffect" } },
+        { "Ability/StatusEffect/Freeze", new[] { "FreezeEffect" } },
+        { "Ability/StatusEffect/SlowIceCream", new[] { "SlowEffect" } },
+        { "Ability/StatusEffect/Virus", new[] { "VirusEffect" } },
+        { "Ability/StatusEffect/Frost", new[] { "FrostEffect" } },
+    };
+
+    // Per car (ConfigStats name): its special skill, passive skill and the AI that drives it offline.
+    static readonly Dictionary<string, string[]> CarClasses = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "Bigfoot", new[] { "BigFootSpecialSkill", "BigfootPassiveSkill", "BigFootAI" } },
+        { "Ferrari", new[] { "FerrariSpecialSkill", "FerrariPassiveSkill", "CarAI" } },
+        { "Hummer", new[] { "HummerSpecialSkill", "HummerPassiveSkill", "CarAI" } },
+        { "Bus", new[] { "BusSpecialGun", "VanPassiveSkill", "BusAI" } },
+        { "Tesla", new[] { "TeslaSpecialGun", "TeslaPassiveSkill", "CarAI" } },
+        { "Assassin", new[] { "AssassinSpecialSkill", "AssassinPassiveSkill", "AssassinAI" } },
+        { "Police", new[] { "PoliceSpecialSkill", "PolicePassiveSkill", "CarAI" } },
+        { "IceCream", new[] { "IceCreamSpecialSkill", null, "CarAI" } },
+        { "Ambulance", new[] { "AmbulanceSpecialSkill", "AmbulancePassiveSkill", "AmbulanceAI" } },
+        { "Motor", new[] { "MotorSpecialSkill", "MotorPassiveSkill", "CarAI" } },
+    };
+
+    // Weapon and projectile prefab names in ConfigGun whose class is not the name (+ "Gun" or "Projectile").
+    static readonly Dictionary<string, string> WeaponClasses = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "Mine", "ProximityMine" }, { "MineProjectile", "Mine" },
+    };
+
+    static readonly string[] Car = { "CarProperties", "CarEventHandler", "RCCCarControllerV2", "UnityEngine.Rigidbody", "UnityEngine.AudioSource" };
+
+    /// <summary>Adds what the config tables name: the map scenes, the cars, the guns, the items and the skills.</summary>
+    public static void AddFromConfigs()
+    {
+        foreach (var map in Table("Configs/ConfigMap"))
+        {
+            Scenes[map["sceneNameOnline"]] = Online;
+            Scenes[map["sceneNameOffline"]] = Practice;
+            Prefabs["Prefabs/Online/CapturePoints/" + map["titleName"] + "_CapturePoint"] = new[] { "CaptureThePoint", Identity };
+        }
+
+        var carNames = Table("Configs/ConfigStats").ToDictionary(r => r["id"], r => r["name"]);
+        foreach (var car in Table("Configs/ClientOnly/ConfigCharacter"))
+        {
+            carNames.TryGetValue(car["id"], out var carName);
+            CarClasses.TryGetValue(carName ?? "", out var own);
+            own = own ?? new string[3];
+            string prefab = car["carPlayerPrefab"];
+            Prefabs["Prefabs/Offline/Player/" + prefab] = new[] { "PlayerController", "CarUserControl", own[0] }.Concat(Car).ToArray();
+            Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online")] =
+                new[] { "PlayerControllerNetwork", "CarUserControlNetwork", own[0], Identity }.Concat(Car).ToArray();
+            // BotUnetManager indexes the loaded AI prefabs by car id, so their names sort in id order.
+            Prefabs["Prefabs/Offline/AI/" + int.Parse(car["id"]).ToString("00") + "_" + prefab.Replace("Offline", "AI")] =
+                new[] { "AIController", own[2], own[0] }.Concat(Car).ToArray();
+            Prefabs["Prefabs/CarsGarage/" + car["carGaragePrefab"]] = new string[0];
+            if (own[1] != null) Prefabs["Ability/PassiveSkill/" + own[1]] = new[] { own[1] };
+        }
+
+        foreach (var gun in Table("Configs/ConfigGun"))
+        {
+            Prefabs["Prefabs/WeaponItem/" + gun["gunPrefab"]] = new[] { WeaponClass(gun["gunPrefab"], "Gun") };
+            Prefabs["Prefabs/Projectiles/" + gun["bulletPrefab"]] = new[] { WeaponClass(gun["bulletPrefab"], "Projectile") };
+        }
+        foreach (var item in Table("Configs/ConfigItem"))
+            Prefabs["Prefabs/Items/" + item["itemPrefab"]] = new[] { "BaseItem", Identity, "UnityEngine.SpriteRenderer" };
+        foreach (var skill in Table("Configs/ConfigSupportSkill"))
+            Prefabs["Ability/SupportSkill/" + skill["classNameActive"]] = new[] { skill["classNameActive"] };
+    }
+
+    static string WeaponClass(string name, string suffix) =>
+        WeaponClasses.TryGetValue(name, out var c) ? c : name.EndsWith(suffix) ? name : name + suffix;
+
+    // The rows of a tab-separated config table, by field name.
+    static IEnumerable<Dictionary<string, string>> Table(string path)
+    {
+        var text = Resources.Load<TextAsset>(path);
+        if (text == null) yield break;
+        var lines = text.text.Replace("\r", "").Split('\n').Where(l => l.Trim().Length > 0).ToList();
+        var fields = lines[0].Split('\t');
+        foreach (var line in lines.Skip(1))
+        {
+            var cells = line.Split('\t');
+            yield return fields.Select((f, i) => (f, v: i < cells.Length ? cells[i] : "")).ToDictionary(p => p.f, p => p.v);
+        }
+    }
+}
