@@ -9,6 +9,7 @@ public class RCCCarControllerV2 : MonoBehaviour
 {
     // Set by the tutorial to hold the car still; with no driving here it only stays as set.
     public static bool isStop;
+    static RCCCarControllerV2() { StandIn.Resetting += () => isStop = false; }
 
     Rigidbody body;
     public Rigidbody rigid => body != null ? body : (body = GetComponent<Rigidbody>() ?? gameObject.AddComponent<Rigidbody>());
