@@ -3,8 +3,9 @@
 // and resolved in the game (or, with a namespace, the stand-in) assembly when used, so files still out of the build
 // are skipped until they join it.
 //
-// A root is written "Name#Tag: TypeA TypeB member=value"; a lone "Type" is a root of that name with that one type.
-// A member=value is set on the root's components that have that member, before their Awake (a scene's saved value).
+// A root is written "Name#Tag: TypeA TypeB member=value"; a lone "Type" is a root of that name with that one type;
+// "Root/Name: ..." is a child of a root made before it. A member=value is set on the object's components that have
+// that member, before their Awake (a scene's saved value).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,10 +20,21 @@ static class Registry
     static readonly string[] Login =
     {
         "GlobalObjects: GlobalData OverloadSFS SGConfigManager HttpRequestManager GlobalTimer SpriteRepository AppsflyerManager SGGoogleAuth SGNativeCallback",
-        "UIRoot: GlobalData UIManager UIDialogManager",
+        "UIRoot: GlobalData UIManager UIDialogManager",   // + a UIDialogController child per dialog (see Dialogs)
         "AssetBundleManager: OverloadAssetBundle",
         "LoginUI: LoginUIController ProcessDownloadAsset",
         "Music: CustomMusicController",
+    };
+
+    // The dialogs (UIDialogName -> the UIDialog on the root of DialogPrefabs/<name>). UIDialogManager shows only the
+    // dialogs that have a UIDialogController among its children.
+    static readonly Dictionary<string, string> Dialogs = new Dictionary<string, string>
+    {
+        { "Sample", "UISampleDialog" }, { "SampleFade", "UISampleDialogAlt" }, { "ExpUI", "ExpUI" }, { "ChatLobbyUI", "ChatLobbyUI" },
+        { "DailyQuestUI", "DailyQuestUI" }, { "MailboxUI", "MailUI" }, { "PopupMailContent", "MailContentPopup" },
+        { "InviteUI", "InviteListUI" }, { "PopupGiftContent", "GiftContentPopup" }, { "PlayerProfile", "PlayerProfileUI" },
+        { "OtherPlayerProfile", "OtherPlayeProfileUI" }, { "PopupUserActions", "UserActionPopup" }, { "NewsUIDialog", "NewsUIDialog" },
+        { "StaminaDialog", "StaminaUIDialog" }, { "ListServerDialog", "ListServerDialog" }, { "BuySkillUI", "BuySkillPopup" },
     };
 
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
@@ -87,15 +99,12 @@ static class Registry
 
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
-        { "scene_login", Login },
+        { "scene_login", Login.Concat(Dialogs.Keys.Select(d => "UIRoot/" + d + ": UIDialogController dialogName=" + d)).ToArray() },
         { "scene_loading", Loading },
         { "scene_garage", Garage },
         { "scene_tutorial_city", Tutorial },
         { "scene_server_only", ServerOnly },
     };
-
-    /// <summary>Settings the scenes hold on every instance of a type (hosts point at this machine).</summary>
-    public static readonly List<(string type, string member, string value)> Settings = new List<(string, string, string)>();
 
     public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
     {
@@ -143,8 +152,10 @@ static class Registry
         {
             Scenes[map["sceneNameOnline"]] = Online;
             Scenes[map["sceneNameOffline"]] = Practice;
-            Prefabs["Prefabs/Online/CapturePoints/" + map["titleName"] + "_CapturePoint"] = new[] { "CaptureThePoint", Identity };
         }
+        foreach (var map in Enum.GetNames(Types.Find("MapName")))
+            Prefabs["Prefabs/Online/CapturePoints/" + map + "_CapturePoint"] = new[] { "CaptureThePoint", Identity };
+        foreach (var dialog in Dialogs) Prefabs["DialogPrefabs/" + dialog.Key] = new[] { dialog.Value };
 
         var carNames = Table("Configs/ConfigStats").ToDictionary(r => r["id"], r => r["name"]);
         foreach (var car in Table("Configs/ClientOnly/ConfigCharacter"))
