@@ -52,7 +52,7 @@ static class Registry
         "PurchaseUI Package: PurchaseUI typeBuy=Package", "PurchaseUI Membership: PurchaseUI typeBuy=Membership",
         "PurchaseUI RentCarPackage: PurchaseUI typeBuy=RentCarPackage",
         "UserInfoController", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp", "InfoRewardRankingPopup",
-        "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup",
+        "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
         "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
         "Purchaser",
         "Music: CustomMusicController",
