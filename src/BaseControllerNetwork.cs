@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Networking.NetworkSystem;
@@ -66,4 +67,85 @@ public class BaseControllerNetwork : NetworkBehaviour
 		}
         return this.carProps.gunner.AddGunByItemName(_gunName, this.unetId, _amount);
 	}
+
+	#region Automatic-Generation
+
+	public byte Networkteam
+	{
+		get
+		{
+			return team;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<byte>( value, ref team, 1u );
+		}
+	}
+
+	public byte NetworkslotId
+	{
+		get
+		{
+			return slotId;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<byte>( value, ref slotId, 2u );
+		}
+	}
+
+	public uint NetworkunetId
+	{
+		get
+		{
+			return unetId;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<uint>( value, ref unetId, 4u );
+		}
+	}
+
+	public short NetworkmaxHP
+	{
+		get
+		{
+			return maxHP;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<short>( value, ref maxHP, 8u );
+		}
+	}
+
+	public short NetworkcurrentHP
+	{
+		get
+		{
+			return currentHP;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<short>( value, ref currentHP, 16u );
+		}
+	}
+
+	public short Networkguard
+	{
+		get
+		{
+			return guard;
+		}
+		[param: In]
+		set
+		{
+			SetSyncVar<short>( value, ref guard, 32u );
+		}
+	}
+	#endregion
 }

@@ -205,7 +205,7 @@ public class BotUnetManager : NetworkBehaviour
 						// currentHP 700, recover 200, maxHP 800 gives 800.
 						short newHP = (short)Mathf.Clamp((player.currentHP + (short)SGConfigManager.configUtility.record.recoverHpOnKill), 0, player.maxHP);
 						player.currentHP = newHP;
-						player.RpcUpdateHP(newHP);
+						player.CallRpcUpdateHP(newHP);
 					}
 				}
 				else//bot is killer

@@ -590,4 +590,162 @@ public class CaptureThePoint : NetworkBehaviour
         }
     }
     #endregion
+
+    #region Automatic-Generation
+
+    // The server calls these Call* senders; each RPC reaches every client's copy of the point, whose
+    // Invoke* reads the arguments in the order they were written.
+    private static int kRpcRpcStartCapturePoint;
+    private static int kRpcRpcStopCapturePoint;
+    private static int kRpcRpcTogglePauseCapturePoint;
+    private static int kRpcRpcCaptureCompleted;
+    private static int kRpcRpcCapturePoint;
+
+    static CaptureThePoint()
+    {
+        kRpcRpcStartCapturePoint = -1842708953;
+        RegisterRpcDelegate(typeof(CaptureThePoint), kRpcRpcStartCapturePoint, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcStartCapturePoint));
+        kRpcRpcStopCapturePoint = 145862897;
+        RegisterRpcDelegate(typeof(CaptureThePoint), kRpcRpcStopCapturePoint, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcStopCapturePoint));
+        kRpcRpcTogglePauseCapturePoint = 267518087;
+        RegisterRpcDelegate(typeof(CaptureThePoint), kRpcRpcTogglePauseCapturePoint, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcTogglePauseCapturePoint));
+        kRpcRpcCaptureCompleted = 5974922;
+        RegisterRpcDelegate(typeof(CaptureThePoint), kRpcRpcCaptureCompleted, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcCaptureCompleted));
+        kRpcRpcCapturePoint = -1911881137;
+        RegisterRpcDelegate(typeof(CaptureThePoint), kRpcRpcCapturePoint, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcCapturePoint));
+        NetworkCRC.RegisterBehaviour("CaptureThePoint", 0);
+    }
+
+    public void CallRpcStartCapturePoint(sbyte teamCaptured)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcStartCapturePoint called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcStartCapturePoint);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)teamCaptured);
+        SendRPCInternal(writer, 0, "RpcStartCapturePoint");
+    }
+
+    public void CallRpcStopCapturePoint(sbyte teamCaptured)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcStopCapturePoint called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcStopCapturePoint);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)teamCaptured);
+        SendRPCInternal(writer, 0, "RpcStopCapturePoint");
+    }
+
+    public void CallRpcTogglePauseCapturePoint(sbyte teamCaptured)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcTogglePauseCapturePoint called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcTogglePauseCapturePoint);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)teamCaptured);
+        SendRPCInternal(writer, 0, "RpcTogglePauseCapturePoint");
+    }
+
+    public void CallRpcCaptureCompleted(sbyte teamCaptured)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcCaptureCompleted called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcCaptureCompleted);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)teamCaptured);
+        SendRPCInternal(writer, 0, "RpcCaptureCompleted");
+    }
+
+    public void CallRpcCapturePoint(sbyte teamCaptured, uint unetIDPlayerCaptured)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcCapturePoint called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpcCapturePoint);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.WritePackedUInt32((uint)teamCaptured);
+        writer.WritePackedUInt32(unetIDPlayerCaptured);
+        SendRPCInternal(writer, 0, "RpcCapturePoint");
+    }
+
+    protected static void InvokeRpcRpcStartCapturePoint(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcStartCapturePoint called on server.");
+            return;
+        }
+        ((CaptureThePoint)obj).RpcStartCapturePoint((sbyte)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcStopCapturePoint(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcStopCapturePoint called on server.");
+            return;
+        }
+        ((CaptureThePoint)obj).RpcStopCapturePoint((sbyte)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcTogglePauseCapturePoint(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcTogglePauseCapturePoint called on server.");
+            return;
+        }
+        ((CaptureThePoint)obj).RpcTogglePauseCapturePoint((sbyte)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcCaptureCompleted(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcCaptureCompleted called on server.");
+            return;
+        }
+        ((CaptureThePoint)obj).RpcCaptureCompleted((sbyte)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcCapturePoint(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcCapturePoint called on server.");
+            return;
+        }
+        ((CaptureThePoint)obj).RpcCapturePoint((sbyte)reader.ReadPackedUInt32(), reader.ReadPackedUInt32());
+    }
+
+    #endregion
 }

@@ -434,7 +434,7 @@ public class MainGameObserver : NetworkBehaviour
 				
 				RewardEndMatch (false);
 
-				RpcEndGame (teamWin);
+				CallRpcEndGame (teamWin);
 			}
 		}
 	}
@@ -663,7 +663,7 @@ public class MainGameObserver : NetworkBehaviour
 					}
 				}
 
-                RpcTimeCountdown(currentTimeInGame);
+                CallRpcTimeCountdown(currentTimeInGame);
 
                 // Reaching zero only raises the flag; the next tick takes the else branch, which
                 // stops the timers, sends rewards and announces the winner.
@@ -682,7 +682,7 @@ public class MainGameObserver : NetworkBehaviour
 				// Nested ternary gives 0 when A is strictly ahead, 1 when B is strictly ahead, and
 				// 2 when the scores are equal; for example 3-3 gives 2 and 2-5 gives 1.
 				teamWin = (scoreTeamA <= scoreTeamB) ? ((scoreTeamB <= scoreTeamA) ? (sbyte)2 : (sbyte)1) : (sbyte)0;
-				RpcEndGame (teamWin);
+				CallRpcEndGame (teamWin);
 			}
 		}
 	}
@@ -951,7 +951,7 @@ public class MainGameObserver : NetworkBehaviour
 						if (item.Value.Team == 0) 	// teamA
 						{
 							listMatchResult.AddByte(0);	// win
-							item.Value.pNet.RpcWinPlayer ();
+							item.Value.pNet.CallRpcWinPlayer ();
 						} 
 						else if (item.Value.Team == 1) 	// teamB
 						{
@@ -967,7 +967,7 @@ public class MainGameObserver : NetworkBehaviour
 						else if (item.Value.Team == 1) 	// teamB
 						{
 							listMatchResult.AddByte(0);	// win
-							item.Value.pNet.RpcWinPlayer ();
+							item.Value.pNet.CallRpcWinPlayer ();
 						}
 					} 
 					else 
@@ -981,7 +981,7 @@ public class MainGameObserver : NetworkBehaviour
 					// entry of the sorted dictionary can be named winner here.
 					if (k == 0) 
 					{
-						item.Value.pNet.RpcWinPlayer ();
+						item.Value.pNet.CallRpcWinPlayer ();
 					}
 				}
 
@@ -997,7 +997,7 @@ public class MainGameObserver : NetworkBehaviour
         // In no-reward mode no request is sent, but clients still get RpcNoReward so they stop
         // waiting in BackToLobby_Coroutine.
         if (SFSUnetConnector.nonReward) {
-            RpcNoReward();
+            CallRpcNoReward();
         } else {
 			OverloadSFS.Instance.SendMessageToServer (new MessageRequestRewardMatch (isEnoughPlayers, isCustomMode, listUserId, listNumKilled, listNumDead, listMaxKillStreak, listNumAssist, listTimeInMatch, listMatchResult, listCarId, listTotalDamageInMatch, listNumDestroyCar), null);
         }
@@ -1014,4 +1014,102 @@ public class MainGameObserver : NetworkBehaviour
     {
         ExpUI.QuestCompleted(questID);
     }
+
+	#region Automatic-Generation
+
+	// The server calls these Call* senders; each RPC reaches every client's copy of the observer, whose
+	// Invoke* reads the arguments in the order they were written.
+	private static int kRpcRpcTimeCountdown;
+	private static int kRpcRpcEndGame;
+	private static int kRpcRpcNoReward;
+
+	static MainGameObserver()
+	{
+		kRpcRpcTimeCountdown = -1073528875;
+		RegisterRpcDelegate(typeof(MainGameObserver), kRpcRpcTimeCountdown, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcTimeCountdown));
+		kRpcRpcEndGame = 124989982;
+		RegisterRpcDelegate(typeof(MainGameObserver), kRpcRpcEndGame, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcEndGame));
+		kRpcRpcNoReward = -1514325057;
+		RegisterRpcDelegate(typeof(MainGameObserver), kRpcRpcNoReward, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcNoReward));
+		NetworkCRC.RegisterBehaviour("MainGameObserver", 0);
+	}
+
+	public void CallRpcTimeCountdown(int _currentTimeInGame)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcTimeCountdown called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcTimeCountdown);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.WritePackedUInt32((uint)_currentTimeInGame);
+		SendRPCInternal(writer, 0, "RpcTimeCountdown");
+	}
+
+	public void CallRpcEndGame(sbyte teamWin)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcEndGame called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcEndGame);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.WritePackedUInt32((uint)teamWin);
+		SendRPCInternal(writer, 0, "RpcEndGame");
+	}
+
+	public void CallRpcNoReward()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcNoReward called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcNoReward);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(writer, 0, "RpcNoReward");
+	}
+
+	protected static void InvokeRpcRpcTimeCountdown(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcTimeCountdown called on server.");
+			return;
+		}
+		((MainGameObserver)obj).RpcTimeCountdown((int)reader.ReadPackedUInt32());
+	}
+
+	protected static void InvokeRpcRpcEndGame(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcEndGame called on server.");
+			return;
+		}
+		((MainGameObserver)obj).RpcEndGame((sbyte)reader.ReadPackedUInt32());
+	}
+
+	protected static void InvokeRpcRpcNoReward(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcNoReward called on server.");
+			return;
+		}
+		((MainGameObserver)obj).RpcNoReward();
+	}
+
+	#endregion
 }

@@ -21,7 +21,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 			{
 				if(carProps.gunner.ListGuns.ElementAt(idxWeapon).Value.CurrentAmmo > 0)
 				{
-					CmdFireWeaponItem(idxWeapon, targetId, carProps.itemWeaponTrans.position + carProps.itemWeaponTrans.forward * 0.5f, DataCompression.WriteCompressedRotation(trans.rotation));
+					CallCmdFireWeaponItem(idxWeapon, targetId, carProps.itemWeaponTrans.position + carProps.itemWeaponTrans.forward * 0.5f, DataCompression.WriteCompressedRotation(trans.rotation));
 				}
 			}
 		}
@@ -32,7 +32,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 			{
 				if(carProps.gunner.ListGrenadeItem.ElementAt(idxWeapon).Value.CurrentAmmo > 0)
 				{
-					CmdFireWeaponItem((byte)(idxWeapon + 2), targetId, carProps.itemWeaponTrans.position + carProps.itemWeaponTrans.forward * 0.5f, DataCompression.WriteCompressedRotation(trans.rotation));
+					CallCmdFireWeaponItem((byte)(idxWeapon + 2), targetId, carProps.itemWeaponTrans.position + carProps.itemWeaponTrans.forward * 0.5f, DataCompression.WriteCompressedRotation(trans.rotation));
 				}
 			}
 		}
@@ -65,7 +65,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 
 		if(activeSuccess)
 		{
-			CmdUseActiveSkill(isNitro);
+			CallCmdUseActiveSkill(isNitro);
 		}
 
 		if(isNitro)
@@ -159,7 +159,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 
 						if(absorbRate > 0)
 						{
-							CmdHealHP(projectile.OwnerId, (short)(tempDamage * absorbRate));
+							CallCmdHealHP(projectile.OwnerId, (short)(tempDamage * absorbRate));
 							((AmbulancePassiveSkill)baseSkill).fx.GetComponent<ParticleSystem>().Play();
 						}
 					}
@@ -176,7 +176,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 
 					if(healRate > 0 && isLocalPlayer)
 					{
-						CmdHealHP(this.unetId, (short)(tempDamage * healRate));
+						CallCmdHealHP(this.unetId, (short)(tempDamage * healRate));
 					}
 				}
 				// ================================
@@ -321,7 +321,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 						GetComponent<AudioSource>().mute = CustomMusicController.MuteSFX;
 						GetComponent<AudioSource>().PlayOneShot(getItemSound, CustomMusicController.VOLUME_GET_ITEM);
 					}
-					CmdAddGunWeaponItem((short)item.id, item.GetComponent<NetworkIdentity>().netId.Value);
+					CallCmdAddGunWeaponItem((short)item.id, item.GetComponent<NetworkIdentity>().netId.Value);
 				}
 				break;
 
@@ -331,7 +331,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 					GetComponent<AudioSource>().mute = CustomMusicController.MuteSFX;
 					GetComponent<AudioSource>().PlayOneShot(getItemSound, CustomMusicController.VOLUME_GET_ITEM);
 				}
-				CmdGetSupportItem((short)item.id, item.GetComponent<NetworkIdentity>().netId.Value);
+				CallCmdGetSupportItem((short)item.id, item.GetComponent<NetworkIdentity>().netId.Value);
 				isCanGetItem = true;
 				break;
 			}
@@ -479,7 +479,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 		ManualSingletonMono<EmoticonUI>.Instance.emoPlayerMe.ID = id;
 		ManualSingletonMono<EmoticonUI>.Instance.emoPlayerMe.gameObject.SetActive(true);
 
-		CmdShowEmoticon(id);
+		CallCmdShowEmoticon(id);
 	}
 		
 	[ClientRpc]
@@ -531,7 +531,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 			isCritical = true;
 		}
 
-		RpcUseSpecialSkill(_targetId, isCritical);
+		CallRpcUseSpecialSkill(_targetId, isCritical);
 	}
 
 
@@ -639,7 +639,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 			}
 		}
 
-		RpcFireWeaponItem(idxWeaponItem, targetInstanceId, pos, _compressedRotation, isCritical);
+		CallRpcFireWeaponItem(idxWeaponItem, targetInstanceId, pos, _compressedRotation, isCritical);
 	}
 		
 

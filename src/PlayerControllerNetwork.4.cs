@@ -124,14 +124,14 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
                 {
                     short add_hp = (short)Mathf.Clamp(Singleton<SGPlayersManager>.Instance.unetPlayers[lastHitIDtemp].pNet.currentHP + (short)SGConfigManager.configUtility.record.recoverHpOnKill, 0, pcnKiller.maxHP);
                     Singleton<SGPlayersManager>.Instance.unetPlayers[lastHitIDtemp].pNet.currentHP = add_hp;
-                    Singleton<SGPlayersManager>.Instance.unetPlayers[lastHitIDtemp].pNet.RpcUpdateHP(add_hp);
+                    Singleton<SGPlayersManager>.Instance.unetPlayers[lastHitIDtemp].pNet.CallRpcUpdateHP(add_hp);
                 }
             }
-            RpcOnDie(_lastHitNetId, assistString, lastKillerKillStreak, lastKillStreak);
+            CallRpcOnDie(_lastHitNetId, assistString, lastKillerKillStreak, lastKillStreak);
         }
         else
         {
-            RpcSendDamage(currentHP, _lastHitNetId);
+            CallRpcSendDamage(currentHP, _lastHitNetId);
         }
     }
 
@@ -174,7 +174,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     {
         if (!carProps.IsDie) {
             this.currentHP = _hp;
-            RpcUpdateHP(_hp);
+            CallRpcUpdateHP(_hp);
         }
 
     }
@@ -188,7 +188,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
             {
                 curCarNetwork.currentHP = (short)(curCarNetwork.currentHP + _hp);
                 curCarNetwork.currentHP = (short)Mathf.Clamp(curCarNetwork.currentHP, 0, curCarNetwork.maxHP);
-                curCarNetwork.RpcUpdateHP(curCarNetwork.currentHP);
+                curCarNetwork.CallRpcUpdateHP(curCarNetwork.currentHP);
             }
         }
     }
@@ -201,7 +201,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     [Command]
     public void CmdUpdateGuard(bool activeGuard)
     {
-        RpcUpdateGuard(activeGuard);
+        CallRpcUpdateGuard(activeGuard);
     }
 
     [ClientRpc]
@@ -228,7 +228,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     [Command]
     public void CmdTakeForceImpact(short damage, Vector3 posExplosion, float powerImpact, float radiusImpact, uint ownerId)
     {
-        RpcTakeForceImpact(damage, posExplosion, powerImpact, radiusImpact, ownerId);
+        CallRpcTakeForceImpact(damage, posExplosion, powerImpact, radiusImpact, ownerId);
     }
 
 
@@ -276,7 +276,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
                     }
                     ManualSingletonMono<SGHUDTextManager>.Instance.AddTextGetItem(item.itemName);
                 }
-                CmdAddItemToList(index, currentAmmo, item.gunPrefab);
+                CallCmdAddItemToList(index, currentAmmo, item.gunPrefab);
             }
         }
     }
@@ -311,7 +311,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     {
         if (!carProps.IsDie)
         {
-            RpcAddGunWeaponItem(configItemID, itemNetId);
+            CallRpcAddGunWeaponItem(configItemID, itemNetId);
             MainGameObserver.Instance.DestroyItem(itemNetId);
         }
     }
@@ -373,7 +373,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
             }
 
             MainGameObserver.Instance.DestroyItem(itemNetId);
-            RpcGetSupportItem(configItemID, itemNetId, currentHP, _highDamage, _duration);
+            CallRpcGetSupportItem(configItemID, itemNetId, currentHP, _highDamage, _duration);
         }
     }
 
@@ -411,7 +411,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     {
         if (carProps.IsDie) return;
 
-        RpcUseActiveSkill(isNitro);
+        CallRpcUseActiveSkill(isNitro);
     }
 
     [Command]
@@ -578,7 +578,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     [Command]
     private void CmdShowEmoticon(int id)
     {
-        RpcShowEmoticon(id);
+        CallRpcShowEmoticon(id);
     }
 
     [ClientRpc]
@@ -607,7 +607,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
     [Command]
     public void CmdSendNotification(byte _typeNotice, uint _unetID)
     {
-        RpcSendNotification(_typeNotice, _unetID);
+        CallRpcSendNotification(_typeNotice, _unetID);
     }
 
     [ClientRpc]
@@ -680,9 +680,9 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
                     if (idxBot < BotUnetManager.Instance.listBotTransform.Count)
                     {
                         BotTransformStructure tempData = BotUnetManager.Instance.listBotTransform[idxBot];
-                        tempData.pos.Set(tempUpdateBot.x[i], tempUpdateBot.y[i], tempUpdateBot.z[i]);
-                        tempData.rot.Set(tempUpdateBot.r[i], tempUpdateBot.u[i], tempUpdateBot.v[i]);
-                        tempData.vel.Set(tempUpdateBot.a[i], tempUpdateBot.b[i], tempUpdateBot.c[i]);
+                        tempData.pos.Set((float)tempUpdateBot.x[i], (float)tempUpdateBot.y[i], (float)tempUpdateBot.z[i]);
+                        tempData.rot.Set((float)tempUpdateBot.r[i], (float)tempUpdateBot.u[i], (float)tempUpdateBot.v[i]);
+                        tempData.vel.Set((float)tempUpdateBot.a[i], (float)tempUpdateBot.b[i], (float)tempUpdateBot.c[i]);
                         BotUnetManager.Instance.listBotTransform[idxBot] = tempData;
                     }
 

@@ -122,7 +122,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 				carProps.shield.SetActive(false);
 				if (isLocalPlayer)
 				{
-					CmdUpdateGuard(false);
+					CallCmdUpdateGuard(false);
 				}
 			}
 			else
