@@ -13,7 +13,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine.Networking
 {
-    [DisallowMultipleComponent]
     public sealed class NetworkIdentity : MonoBehaviour
     {
         NetworkHash128 m_AssetId;

@@ -133,11 +133,8 @@ namespace UnityEngine.Networking
         public void Write(NetworkHash128 value) => Write(value.Bytes, 0, 16);
         public void Write(Vector2 value) { Write(value.x); Write(value.y); }
         public void Write(Vector3 value) { Write(value.x); Write(value.y); Write(value.z); }
-        public void Write(Vector4 value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(Color value) { Write(value.r); Write(value.g); Write(value.b); Write(value.a); }
-        public void Write(Color32 value) { Write(value.r); Write(value.g); Write(value.b); Write(value.a); }
-        public void Write(Rect value) { Write(value.xMin); Write(value.yMin); Write(value.width); Write(value.height); }
         public void Write(NetworkIdentity value) => WritePackedUInt32(value == null ? 0 : value.netId.Value);
         public void Write(Transform value) => Write(value == null ? null : value.GetComponent<NetworkIdentity>());
         public void Write(GameObject value) => Write(value == null ? null : value.GetComponent<NetworkIdentity>());
@@ -234,11 +231,8 @@ namespace UnityEngine.Networking
         public NetworkHash128 ReadNetworkHash128() => NetworkHash128.Of(ReadBytes(16));
         public Vector2 ReadVector2() => new Vector2(ReadSingle(), ReadSingle());
         public Vector3 ReadVector3() => new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
-        public Vector4 ReadVector4() => new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         public Quaternion ReadQuaternion() => new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         public Color ReadColor() => new Color(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        public Color32 ReadColor32() => new Color32(ReadByte(), ReadByte(), ReadByte(), ReadByte());
-        public Rect ReadRect() => new Rect(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
 
         public GameObject ReadGameObject()
         {
@@ -297,11 +291,8 @@ namespace UnityEngine.Networking
                 case double x: w.Write(x); return;
                 case Vector2 x: w.Write(x); return;
                 case Vector3 x: w.Write(x); return;
-                case Vector4 x: w.Write(x); return;
                 case Quaternion x: w.Write(x); return;
                 case Color x: w.Write(x); return;
-                case Color32 x: w.Write(x); return;
-                case Rect x: w.Write(x); return;
                 case NetworkInstanceId x: w.Write(x); return;
                 case NetworkHash128 x: w.Write(x); return;
             }
@@ -343,11 +334,8 @@ namespace UnityEngine.Networking
             if (t == typeof(string)) return r.ReadString();
             if (t == typeof(Vector2)) return r.ReadVector2();
             if (t == typeof(Vector3)) return r.ReadVector3();
-            if (t == typeof(Vector4)) return r.ReadVector4();
             if (t == typeof(Quaternion)) return r.ReadQuaternion();
             if (t == typeof(Color)) return r.ReadColor();
-            if (t == typeof(Color32)) return r.ReadColor32();
-            if (t == typeof(Rect)) return r.ReadRect();
             if (t == typeof(NetworkInstanceId)) return r.ReadNetworkId();
             if (t == typeof(NetworkHash128)) return r.ReadNetworkHash128();
             if (t == typeof(GameObject)) return r.ReadGameObject();
