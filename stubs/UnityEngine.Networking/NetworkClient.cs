@@ -182,7 +182,9 @@ namespace UnityEngine.Networking
             localPlayers.RemoveAll(p => p.playerControllerId == controllerId);
             localPlayers.Add(new PlayerController(id.gameObject, controllerId));
             foreach (var b in id.Behaviours)
-                try { b.OnStartAuthority(); b.OnStartLocalPlayer(); } catch (Exception e) { Debug.LogException(e); }
+                try { b.OnStartAuthority(); } catch (Exception e) { Debug.LogException(e); }
+            foreach (var b in id.Behaviours)
+                try { b.OnStartLocalPlayer(); } catch (Exception e) { Debug.LogException(e); }
         }
 
         void OnDestroyed(NetworkInstanceId netId)
