@@ -653,7 +653,7 @@ public class AIController : BaseController
                 // Game modes listed after LAST_CAR_STANDING are team modes. There, a kill is
                 // highlighted if the killer is on the local player's team; otherwise it is
                 // highlighted only if the local player made the kill.
-                if (MainGameObserver.gameMode > MainGameObserver.E_GameMode.LAST_CAR_STANDING)
+                if (MainGameObserver.gameMode > GameMode.SoloDeathMatch)
                 {
                     isBotShow = player.team == Singleton<SGPlayersManager>.Instance.PlayerMe.pNet.team;
                 }else
@@ -683,7 +683,7 @@ public class AIController : BaseController
                 if (botController != null)
                 {
                     bool isBotShow = false;
-                    if (MainGameObserver.gameMode > MainGameObserver.E_GameMode.LAST_CAR_STANDING)
+                    if (MainGameObserver.gameMode > GameMode.SoloDeathMatch)
                     {
                         isBotShow = botController.team == Singleton<SGPlayersManager>.Instance.PlayerMe.pNet.team;
                     }

@@ -131,7 +131,11 @@ public class BaseController : MonoBehaviour
         return true;
     }
 
-    public virtual int AddGunItemPrefab(string _gunName, uint _ownerId, ushort amount)
+    /// <summary>
+    /// With no owner and amount (the gun test scene), the gun goes to the offline player (id 0) with
+    /// a full load, since RefillAmmo clamps to maxAmmo.
+    /// </summary>
+    public virtual int AddGunItemPrefab(string _gunName, uint _ownerId = 0, ushort amount = ushort.MaxValue)
     {
         return carProps.gunner.AddGunByItemName(_gunName, _ownerId, amount);
     }

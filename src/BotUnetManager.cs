@@ -597,7 +597,7 @@ public class BotUnetManager : NetworkBehaviour
 		bot.level = botData.level;
 
 		// Ally/Enemy tags are set only outside Normal mode and only once the local player exists.
-		if(MainGameObserver.gameMode != GameMode.Normal
+		if(MainGameObserver.gameMode != GameMode.SoloDeathMatch
 			&& Singleton<SGPlayersManager>.Instance.PlayerMe.pNet != null)
 		{
 			if(botData.team == Singleton<SGPlayersManager>.Instance.PlayerMe.pNet.team)

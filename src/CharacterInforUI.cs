@@ -1,4 +1,3 @@
-using Definitions.Chip;
 using UnityEngine;
 using UnityEngine.UI;
 

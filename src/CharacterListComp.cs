@@ -1,4 +1,3 @@
-using SGConfig;
 using RALNEREX.Utils;
 using UnityEngine;
 using UnityEngine.UI;

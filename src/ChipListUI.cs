@@ -7,6 +7,7 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using System;
 using UnityEngine.UI;
+using ChipType = TypeChip;
 
 
 public class ChipListUI : MonoBehaviour

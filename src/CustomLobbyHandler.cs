@@ -901,14 +901,14 @@ public class CustomLobbyHandler : MonoBehaviour
     /// </summary>
     string GetChatType()
     {
-        string type = ((int)ChatType.WORLD_CHAT).ToString() + CUSTOM_ROOM_MESSAGE_TYPE.World.ToString().ToLower()[0];
+        string type = ((int)ChatType.WORLD_CHAT).ToString() + ChatType.World;
         if (lbMsg_Room.gameObject.activeInHierarchy)
         {
-            type = ((int)ChatType.CUSTOM_ROOM_CHAT).ToString() + CUSTOM_ROOM_MESSAGE_TYPE.Room.ToString().ToLower()[0];
+            type = ((int)ChatType.CUSTOM_ROOM_CHAT).ToString() + ChatType.Room;
         }
         else if (lbMsg_World.gameObject.activeInHierarchy)
         {
-            type = ((int)ChatType.WORLD_CHAT).ToString() + CUSTOM_ROOM_MESSAGE_TYPE.World.ToString().ToLower()[0];
+            type = ((int)ChatType.WORLD_CHAT).ToString() + ChatType.World;
         }
         return type;
     }
@@ -922,6 +922,6 @@ public class CustomLobbyHandler : MonoBehaviour
         inviteTab.SetActive(canInvite);
         OnClickedChatTab();
         string notice = string.Format("<color=#{0}>{1} is {2} to invite</color>", !canInvite ? "ff0000" : "00ff00", Singleton<SGPlayersManager>.Instance.PlayerMe.Nickname, !canInvite ? "disallowed" : "allowed");
-        sfs.Send(new PublicMessageRequest("1" + CUSTOM_ROOM_MESSAGE_TYPE.Inviter.ToString().ToLower()[0] + notice));
+        sfs.Send(new PublicMessageRequest("1" + ChatType.Noti + notice));
     }
 }

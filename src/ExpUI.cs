@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CurrencyManager;
-using SGS;
 using UnityEngine.Advertisements;
-using OverloadSFSRequestWrapper;
 
 /// <summary>
 /// Results dialog fed by static reward fields; SetReward and SetCurrentData must run before the

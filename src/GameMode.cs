@@ -11,5 +11,10 @@ public enum GameMode
 
     CaptureThePoint = 2,
 
-    Practice = 10
+    Practice = 10,
+
+    TUTORIAL = 11,
+
+    // Other names of the free-for-all mode.
+    DeathMatch = SoloDeathMatch, NormalDeathMatch = SoloDeathMatch, SingleArena = SoloDeathMatch
 };

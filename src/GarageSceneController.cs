@@ -30,6 +30,14 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 	public GameObject menuUI;
 	public GameObject menus;
 	public GameObject[] BackButtons;
+	/// <summary>
+	/// Indexes of BackButtons by purpose. Enable is the garage's own state (index 0, which the escape
+	/// key skips), kept while a quick play search runs behind the garage.
+	/// </summary>
+	public static class BackButtonMode
+	{
+		public const int Enable = 0;
+	}
 	public GameObject canvasGroupObj;	
 	public GameObject modelGarage;
 	public GameObject btnInviteSelected;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections;
-using Helpers;
 
 /// <summary>
 /// Gift code redemption screen; after five invalid codes the input is locked and the server

@@ -143,7 +143,7 @@ public class GiftContentPopup : UIDialog
             }
             #endregion
         }
-        else if(typeBox == TypeBox.Mail)
+        else if(typeBox == TypeBox.Message)
         {
             groupGiftUI.SetActive(false);
             lbContentMessage.text = _content;

@@ -46,7 +46,7 @@ public class InviteCustomRoomItem : MonoBehaviour
 
 		ISFSObject inviteParams = new SFSObject();
 
-		if(ManualSingletonMono<GarageSceneController>.Instance.currentGameMode == GameMode.Deathmatch)
+		if(ManualSingletonMono<GarageSceneController>.Instance.currentGameMode == GameMode.SoloDeathMatch)
 		{
 			inviteParams.PutUtfString("mode", "Deatchmatch");
 		}

@@ -4,5 +4,9 @@
 public enum ItemType
 {
     Weapon,
-    Support
+    Support,
+
+    Item = -1,
+
+    Gun = Weapon
 };

@@ -240,7 +240,7 @@ public class MailContentPopup : UIDialog
                     {
                         // Removes the claimed box from the list that matches its access type, so
                         // it cannot be claimed again from the list.
-                        if (res.typeAccess == (int)TypeAccess.PRIVATE)
+                        if (res.typeAccess == (int)TypeAccess.Private)
                         {
                             if (MailUI.Instance.dictPrivateGiftObject.ContainsKey(res.giftBoxID))
                             {

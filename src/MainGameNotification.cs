@@ -176,7 +176,7 @@ public class MainGameNotification : ManualSingletonMono<MainGameNotification>
                     if (objNotice.isPlayerTeam) actionNotice.bg.color = ColorUtils.GetColorByHex(ColorUtils.NOTI_SIDE_ALLY);
                     else actionNotice.bg.color = ColorUtils.GetColorByHex(ColorUtils.NOTI_SIDE_ENEMY);
                 }
-                else if ((Singleton<SGPlayersManager>.Instance.PlayerMe.Team == Team.BLUE && objNotice.isPlayerTeam) || (Singleton<SGPlayersManager>.Instance.PlayerMe.Team == Team.RED && !objNotice.isPlayerTeam))
+                else if ((Singleton<SGPlayersManager>.Instance.PlayerMe.Team == (byte)Team.TeamA && objNotice.isPlayerTeam) || (Singleton<SGPlayersManager>.Instance.PlayerMe.Team == (byte)Team.TeamB && !objNotice.isPlayerTeam))
                 {
                     actionNotice.bg.color = ColorUtils.GetColorByHex(ColorUtils.NOTI_SIDE_ALLY);
                 }

@@ -92,6 +92,8 @@ public class MainGameObserver : NetworkBehaviour
 
 	[SyncVar] private bool isStartedGame;
 	[SyncVar] public bool isEndGame;
+	// Set on the server once a Capture the Point score passes 90.
+	[HideInInspector] public bool isOverTimeGame;
 
 	public bool isPlayingGame
 	{

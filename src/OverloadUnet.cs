@@ -196,15 +196,15 @@ public class OverloadUnet : NetworkManager
         base.OnServerError(conn, errorCode);
         switch (errorCode)
         {
-            case (int)UNETError.OK:
+            case (int)NetworkError.Ok:
                 return;
 
-            case (int)UNETError.NoResources:
+            case (int)NetworkError.NoResources:
                 //NoResources = 4,
                 UnityEngine.Debug.LogErrorFormat("NoResources OnServerError {0}", conn.connectionId);
                 break;
 
-            case (int)UNETError.WrongConnection:
+            case (int)NetworkError.WrongConnection:
                 //WrongConnection = 2,
                 UnityEngine.Debug.LogErrorFormat("WrongConnection OnServerError {0}", conn.connectionId);
                 break;

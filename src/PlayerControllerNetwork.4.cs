@@ -559,7 +559,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
                 Debug.LogErrorFormat("KillerID = {0}, VictimID = {1}", killerId, unetId);
             }
 
-            killerCarProps.skillManager.ActivePassiveSkill(SkillCondition.OnKilledEnemy);
+            killerCarProps.skillManager.ActivePassiveSkill(SkillCondition.OnKilledEnemy, null);
         }
         else
         {

@@ -303,7 +303,7 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 				float rotX = 0;
 				float rotY = 0;
 				float rotZ = 0;
-				if (team == (int)TeamGame.team_a)
+				if (team == (int)Team.TeamA)
 				{
 					if (MainGameObserver.Instance.listPosTeamA.Count > 0)
 					{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SmartFoxServer.Entities.Data;
 using DarkTonic.MasterAudio;
 using UnityEngine;
-using OverloadMiniJSON;
 
 /// <summary>
 /// Daily quest progress; KEY_TABLE and the two field keys name the stored data.

@@ -456,7 +456,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
                     UIManager.ShowMessage("Purchase Successful");
 
-                    ManualSingletonMono<GarageSceneController>.Instance.carListComp.UpdateRentCar();
+                    ManualSingletonMono<GarageSceneController>.Instance.carListComp.UpdateRentCar(false);
 
                     // Rental length is expiry minus rent start, in the server's units.
                     long rentTime = res.userCarRentalTime - res.userRentCarAt;

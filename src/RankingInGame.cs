@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Patterns;
 using TMPro;
 
 /// <summary>
@@ -119,7 +118,7 @@ public class RankingInGame : ManualSingletonMono<RankingInGame> {
 
                 // The local player's team is ordered first: ascending team for team A, descending
                 // otherwise. Within a team, players are sorted by kills, then by fewest deaths.
-                if (PlayerControllerNetwork.playerMeObject != null && PlayerControllerNetwork.playerMeObject.team == (byte)Team.TEAM_A) {
+                if (PlayerControllerNetwork.playerMeObject != null && PlayerControllerNetwork.playerMeObject.team == (byte)Team.TeamA) {
                     Singleton<SGPlayersManager>.Instance.unetPlayers = Singleton<SGPlayersManager>.Instance.unetPlayers.Where(r => r.Value.pNet != null)
                         .OrderBy(r => r.Value.pNet.team)
                         .ThenByDescending(r => r.Value.pNet.countKilled)

@@ -35,7 +35,7 @@ public class SGPlayersManager : Singleton<SGPlayersManager>
     /// </summary>
     public void CreatePlayerMe(User user, string userID, string nickname, string fbId, string googleId, uint unetId)
     {
-        playerMe = new PlayerMeModel(userID, nickname, fbId, googleId, unetId, 0);
+        playerMe = new PlayerMeModel(userID, nickname, fbId, googleId, unetId, 0, null);
         userMe = user;
     }
 

@@ -13,8 +13,8 @@ using UnityEngine.UI;
 /// </summary>
 public enum ValueBuySKinType
 {
-	GEM,
-	CRAFT
+	GEM = 1,
+	CRAFT = 2
 }
 
 public class SkinListComp : MonoBehaviour

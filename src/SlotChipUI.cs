@@ -9,7 +9,7 @@ using Hashtable = Utility.Hashtable;
 /// </summary>
 public class SlotChipUI : MonoBehaviour
 {
-    public ChipTypeConst.CHIP_TYPE chipType;
+    public TypeChip chipType;
 
     public GameObject[] ImgPlus;
     public Toggle[] ToggleSlots;

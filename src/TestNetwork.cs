@@ -82,7 +82,7 @@ public class TestNetwork : MonoBehaviour
         // A nickname left as the empty string falls back to the SFS user name, so the player
         // record always gets a non-empty display name when the server supplies one.
         var nickname = this.nickname == string.Empty ? user.Name : this.nickname;
-        Singleton<SGPlayersManager>.Instance.CreatePlayerMe(user, nickname, nickname, string.Empty, string.Empty);
+        Singleton<SGPlayersManager>.Instance.CreatePlayerMe(user, nickname, nickname, string.Empty, string.Empty, 0);
         // The game-level login request runs only after the SFS login event, because it goes
         // through the same connection and needs PlayerMe to exist before its callback writes
         // Nickname and user data into it.
@@ -277,7 +277,7 @@ public class TestNetwork : MonoBehaviour
 	{
 		// Level-up boxes cannot be bought, so the request is stopped here before it reaches the
 		// server.
-		if (lootBoxType == LootBoxType.Loot_Box_LevelUp)
+		if (lootBoxType == LootBoxType.LEVEL_UP)
 		{
 			Debug.LogWarning("Loot_Box_LevelUp can't buy");
 			return;

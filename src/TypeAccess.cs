@@ -6,4 +6,6 @@ public enum TypeAccess
     Private = 0,
 
     Global = 1,
+
+    GLOBAL = Global,
 }

@@ -8,4 +8,6 @@ public enum TypeBox
     Gift = 1,
 
     MembershipReward = 2,
+
+    System = Message,
 }

@@ -15,5 +15,7 @@ public enum TypeBuy
 
     Membership = 5,
 
-    RentCarPackage = 6
+    RentCarPackage = 6,
+
+    BuyGem = Gem
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using RALNEREX.SFS2X.Network;
 using UnityEngine.EventSystems;
+using ChipEquipType = TypeChip;
 
 /// <summary>
 /// Shows one other player's stats and equipped chips, and opens the full profile dialog for that

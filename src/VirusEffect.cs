@@ -175,7 +175,7 @@ public class VirusEffect : StatusEffect
                     else if (pBot != null)
                     {
                         // Bots take no damage from their own team, except in survival mode.
-                        if (pBot.team != ownerTeam || MainGameObserver.gameMode == GameMode.survival)
+                        if (pBot.team != ownerTeam || MainGameObserver.gameMode == GameMode.SoloDeathMatch)
                         {
                             pBot.lastHitId = ownerID;
                             pBot.totalDamage += _dmgSec;

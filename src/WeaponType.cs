@@ -5,5 +5,7 @@ public enum WeaponType
 {
     Gun = 0,
 
-    Bomb
+    Bomb,
+
+    Null = -1
 };
