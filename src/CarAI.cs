@@ -270,11 +270,11 @@ public class CarAI : MonoBehaviour
     /// fullSteerAngle; full throttle, except near a target ahead, where the car stops. Returns the
     /// angle (degrees, positive to the right).
     /// </summary>
-    private float GetInput(Vector3 destination, out float h, out float v)
+    protected float GetInput(Vector3 destination, out float h, out float v)
     {
         Vector3 local = trans.InverseTransformPoint(destination);
         local.y = 0;
-        float angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
+        float angle = Vector3.Angle(Vector3.forward, local) * Mathf.Sign(local.x);
 
         h = Mathf.Clamp(angle / fullSteerAngle, -1f, 1f);
         v = 1f;

@@ -459,8 +459,8 @@ public class TestNetwork : MonoBehaviour
 					 // overridden so it reads as an instant reward with an OK button instead of a
 					 // claim button. Keep this order, since InitContent would otherwise reset
 					 // these fields.
-					 MailContentPopup.Instance.InitContent( idBox: 0, title: res.title, message: res.message, typeAccess: typeAccess,
-					 typeBox: TypeBox.Gift, giftReward: giftReward);
+					 MailContentPopup.Instance.InitContent( _id: 0, _title: res.title, _content: res.message, _typeAccess: typeAccess,
+					 _typeBox: TypeBox.Gift, _giftReward: giftReward);
 					 MailContentPopup.Instance.buttonOK.SetActive(true);
 					 MailContentPopup.Instance.buttonClaim.SetActive(false);
 					 MailContentPopup.Instance.lbTitle.text = "You Got";
