@@ -5,7 +5,7 @@ using MessageBox;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
+[Collection("StandIn engine")]
 public class MessageBoxTests : IDisposable
 {
     readonly List<DialogResult> results = new List<DialogResult>();

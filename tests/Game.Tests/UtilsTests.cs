@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
+[Collection("StandIn engine")]
 public class UtilsTests : IDisposable
 {
     public UtilsTests() { StandIn.Reset(); }
