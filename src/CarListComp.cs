@@ -301,7 +301,7 @@ public class CarListComp : MonoBehaviour
         OverloadSFS.Instance.Request<PurchaseCarResponse>(new PurchaseCarRequest(carID, valueType, strCarID),
             (res, state, UnityEditor) =>
             {
-                if (state == SGSFRequestUnit.State.Completed && res.ErrorCode == ErrorCode.Success)
+                if (state == SGSFRequestUnit.State.Completed && res.ErrorCode == SGSFErrorCode.SUCCESS)
                 {
                     // Uses the current selected car, not the carID that was bought, so switching
                     // cars before the reply arrives unlocks the wrong item.

@@ -184,7 +184,7 @@ public class MailContentPopup : UIDialog
             {
                 if (state == SGSFRequestUnit.State.Completed)
                 {
-                    if (res.ErrorCode == ReadMailResponse.Error.NONE)
+                    if (res.ErrorCode == SGSFErrorCode.NONE)
                     {
                         // The mail list may not be open. The read still succeeds, but the badge is
                         // then not decremented here.
@@ -236,7 +236,7 @@ public class MailContentPopup : UIDialog
             {
                 if (state == SGSFRequestUnit.State.Completed)
                 {
-                    if (res.ErrorCode == RewardGiftboxResponse.Error.NONE)
+                    if (res.ErrorCode == SGSFErrorCode.NONE)
                     {
                         // Removes the claimed box from the list that matches its access type, so
                         // it cannot be claimed again from the list.

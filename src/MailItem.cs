@@ -51,7 +51,7 @@ public class MailItem : MonoBehaviour
             {
                 if (state == RALNEREX.SFS2X.Network.SGSFRequestUnit.State.Completed)
                 {
-                    if (res.ErrorCode == SFSEvent.ERROR_CODE.NONE_ERROR)
+                    if (res.ErrorCode == RALNEREX.SFS2X.Network.SGSFErrorCode.NONE)
                     {
                         if (MailUI.Instance != null)
                         {

@@ -113,7 +113,7 @@ public class TestNetwork : MonoBehaviour
                     UIManager.ShowMessage(string.Format("Something went wrong (ErrorCode = {0})", res.ErrorCode));
                 }
             }
-        }, timeOut: 15);
+        }, timeout: 15);
     }
     
 	private void OnLoginError(BaseEvent evt)
@@ -199,7 +199,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void ResetSkill(int tableID)
@@ -217,7 +217,7 @@ public class TestNetwork : MonoBehaviour
 				}
 
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	// số lượng skill page player đã mua
@@ -233,7 +233,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	/// <summary>
@@ -270,7 +270,7 @@ public class TestNetwork : MonoBehaviour
 					}
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void BuyLootBox(LootBoxType lootBoxType, int amount)
@@ -297,7 +297,7 @@ public class TestNetwork : MonoBehaviour
 					}
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void EquipCarChip(int _carID, List<int> _listBodyChips, List<int> _listWeaponChips, List<int> _listSpecificChips)
@@ -312,7 +312,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void UpgradeChip(int chipID)
@@ -327,7 +327,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void BreakChip(int chipID)
@@ -342,7 +342,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void UnlockSkin(int _groupID, List<int> _listCarSkinID, int _skinID, int _valueType, int _valueAmount)
@@ -360,7 +360,7 @@ public class TestNetwork : MonoBehaviour
 				}
 			}
 
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void BuyBoostItem(BoostItemType _boostItemType, int _boostItemID)
@@ -380,7 +380,7 @@ public class TestNetwork : MonoBehaviour
 				}
 			}
 
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void BuyBoostExpItem(int _boostExpItemID)
@@ -398,7 +398,7 @@ public class TestNetwork : MonoBehaviour
 				}
 			}
 
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void BuyBoostCoinItem(int _boostCoinItemID)
@@ -416,7 +416,7 @@ public class TestNetwork : MonoBehaviour
 				}
 			}
 
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void SaveStepTutorial(int _step)
@@ -432,7 +432,7 @@ public class TestNetwork : MonoBehaviour
 				 }
 			 }
 
-		 }, timeOut: 15);
+		 }, timeout: 15);
 	}
 
 	public void SendGiftCode(string _giftCode)
@@ -469,7 +469,7 @@ public class TestNetwork : MonoBehaviour
 				 }
 			 }
 
-		 }, timeOut: 15);
+		 }, timeout: 15);
 	}
 
 	public void AddBanUser()
@@ -483,7 +483,7 @@ public class TestNetwork : MonoBehaviour
 
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void GetUserInfo()
@@ -498,7 +498,7 @@ public class TestNetwork : MonoBehaviour
 				 {
 				 }
 			 }
-		 }, timeOut: 15);
+		 }, timeout: 15);
 	}
 
 	public void InstantBoostExp()
@@ -517,7 +517,7 @@ public class TestNetwork : MonoBehaviour
 					Debug.LogErrorFormat("[ErrorCode = {0}]", res.ErrorCode);
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
 	public void InstantBoostCoin()
@@ -535,7 +535,7 @@ public class TestNetwork : MonoBehaviour
 					Debug.LogErrorFormat("[ErrorCode = {0}]", res.ErrorCode);
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 
     public void UpdateLimitMatches()
@@ -560,6 +560,6 @@ public class TestNetwork : MonoBehaviour
 					Debug.LogErrorFormat("[ErrorCode = {0}]", res.ErrorCode);
 				}
 			}
-		}, timeOut: 15);
+		}, timeout: 15);
 	}
 }

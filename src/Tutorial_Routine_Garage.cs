@@ -261,7 +261,7 @@ public class Tutorial_Routine_Garage : MonoBehaviour {
 					if (state == RALNEREX.SFS2X.Network.SGSFRequestUnit.State.Completed)
 					{
 						Debug.Log(res.ErrorCode);
-						if (res.ErrorCode == RALNEREX.SFS2X.Network.RequestResponseErrorCode.SUCCESS)
+						if (res.ErrorCode == RALNEREX.SFS2X.Network.SGSFErrorCode.SUCCESS)
 						{
 							Debug.Log("Update Sucessful step tutorial " + res.stepTutorial);
 						}

@@ -102,7 +102,7 @@ public class UserActionPopup : UIDialog
             {
                 if (state == SGSFRequestUnit.State.Completed)
                 {
-                    if (res.ErrorCode == GetUserInfoResponse.Error.NONE)
+                    if (res.ErrorCode == SGSFErrorCode.NONE)
                     {
                         ParseArrayObject(res.userMostCharacterPlayed);
                         UIManager.ShowDialog(UIDialogName.OtherPlayerProfile);

@@ -177,7 +177,7 @@ public class UserDetailInfo : MonoBehaviour {
 
         OverloadSFS.Instance.Request<GetUserInfoResponse>(new GetUserInfoRequest(userID), (GetUserInfoResponse res, SGSFRequestUnit.State state, SGSFRequestUnit unit) => {
             if (state == SGSFRequestUnit.State.Completed) {
-                if (res.ErrorCode == SysErrorCode.SUCCESS) {
+                if (res.ErrorCode == SGSFErrorCode.SUCCESS) {
                     // listMCP must be filled before ShowMostCharacterPlayed reads it below.
                     ParseArrayObject(res.userMostCharacterPlayed);
 

@@ -1,0 +1,21 @@
+using RALNEREX.SFS2X.Network;
+using Sfs2X.Entities.Data;
+
+
+/// <summary>
+/// Raises the coin reward of the match just played; boostType is an InstantBoost (Boost pays gems,
+/// Advertise follows a watched ad).
+/// </summary>
+public class BoostCoinRequest : SGSFBaseRequest {
+	private int boostType;
+
+	public BoostCoinRequest(int _boostType) : base (SGSFRequestType.INSTANT_BOOST_COIN)
+	{
+		boostType = _boostType;
+	}
+
+	public override void Write(ISFSArray body)
+	{
+		body.AddInt(boostType);
+	}
+}
