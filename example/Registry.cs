@@ -5,7 +5,7 @@
 //
 // A root is written "Name#Tag: TypeA TypeB member=value"; a lone "Type" is a root of that name with that one type;
 // "Root/Name: ..." is a child of a root made before it. A member=value is set on the object's components that have
-// that member, before their Awake (a scene's saved value).
+// that member, before their Awake (a scene's saved value; for a reference, the path of an object made before it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,9 @@ static class Registry
         "GlobalObjects: GlobalData OverloadSFS SGConfigManager HttpRequestManager GlobalTimer SpriteRepository AppsflyerManager SGGoogleAuth SGNativeCallback",
         "UIRoot: GlobalData UIManager UIDialogManager",   // + a UIDialogController child per dialog (see Dialogs)
         "AssetBundleManager: OverloadAssetBundle",
-        "LoginUI: LoginUIController ProcessDownloadAsset",
+        // The download bar sits in its own panel, which the download shows and hides.
+        "DownloadPanel:", "DownloadPanel/bar: UnityEngine.UI.Image",
+        "LoginUI: LoginUIController ProcessDownloadAsset downloadProgressBar=DownloadPanel/bar",
         "Music: CustomMusicController",
     };
 

@@ -1,9 +1,9 @@
 // Stand-in for the asset-bundle manager the project uses (namespace AssetBundles, with the project's additions
 // IsDownloadingError and downloadingProgress). Bundles are downloaded over WWW from the source URL that is set
 // (<url>/<platform>/<bundle>; the manifest is the bundle named after the platform). A download that fails (nothing
-// answers, or a non-2xx answer) is recorded as that bundle's error, which the callers read. There is no bundle file
-// format here: a bundle that does download becomes an AssetBundle of that name holding what the engine's AssetBundle
-// holds (no assets), and the manifest lists no dependencies.
+// answers, or a non-2xx answer) is recorded as that bundle's error, which the callers read. A downloaded bundle is read
+// with the engine's AssetBundle.LoadFromMemory (a zip archive of its assets; bytes that are not one are an error too).
+// The manifest (the host's plain text list of the bundle names) only has to download: no bundle has dependencies.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -121,7 +121,18 @@ namespace AssetBundles
                     Debug.LogError(errors[d.Key]);
                 }
                 else
-                    loaded[d.Key] = new LoadedAssetBundle(new AssetBundle { name = d.Key });
+                {
+                    var bundle = d.Key == PlatformName ? new AssetBundle() : AssetBundle.LoadFromMemory(d.Value.bytes);
+                    if (bundle == null)
+                    {
+                        errors[d.Key] = string.Format("Bundle {0} from {1} is not an asset bundle", d.Key, d.Value.url);
+                        continue;
+                    }
+                    bundle.name = d.Key;
+                    loaded[d.Key] = new LoadedAssetBundle(bundle);
+                    if (d.Key != PlatformName)
+                        Debug.Log(string.Format("Loaded bundle {0} from {1}: {2} assets", d.Key, d.Value.url, bundle.LoadAllAssets<UnityEngine.Object>().Length));
+                }
             }
         }
 

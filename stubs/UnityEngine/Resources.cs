@@ -2,9 +2,13 @@
 // running assembly (<path>.txt, .json or .bytes; missing: null). Other assets are blank placeholders of the asked type,
 // one per path: a prefab GameObject (outside the scene) gets the root components StandIn.Assets names for its path;
 // a ScriptableObject path named there gives an instance of that type. LoadAll answers from StandIn.Assets and the files.
+// An AssetBundle's file is a zip archive of its assets: an entry's name without extension is the asset's name; a text
+// entry (.txt, .json, .bytes, ...) is a TextAsset of its bytes, an image entry (.png, .jpg) a blank Texture2D; other
+// entries are skipped.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 
 namespace UnityEngine
@@ -30,7 +34,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-        static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
+        internal static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
         static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         internal static void Clear() => loaded.Clear();
@@ -123,6 +127,44 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        public T[] LoadAllAssets<T>() where T : Object => new T[0];
+        static readonly string[] imageExtensions = { ".png", ".jpg" };
+        readonly List<Object> assets = new List<Object>();
+
+        // Null, with an error logged, when the bytes are not a bundle.
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            var bundle = new AssetBundle();
+            try
+            {
+                using (var zip = new ZipArchive(new MemoryStream(binary), ZipArchiveMode.Read))
+                    foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
+                    {
+                        string ext = Path.GetExtension(entry.Name).ToLowerInvariant();
+                        Object asset = Resources.textExtensions.Contains(ext) ? new TextAsset(Read(entry))
+                            : imageExtensions.Contains(ext) ? new Texture2D() : null;
+                        if (asset == null) continue;
+                        asset.name = Path.GetFileNameWithoutExtension(entry.Name);
+                        bundle.assets.Add(asset);
+                    }
+            }
+            catch (InvalidDataException e)
+            {
+                Debug.LogError("Not an asset bundle: " + e.Message);
+                return null;
+            }
+            return bundle;
+        }
+
+        static byte[] Read(ZipArchiveEntry entry)
+        {
+            using (var s = entry.Open())
+            using (var m = new MemoryStream())
+            {
+                s.CopyTo(m);
+                return m.ToArray();
+            }
+        }
+
+        public T[] LoadAllAssets<T>() where T : Object => assets.OfType<T>().ToArray();
     }
 }
