@@ -21,7 +21,11 @@ public class SmartFoxLayerTests : IDisposable
         StandIn.Reset();
         server = GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
-        StandIn.SceneBuilder = scene => StandIn.Root("OverloadSFS", typeof(OverloadSFS));
+        StandIn.SceneBuilder = scene =>
+        {
+            StandIn.Root("OverloadSFS", typeof(OverloadSFS));
+            if (scene == SceneName.Login) StandIn.Root("UIRoot", typeof(UIManager));
+        };
         StandIn.LoadFirstScene(SceneName.Login);
         sfs = OverloadSFS.Instance;
         sfs.host = "localhost";
@@ -228,17 +232,21 @@ public class SmartFoxLayerTests : IDisposable
     }
 
     [Fact]
-    public void TheSessionEndsBackAtLogin()
+    public void ALostConnectionEndsTheSessionBackAtLogin()
     {
         LogIn("player1");
         SFSUtils.JoinRoom(GameServer.LOBBY_NAME, false);
         StandIn.RunFrames(2);
         Assert.Contains("player1", server.UsersInRoom(GameServer.LOBBY_NAME));
-
         sfs.LeaveLastJoinedRoom();
         Assert.DoesNotContain("player1", server.UsersInRoom(GameServer.LOBBY_NAME));
 
-        sfs.ForceBackToLogin();
+        // The server drops the player; the next request tells of it, and closing the message goes back to login.
+        server.DisconnectUser("player1");
+        StandIn.RunFrames(1);
+        sfs.Request(new BuyCoinRequest(1));
+        Assert.Equal("Network Error! Please Re-Login", UIManager.messageBox.lbMessage.text);
+        UIManager.messageBox.OnClickedButton1();
         StandIn.RunFrames(1);
         Assert.False(sfs.SFS.IsConnected);
         Assert.Null(Singleton<SGPlayersManager>.Instance.PlayerMe);
