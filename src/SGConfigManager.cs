@@ -282,6 +282,7 @@ public class SGConfigManager : MonoBehaviour {
     /// asset.
     /// </summary>
     public IEnumerator LoadAllConfigAsset(DownloadOperation downloadOp, string fileName, string assetConfigName) {
+        downloadOp.isDone = false;
         downloadOp.success = true;
 
         //Load asset bundle
