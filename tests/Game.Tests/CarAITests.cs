@@ -1,4 +1,3 @@
-#if CAR_AI
 using System;
 using UnityEngine;
 using Xunit;
@@ -139,4 +138,3 @@ public class CarAITests : IDisposable
         }
     }
 }
-#endif

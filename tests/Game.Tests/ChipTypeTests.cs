@@ -1,4 +1,3 @@
-#if CHIP_UI
 using System;
 using System.Linq;
 using UnityEngine;
@@ -58,7 +57,6 @@ public class ChipTypeTests : IDisposable
         }
     }
 
-#if SFS_LAYER
     [Fact]
     public void ApplySendsTheEquippedChipsInOneListPerKind()
     {
@@ -90,7 +88,6 @@ public class ChipTypeTests : IDisposable
         Assert.Equal(new[] { 100002 }, ids(2));
         Assert.Equal(new[] { 200001 }, ids(3));
     }
-#endif
 
     [Fact]
     public void PlayerDetailSortsChipsByKindWithTheirRarityIcon()
@@ -114,4 +111,3 @@ public class ChipTypeTests : IDisposable
         Assert.Same(icons[3].sprite, icon(detail.specialChipContent, 0));
     }
 }
-#endif

@@ -124,7 +124,6 @@ public class ConfigTableTests
         Assert.Equal(20, skin.GetSkinByID(12).value);
     }
 
-#if CONFIG_MANAGER
     [Fact]
     public void ChipsReadAttributeListsAndGrowWithLevel()
     {
@@ -153,5 +152,4 @@ public class ConfigTableTests
         Assert.Equal(240f.ToString("0.00") + ";" + 12f.ToString("0.00"),
             SGConfigManager.configChipEpic.GetChipByID(300002).GetChipValueByLevel(2));
     }
-#endif
 }

@@ -36,11 +36,9 @@ static class ConfigTables
     public static readonly ConfigMap Map = Load(new ConfigMap(), "ConfigMap");
     public static readonly ConfigItem Item = Load(new ConfigItem(), "ConfigItem");
     public static readonly ConfigPlayerSkill PlayerSkill = Load(new ConfigPlayerSkill(), "ConfigPlayerSkill");
-#if CONFIG_MANAGER
     public static readonly ConfigChip ChipCommon = Load(new ConfigChip(), "ConfigChipCommon");
     public static readonly ConfigChip ChipRare = Load(new ConfigChip(), "ConfigChipRare");
     public static readonly ConfigChip ChipEpic = Load(new ConfigChip(), "ConfigChipEpic");
-#endif
     public static readonly ConfigLevel Level = Load(new ConfigLevel(), "ConfigLevel");
     public static readonly ConfigShop Shop = Load(new ConfigShop(), "ConfigShop");
     public static readonly ConfigUpgradeChip UpgradeChip = Load(new ConfigUpgradeChip(), "ConfigUpgradeChip");

@@ -1,4 +1,3 @@
-#if LOGIN
 using System;
 using RALNEREX.SFS2X.Network;
 using Sfs2X.Entities.Data;
@@ -95,4 +94,3 @@ public class LoginTests : IDisposable
         Assert.Contains(AccountUid, GameServer.Instance.UsersInRoom(GameServer.LOBBY_NAME));
     }
 }
-#endif

@@ -1,4 +1,3 @@
-#if UI_MANAGER
 using System;
 using System.Collections.Generic;
 using MessageBox;
@@ -104,4 +103,3 @@ public class MessageBoxTests : IDisposable
         Assert.Equal(new[] { DialogResult.Ok }, results);
     }
 }
-#endif

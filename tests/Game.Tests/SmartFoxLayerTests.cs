@@ -1,4 +1,3 @@
-#if SFS_LAYER
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -257,4 +256,3 @@ public class SmartFoxLayerTests : IDisposable
         Assert.False(OverloadSFS.isServerHeadless);
     }
 }
-#endif
