@@ -60,10 +60,11 @@ static class Registry
         "Music: CustomMusicController",
     };
 
-    // What every battle scene shows; the objects the code finds by tag carry it.
+    // What every battle scene shows; the objects the code finds by tag carry it. MainUI finds each slot's "disable"
+    // beside the slot (the special skill's) or beside the slot's parent (the weapons' cooldown images), so it sits in a Canvas.
     static readonly string[] BattleHud =
     {
-        "MainUI", "PlayerInfoUI", "MainGameNotification", "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
+        "Canvas:", "Canvas/MainUI: MainUI", "Canvas/MainUI/disable:", "PlayerInfo: PlayerInfoUI", "MainGameNotification", "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
         "CamTarget#CamTarget: UnityEngine.Camera SmoothFollow",
         "CameraCanvas#CameraCanvas: UnityEngine.Canvas",
         "Music: CustomMusicController",
@@ -81,14 +82,29 @@ static class Registry
         "TeammateInfoUI", "RankingInGame", "RankingUI", "EmoticonUI", "CaptureFlagUI",
     }).ToArray();
 
-    static readonly string[] Practice = BattleHud.Concat(new[]
+    // An offline map: the bots' track (the children of the object tagged WayPoint), the spawn points SpawnManager
+    // takes by child index (three bots at most in a wave; each item point holds the item it spawns), the player's
+    // start (tag Respawn) and the HUD slots the player's car finds by name and tag.
+    static readonly string[] OfflineMap =
     {
-        "SpawnManager", "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "ButtonShareFB", "Cameras: ",
+        "WayPoint#WayPoint:", "WayPoint/0:", "WayPoint/1:", "WayPoint/2:", "WayPoint/3:",
+        "EnemySpawnPos:", "EnemySpawnPos/0:", "EnemySpawnPos/1:", "EnemySpawnPos/2:",
+        "ItemSpawnPos:", "ItemSpawnPos/0: BaseItem isRandom=false itemType=Weapon itemNamePrefab=RocketItem",
+        "ItemSpawnPos/1: BaseItem isRandom=false itemType=Support itemNamePrefab=MedkitItem",
+        "PlayerStart#Respawn:", "Cameras:", "SlotSpecialSkill: UnityEngine.UI.Image",
+        "SlotItem0#SlotItem: UnityEngine.UI.Image", "SlotItem1#SlotItem: UnityEngine.UI.Image", "SlotItem2#SlotItem: UnityEngine.UI.Image",
+    };
+
+    static readonly string[] Practice = BattleHud.Concat(OfflineMap).Concat(new[]
+    {
+        "SpawnManager: SpawnManager enemySpawnPosContainer=EnemySpawnPos itemSpawnPosContainer=ItemSpawnPos",
+        "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "ButtonShareFB", "EmoticonUI",
     }).ToArray();
 
-    static readonly string[] Tutorial = BattleHud.Concat(new[]
+    static readonly string[] Tutorial = BattleHud.Concat(OfflineMap).Concat(new[]
     {
-        "SpawnManager: SpawnManager isTutorial=true", "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "Cameras: ",
+        "SpawnManager: SpawnManager isTutorial=true enemySpawnPosContainer=EnemySpawnPos itemSpawnPosContainer=ItemSpawnPos",
+        "PracticeUI", "NotifyWaveUI", "ResultMatchUI",
         "TutorialCity: Tutorial_Routine_City CustomTutorialUI_City", "CheckPointTrigger",
     }).ToArray();
 
@@ -124,13 +140,15 @@ static class Registry
         { "Ability/StatusEffect/Frost", new[] { "FrostEffect" } },
     };
 
-    // Per car (ConfigStats name): its special skill, passive skill and the AI that drives it offline.
+    // Per car (ConfigStats name): its special skill, passive skill and the AI that drives it offline. The special skill
+    // sits in the car's Gunner on an object named as its ConfigSpecialSkill record (TotalBonusUI names them too): the
+    // car's name + "SpecialSkill", or the fourth name here.
     static readonly Dictionary<string, string[]> CarClasses = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
     {
         { "Bigfoot", new[] { "BigFootSpecialSkill", "BigfootPassiveSkill", "BigFootAI" } },
         { "Ferrari", new[] { "FerrariSpecialSkill", "FerrariPassiveSkill", "CarAI" } },
         { "Hummer", new[] { "HummerSpecialSkill", "HummerPassiveSkill", "CarAI" } },
-        { "Bus", new[] { "BusSpecialGun", "VanPassiveSkill", "BusAI" } },
+        { "Bus", new[] { "BusSpecialGun", "VanPassiveSkill", "BusAI", "VanSpecialSkill" } },
         { "Tesla", new[] { "TeslaSpecialGun", "TeslaPassiveSkill", "CarAI" } },
         { "Assassin", new[] { "AssassinSpecialSkill", "AssassinPassiveSkill", "AssassinAI" } },
         { "Police", new[] { "PoliceSpecialSkill", "PolicePassiveSkill", "CarAI" } },
@@ -166,12 +184,16 @@ static class Registry
             CarClasses.TryGetValue(carName ?? "", out var own);
             own = own ?? new string[3];
             string prefab = car["carPlayerPrefab"];
-            Prefabs["Prefabs/Offline/Player/" + prefab] = new[] { "PlayerController", "CarUserControl", own[0] }.Concat(Car).ToArray();
+            // CarProperties wakes first: the controllers' Awake reads the parts it finds (radar, shield). SpawnManager
+            // finds a bot's stats by its prefab name less "_AI".
+            string skill = "#Gunner/" + (own.Length > 3 ? own[3] : carName + "SpecialSkill");
+            foreach (var path in new[] { "Prefabs/Offline/Player/" + prefab, "Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online"),
+                                         "Prefabs/Offline/AI/" + prefab.Replace("Offline", "AI") })
+                Prefabs[path + skill] = new[] { own[0] };
+            Prefabs["Prefabs/Offline/Player/" + prefab] = Car.Concat(new[] { "PlayerController", "CarUserControl" }).ToArray();
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online")] =
-                new[] { "PlayerControllerNetwork", "CarUserControlNetwork", own[0], Identity }.Concat(Car).ToArray();
-            // BotUnetManager indexes the loaded AI prefabs by car id, so their names sort in id order.
-            Prefabs["Prefabs/Offline/AI/" + int.Parse(car["id"]).ToString("00") + "_" + prefab.Replace("Offline", "AI")] =
-                new[] { "AIController", own[2], own[0] }.Concat(Car).ToArray();
+                Car.Concat(new[] { "PlayerControllerNetwork", "CarUserControlNetwork", Identity }).ToArray();
+            Prefabs["Prefabs/Offline/AI/" + prefab.Replace("Offline", "AI")] = Car.Concat(new[] { "AIController", own[2] }).ToArray();
             Prefabs["Prefabs/CarsGarage/" + car["carGaragePrefab"]] = new string[0];
             if (own[1] != null) Prefabs["Ability/PassiveSkill/" + own[1]] = new[] { own[1] };
         }

@@ -282,20 +282,34 @@ namespace UnityEngine
             return fields;
         }
 
-        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one.
+        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one,
+        // and an array the code sizes itself a placeholder in each empty place. A field hidden from the inspector gets
+        // only a behaviour the scene or prefab already holds (the code sets the others: a scene's player, a spawned car).
         internal static void Fill(object target, GameObject owner, int depth)
         {
             if (depth >= MaxDepth) return;
             foreach (var f in SerializedFields(target.GetType()))
             {
-                if (f.GetValue(target) != null) continue;
                 var ft = f.FieldType;
+                if (f.GetValue(target) is Array sized && IsObject(ft.GetElementType()))
+                    for (int i = 0; i < sized.Length; i++)
+                        if (sized.GetValue(i) == null) sized.SetValue(Placeholder(ft.GetElementType(), owner, f.Name + i, depth + 1), i);
+                if (f.GetValue(target) != null) continue;
                 object v = null;
                 if (ft.IsArray && IsObject(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
+                else if (IsObject(ft) && f.IsDefined(typeof(HideInInspector), true)) v = Held(ft, owner);
                 else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1);
                 if (v != null) f.SetValue(target, v);
             }
+        }
+
+        // A project's own behaviour that the scene or prefab holds: first in the owner's own object tree, then anywhere in
+        // the scene; an abstract type (a car's special skill) only in the owner's own tree.
+        static Component Held(Type ft, GameObject owner)
+        {
+            if (owner == null || ft.Assembly == stubs || !typeof(Component).IsAssignableFrom(ft)) return null;
+            return InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) || ft.IsAbstract ? null : (Component)FindObjects(ft).FirstOrDefault());
         }
 
         static Object Placeholder(Type ft, GameObject owner, string name, int depth)
@@ -304,18 +318,10 @@ namespace UnityEngine
             {
                 if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
                 if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
+                // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is one.
+                if (Held(ft, owner) is Component there) return there;
                 if (ft.IsAbstract) return null;
-                if (typeof(Component).IsAssignableFrom(ft))
-                {
-                    // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is
-                    // one (first in the owner's own object tree, then anywhere in the scene).
-                    if (ft.Assembly != stubs && owner != null)
-                    {
-                        var there = InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null : FindObjects(ft).FirstOrDefault());
-                        if (there != null) return there;
-                    }
-                    return AddComponent(PlaceholderChild(owner, name), ft, depth);
-                }
+                if (typeof(Component).IsAssignableFrom(ft)) return AddComponent(PlaceholderChild(owner, name), ft, depth);
                 var o = (Object)Activator.CreateInstance(ft, true);
                 o.name = name;
                 if (o is ScriptableObject so) { Fill(so, null, depth); AwakeAsset(so); }
@@ -379,7 +385,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder };
+            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder, named = s.named };
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);

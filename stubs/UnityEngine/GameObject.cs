@@ -15,6 +15,7 @@ namespace UnityEngine
         internal Transform tr;
         internal bool selfActive = true;
         internal bool placeholder;  // answers GetComponent<T> by adding a T
+        internal bool named;        // a prefab root (or clone) whose behaviours the example names: it gains none of the project's
         internal bool asset;        // a Resources prefab: outside every scene, never active in the hierarchy
         internal bool keep;         // DontDestroyOnLoad root
         string tagName = "Untagged";
@@ -53,7 +54,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return placeholder ? Engine.AddPlaceholderComponent(this, type) : null;
+            return Grows(type) ? Engine.AddPlaceholderComponent(this, type) : null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
@@ -61,8 +62,11 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
             var found = Engine.InChildren(this, type, includeInactive).FirstOrDefault();
-            return found ?? (placeholder && (includeInactive || activeInHierarchy) ? Engine.AddPlaceholderComponent(this, type) : null);
+            return found ?? (Grows(type) && (includeInactive || activeInHierarchy) ? Engine.AddPlaceholderComponent(this, type) : null);
         }
+
+        // A car's prefab says what drives it: asking it for another controller (is it a bot?) finds none.
+        bool Grows(Type type) => placeholder && !(named && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(GameObject).Assembly);
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);

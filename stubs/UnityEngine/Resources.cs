@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AssetBundle. A TextAsset is read from the folder Resources/ next to the
 // running assembly (<path>.txt, .json or .bytes; missing: null). Other assets are blank placeholders of the asked type,
-// one per path: a prefab GameObject (outside the scene) gets the root components StandIn.Assets names for its path;
+// one per path: a prefab GameObject (outside the scene) gets the root components StandIn.Assets names for its path
+// (and an object inside it, made on its path, those named for "<path>#<child path>");
 // a ScriptableObject path named there gives an instance of that type. LoadAll answers from StandIn.Assets and the files.
 // An AssetBundle's file is a zip archive of its assets: an entry's name without extension is the asset's name; a text
 // entry (.txt, .json, .bytes, ...) is a TextAsset of its bytes, an image entry (.png, .jpg) a blank Texture2D; other
@@ -60,7 +61,7 @@ namespace UnityEngine
             string folder = path.Trim('/');
             string prefix = folder.Length == 0 ? "" : folder + "/";
             var found = new List<Object>();
-            foreach (var p in StandIn.Assets.Keys.Where(k => k.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).OrderBy(k => k))
+            foreach (var p in StandIn.Assets.Keys.Where(k => k.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && !k.Contains('#')).OrderBy(k => k))
             {
                 var a = typeof(Component).IsAssignableFrom(type)
                     ? (Load(p, typeof(GameObject)) as GameObject)?.comps.FirstOrDefault(type.IsInstanceOfType)
@@ -112,8 +113,14 @@ namespace UnityEngine
                 if (type != typeof(GameObject) && loaded.TryGetValue(path + "|" + typeof(GameObject).FullName, out var p) && p) prefab = (GameObject)p;
                 if (prefab == null)
                 {
-                    var made = prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true };
-                    Engine.Build(() => { foreach (var t in types) made.AddComponent(t); });
+                    var made = prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true, named = types.Length > 0 };
+                    Engine.Build(() =>
+                    {
+                        foreach (var t in types) made.AddComponent(t);
+                        // An object inside the prefab: StandIn.Assets names its components under "<path>#<child path>".
+                        foreach (var part in StandIn.Assets.Where(a => a.Key.StartsWith(path + "#", StringComparison.OrdinalIgnoreCase)).ToList())
+                            foreach (var t in part.Value) Engine.PlaceholderPath(made.tr, part.Key.Substring(path.Length + 1)).go.AddComponent(t);
+                    });
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
                 }
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
