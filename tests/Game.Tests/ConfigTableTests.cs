@@ -1,88 +1,93 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using T = ConfigTables;
+using C = SGConfigManager;
 
 public class ConfigTableTests
 {
     [Fact]
     public void EveryTableLoadsAndAnswersEachKindOfLookup()
     {
-        foreach (var table in T.All)
+        ConfigTables.Load();
+        foreach (var table in ConfigTables.All)
         {
             Assert.True(((dynamic)table.Value).isLoaded, table.Key);
             Assert.True(((dynamic)table.Value).Records.Count > 0, table.Key);
         }
 
         // int key, string key, several records per key, a single-row table, the first row.
-        Assert.Equal("Tanker", T.Character.GetCharByID(CharacterID.BIGFOOT).charClass);
-        Assert.Equal("scene_desert_online", T.Map.GetMapByID((int)MapName.Desert).sceneNameOnline);
-        Assert.True(T.Gun.GetGunByName("HomingMissile").kineticDamage > 0);
-        Assert.Equal("GB", T.Country.GetConfigByCodeCountry("GB").icon);
-        Assert.Null(T.Country.GetConfigByCodeCountry("XX"));
-        Assert.Equal(2, T.Skin.GetSkinsByGroup(CharacterID.BIGFOOT).Count);
-        Assert.Empty(T.Skin.GetSkinsByGroup(99));
-        Assert.Equal(10f, T.GameLogic.record.TimeRespawn);
-        Assert.Equal(0.25f, T.Utility.record.medkitHpPercent);
-        Assert.Equal(5f, T.CapturePoint.Records[0].timeRequireCapture);
-        Assert.True(T.Effect.GetInfoEffectByID((int)Effects.ShieldSkill).isBuff);
-        Assert.Equal(string.Empty, T.Effect.GetInfoEffectByID((int)Effects.ShieldSkill).iconWeaponItem);
-        Assert.Equal(1, T.PurchaseDirectly.GetPurchaseDirectlyPrice(1).gemCost);
-        Assert.True(T.Admin.isUserAdmin("admin"));
-        Assert.False(T.Admin.isUserAdmin("player1"));
+        Assert.Equal("Tanker", C.configCharacter.GetCharByID(CharacterID.BIGFOOT).charClass);
+        Assert.Equal("scene_desert_online", C.configMaps.GetMapByID((int)MapName.Desert).sceneNameOnline);
+        Assert.True(C.configGun.GetGunByName("HomingMissile").kineticDamage > 0);
+        Assert.Equal("GB", C.configCountry.GetConfigByCodeCountry("GB").icon);
+        Assert.Null(C.configCountry.GetConfigByCodeCountry("XX"));
+        Assert.Equal(2, C.configSkin.GetSkinsByGroup(CharacterID.BIGFOOT).Count);
+        Assert.Empty(C.configSkin.GetSkinsByGroup(99));
+        Assert.Equal(10f, C.configGameLogic.record.TimeRespawn);
+        Assert.Equal(0.25f, C.configUtility.record.medkitHpPercent);
+        Assert.Equal(5f, C.configCapturePoint.Records[0].timeRequireCapture);
+        Assert.True(C.configEffect.GetInfoEffectByID((int)Effects.ShieldSkill).isBuff);
+        Assert.Equal(string.Empty, C.configEffect.GetInfoEffectByID((int)Effects.ShieldSkill).iconWeaponItem);
+        Assert.Equal(1, C.configPurchaseDirectly.GetPurchaseDirectlyPrice(1).gemCost);
+        Assert.True(C.configAdmin.isUserAdmin("admin"));
+        Assert.False(C.configAdmin.isUserAdmin("player1"));
 
         // Text keeps "\n" as two characters; SGLocalizationManager turns it into a line break.
-        Assert.Contains("\\n", T.String.GetStringItem("tutorial_Welcome").String);
-        Assert.NotNull(T.StringVN.GetStringItem("unit_Skin"));
+        Assert.Contains("\\n", C.configString.GetStringItem("tutorial_Welcome").String);
+        var vn = new ConfigString();
+        vn.LoadFromAssetPath("Configs/ClientOnly/ConfigString_VN");
+        Assert.NotNull(vn.GetStringItem("unit_Skin"));
 
         // Every id the code names as a constant has its row.
         for (int car = CharacterID.BIGFOOT; car <= CharacterID.MOTOR; car++)
         {
-            Assert.NotNull(T.Stats.GetStatsById(car));
-            Assert.NotNull(T.MainGun.GetGunByCarID(car));
-            Assert.NotNull(T.PurchaseCar.GetConfigPurchaseCarByID(car));
-            Assert.NotEmpty(T.Skin.GetSkinsByGroup(T.Character.GetCharByID(car).groupSkinID));
+            Assert.NotNull(C.configStats.GetStatsById(car));
+            Assert.NotNull(C.configMainGun.GetGunByCarID(car));
+            Assert.NotNull(C.configPurchaseCar.GetConfigPurchaseCarByID(car));
+            Assert.NotEmpty(C.configSkin.GetSkinsByGroup(C.configCharacter.GetCharByID(car).groupSkinID));
         }
         foreach (var name in new[] { "Bigfoot", "Ferrari", "Hummer", "Van", "Tesla", "Assassin", "Police", "IceCream", "Ambulance", "Motor" })
-            Assert.NotNull(T.SpecialSkill.GetSkillByName(name + "SpecialSkill"));
+            Assert.NotNull(C.configSpecialSkill.GetSkillByName(name + "SpecialSkill"));
         foreach (SupportSkills skill in System.Enum.GetValues(typeof(SupportSkills)))
-            Assert.Equal((int)skill, T.SupportSkill.GetAllSkills()[(int)skill].id);
+            Assert.Equal((int)skill, C.configSupportSkill.GetAllSkills()[(int)skill].id);
         foreach (Effects effect in System.Enum.GetValues(typeof(Effects)))
-            Assert.NotNull(T.Effect.GetInfoEffectByID((int)effect));
+            Assert.NotNull(C.configEffect.GetInfoEffectByID((int)effect));
         foreach (var attribute in new[] { 101, 201, 202, 301, 303, 304, 305, 306, 307, 308, 309, 310, 311, 312, 313 })
-            Assert.NotNull(T.ChipAttribute.GetChipByID(attribute));
+            Assert.NotNull(C.configChipAttribute.GetChipByID(attribute));
     }
 
     [Fact]
     public void RowsPickedByRuleComeFromTheTable()
     {
+        ConfigTables.Load();
         // Random tips draw ids 1..Count, so every draw finds a row.
         for (int i = 0; i < 50; i++)
         {
-            Assert.NotNull(T.Tip.GetRandomTip());
-            Assert.NotNull(T.SearchTip.GetRandomTip());
+            Assert.NotNull(C.configTip.GetRandomTip());
+            Assert.NotNull(C.configSearchTip.GetRandomTip());
         }
 
         // Only popups not yet expired (UTC+7) are offered.
-        Assert.Equal(new[] { 1 }, T.NewsPopup.listAvaiable.Select(r => r.id));
+        Assert.Equal(new[] { 1 }, C.configNewsPopup.listAvaiable.Select(r => r.id));
 
         // Cars: Records by level to unlock, recordsSortByID by id (the spawn prefab order).
-        Assert.Equal(Enumerable.Range(0, 10), T.Character.recordsSortByID.Select(r => r.id));
-        var levels = T.Character.GetAllChars().Select(r => r.levelUnlock).ToList();
+        Assert.Equal(Enumerable.Range(0, 10), C.configCharacter.recordsSortByID.Select(r => r.id));
+        var levels = C.configCharacter.GetAllChars().Select(r => r.levelUnlock).ToList();
         Assert.Equal(levels.OrderBy(l => l), levels);
     }
 
     [Fact]
     public void LevelLookupsCapAtTheLastRow()
     {
-        Assert.Equal(2, T.Level.GetLevelInfo(2).lv);
-        Assert.Equal(T.Level.Records.Count, T.Level.GetLevelInfo(120).lv);
+        ConfigTables.Load();
+        Assert.Equal(2, C.configLevel.GetLevelInfo(2).lv);
+        Assert.Equal(C.configLevel.Records.Count, C.configLevel.GetLevelInfo(120).lv);
 
-        Assert.Equal(3, T.BreakChip.GetConfigByLevel(3).level);
-        Assert.Equal(T.BreakChip.Records.Count, T.BreakChip.GetConfigByLevel(99).level);
+        Assert.Equal(3, C.configBreakChip.GetConfigByLevel(3).level);
+        Assert.Equal(C.configBreakChip.Records.Count, C.configBreakChip.GetConfigByLevel(99).level);
 
-        var upgrade = T.UpgradeChip.GetConfigByLevel(99);
-        Assert.Equal(T.UpgradeChip.Records.Count, upgrade.level);
+        var upgrade = C.configUpgradeChip.GetConfigByLevel(99);
+        Assert.Equal(C.configUpgradeChip.Records.Count, upgrade.level);
         Assert.Equal(upgrade.scrapEpic, upgrade.GetScrapByRarity(3));
         Assert.Equal(upgrade.coinRare, upgrade.GetCoinByRarity(2));
         Assert.Equal(upgrade.coinCommon, upgrade.GetCoinByRarity(1));
@@ -91,16 +96,17 @@ public class ConfigTableTests
     [Fact]
     public void StaminaRowsFollowLevelAndStamina()
     {
+        ConfigTables.Load();
         // Refill: first row whose limitLevel is at least the level (limits 10, 20, 100).
-        Assert.Equal(1, T.RefillStamina.GetConfigByLevel(1).id);
-        Assert.Equal(2, T.RefillStamina.GetConfigByLevel(15).id);
-        Assert.Null(T.RefillStamina.GetConfigByLevel(101));
+        Assert.Equal(1, C.configRefillStamina.GetConfigByLevel(1).id);
+        Assert.Equal(2, C.configRefillStamina.GetConfigByLevel(15).id);
+        Assert.Null(C.configRefillStamina.GetConfigByLevel(101));
 
         // Stat: first row whose limitStamina is at most the stamina (limits 80, 50, 0).
-        Assert.Equal(100, T.StatStamina.GetConfigByStamina(100).statPercent);
-        Assert.Equal(90, T.StatStamina.GetConfigByStamina(60).statPercent);
-        Assert.Equal(70, T.StatStamina.GetConfigByStamina(0).statPercent);
-        Assert.Null(T.StatStamina.GetConfigByStamina(-1));
+        Assert.Equal(100, C.configStatStamina.GetConfigByStamina(100).statPercent);
+        Assert.Equal(90, C.configStatStamina.GetConfigByStamina(60).statPercent);
+        Assert.Equal(70, C.configStatStamina.GetConfigByStamina(0).statPercent);
+        Assert.Null(C.configStatStamina.GetConfigByStamina(-1));
     }
 
     [Fact]
@@ -127,7 +133,7 @@ public class ConfigTableTests
     [Fact]
     public void ChipsReadAttributeListsAndGrowWithLevel()
     {
-        new GameObject("config").AddComponent<SGConfigManager>().LoadAllConfigLocal();
+        ConfigTables.Load();
         Assert.True(SGConfigManager.configChipEpic.isLoaded);
 
         // The id range picks the rarity's table.
