@@ -194,7 +194,7 @@ public class CarUserControlNetwork : NetworkBehaviour
                         if (!isServer && NetworkClient.active)
                         {
                             CompressedRotation cRotation = DataCompression.WriteCompressedRotation(_results.rotation);
-                            CmdSendSyncResult(_results.position, cRotation, _results.timeStamp, (sbyte)(_inputs.forward * 127f), (sbyte)(_inputs.sides * 127f));
+                            CallCmdSendSyncResult(_results.position, cRotation, _results.timeStamp, (sbyte)(_inputs.forward * 127f), (sbyte)(_inputs.sides * 127f));
                         }
                     }
 
@@ -432,4 +432,54 @@ public class CarUserControlNetwork : NetworkBehaviour
             return false;
         }
     }
+
+    #region Automatic-Generation
+
+    // The owning client calls this Call* sender; the command reaches the server's copy of the car, whose
+    // Invoke* reads the arguments in the order they were written.
+    private static int kCmdCmdSendSyncResult;
+
+    static CarUserControlNetwork()
+    {
+        kCmdCmdSendSyncResult = -13635590;
+        RegisterCommandDelegate(typeof(CarUserControlNetwork), kCmdCmdSendSyncResult, new NetworkBehaviour.CmdDelegate(InvokeCmdCmdSendSyncResult));
+        NetworkCRC.RegisterBehaviour("CarUserControlNetwork", 0);
+    }
+
+    public void CallCmdSendSyncResult(Vector3 _pos, CompressedRotation _compressedRotation, float _timeStamp, sbyte _forward, sbyte _sides)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("Command function CmdSendSyncResult called on server.");
+            return;
+        }
+        if (isServer)
+        {
+            CmdSendSyncResult(_pos, _compressedRotation, _timeStamp, _forward, _sides);
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)5);
+        writer.WritePackedUInt32((uint)kCmdCmdSendSyncResult);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.Write(_pos);
+        Unity.GeneratedNetworkCode._WriteCompressedRotation_None(writer, _compressedRotation);
+        writer.Write(_timeStamp);
+        writer.WritePackedUInt32((uint)_forward);
+        writer.WritePackedUInt32((uint)_sides);
+        SendCommandInternal(writer, 0, "CmdSendSyncResult");
+    }
+
+    protected static void InvokeCmdCmdSendSyncResult(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("Command CmdSendSyncResult called on client.");
+            return;
+        }
+        ((CarUserControlNetwork)obj).CmdSendSyncResult(reader.ReadVector3(), Unity.GeneratedNetworkCode._ReadCompressedRotation_None(reader), reader.ReadSingle(), (sbyte)reader.ReadPackedUInt32(), (sbyte)reader.ReadPackedUInt32());
+    }
+
+    #endregion
 }

@@ -143,9 +143,6 @@ public class SGConfigManager : MonoBehaviour {
             configCarSound = new ConfigCarSound();
             configCarSound.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigCarSound");
 
-            configCharacter = new ConfigCharacter();
-            configCharacter.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigCharacter");
-
             configEffect = new ConfigEffect();
             configEffect.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigEffect");
 
@@ -167,14 +164,8 @@ public class SGConfigManager : MonoBehaviour {
             configRewardRanking = new ConfigRewardRanking();
             configRewardRanking.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigRewardRanking");
 
-            configName = new ConfigName();
-            configName.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigName");
-
             configNews = new ConfigNews();
             configNews.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigNews");
-
-            configUtility = new ConfigUtility();
-            configUtility.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigUtility");
 
             configRewardTutorial = new ConfigRewardTutorial();
             configRewardTutorial.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigRewardTutorial");
@@ -191,6 +182,15 @@ public class SGConfigManager : MonoBehaviour {
             configNewsPopup = new ConfigNewsPopup();
             configNewsPopup.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigNewsPopup");
         }
+
+        // The battle server's own code reads these three client-folder tables too (spawn prefabs and the kill
+        // bonus by car, assist time and HP rules, bot names), so they load on both sides.
+        configCharacter = new ConfigCharacter();
+        configCharacter.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigCharacter");
+        configName = new ConfigName();
+        configName.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigName");
+        configUtility = new ConfigUtility();
+        configUtility.LoadFromAssetPath(CONF_CLIENT_PATH + "ConfigUtility");
 
         // Shared tables load on both sides. ConfigChip loads three times into separate fields, one
         // per rarity file, so the file name decides which rarity a table serves.
