@@ -1,0 +1,226 @@
+using System;
+using System.Linq;
+using Xunit;
+
+// The battle jobs over UNet, each world a program of its own (see BattleWorld): the headless battle server and two
+// players' clients, player A (unetId 11, team 0) and player B (unetId 12, team 1), both driving car 0 (a Tanker).
+[Collection("StandIn engine")]
+public class BattleTests
+{
+    const int A = 11, B = 12;
+    static int nextPort = 7811;
+
+    sealed class Match : IDisposable
+    {
+        public readonly BattleWorld Server = new BattleWorld(), ClientA = new BattleWorld(), ClientB = new BattleWorld();
+
+        public Match(int mode = 0, int gameTime = 300, string group = "quicksolo")
+        {
+            int port = nextPort++;
+            Server.Call(nameof(BattleSide.StartServer), port, 0, mode, gameTime, group);
+            // The server reads its game-server events once a (one-second) fixed step: login, join, then StartServer.
+            BattleWorld.Run(4, Server);
+            ClientA.Call(nameof(BattleSide.JoinBattle), port, "uid-a", A, 0, 0, mode);
+            ClientB.Call(nameof(BattleSide.JoinBattle), port, "uid-b", B, 1, 0, mode);
+            // Spawned, and past the spawn shield (3 s) during which a car takes no damage.
+            Run(4);
+        }
+
+        public BattleWorld[] All => new[] { Server, ClientA, ClientB };
+        public void Run(float seconds) => BattleWorld.Run(seconds, Server, ClientA, ClientB);
+        public object Hp(BattleWorld world, int unetId) => world.Call(nameof(BattleSide.Player), unetId, "currentHP");
+        public object Player(BattleWorld world, int unetId, string member) => world.Call(nameof(BattleSide.Player), unetId, member);
+
+        public void Dispose()
+        {
+            ClientB.Dispose();
+            ClientA.Dispose();
+            Server.Dispose();
+        }
+    }
+
+    [Fact]
+    public void WhereAClientDrivesItsCarReachesTheServerAndTheOtherClient()
+    {
+        using (var m = new Match())
+        {
+            // A's car runs 1 unit a frame along x for a second; its client sends where it is (CmdSendSyncResult).
+            for (int x = 1; x <= 30; x++)
+            {
+                m.ClientA.Call(nameof(BattleSide.MoveCar), (float)x, 0f);
+                m.Run(1 / 30f);
+            }
+            m.Run(2);
+
+            float onServer = Convert.ToSingle(m.Player(m.Server, A, "transform.position.x"));
+            Assert.InRange(onServer, 27, 30);
+            // B's copy of A's car gets them by the synced result and eases towards them (a tenth of the gap a step).
+            Assert.InRange(Convert.ToSingle(m.Player(m.ClientB, A, "transform.position.x")), 15, onServer);
+        }
+    }
+
+    #region Damage, death, respawn
+    [Fact]
+    public void DamageAClientReportsLowersTheHpOnTheServerAndOnEveryClient()
+    {
+        using (var m = new Match())
+        {
+            Assert.All(m.All, w => Assert.Equal((short)1200, m.Hp(w, A)));
+
+            // A's car is hit by B for 200: A's client sends it (CmdSendDamage) on its next send.
+            m.ClientA.Call(nameof(BattleSide.Hit), 200, B);
+            m.Run(0.5f);
+
+            Assert.All(m.All, w => Assert.Equal((short)1000, m.Hp(w, A)));
+            Assert.All(m.All, w => Assert.Equal((short)1200, m.Hp(w, B)));
+        }
+    }
+
+    [Fact]
+    public void AKillIsCountedForTheKillerTheTankerHealsAndTheDeathReachesEveryClient()
+    {
+        using (var m = new Match())
+        {
+            m.ClientB.Call(nameof(BattleSide.Hit), 300, A);
+            m.Run(0.5f);
+            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Run(0.5f);
+
+            foreach (var w in m.All)
+            {
+                Assert.Equal((short)0, m.Hp(w, A));
+                Assert.Equal(true, m.Player(w, A, "carProps.IsDie"));
+                Assert.Equal((ushort)1, m.Player(w, A, "countDead"));
+                Assert.Equal((ushort)1, m.Player(w, B, "countKilled"));
+                Assert.Equal((ushort)0, m.Player(w, B, "countDead"));
+                // The killer drives a Tanker: it gets ConfigUtility's recoverHpOnKill (50) back.
+                Assert.Equal((short)950, m.Hp(w, B));
+            }
+        }
+    }
+
+    [Fact]
+    public void ADeadCarRespawnsAfterTheRespawnTimeWithFullHp()
+    {
+        using (var m = new Match())
+        {
+            float respawn = Convert.ToSingle(m.Server.Call(nameof(BattleSide.Config), "configGameLogic.record.TimeRespawn"));
+            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Run(respawn - 1);
+            Assert.All(new[] { m.Server, m.ClientA }, w => Assert.Equal(true, m.Player(w, A, "carProps.IsDie")));
+
+            m.Run(2);
+            foreach (var w in m.All)
+            {
+                Assert.Equal(false, m.Player(w, A, "carProps.IsDie"));
+                Assert.Equal((short)1200, m.Hp(w, A));
+                Assert.Equal((ushort)1, m.Player(w, A, "countDead"));
+            }
+        }
+    }
+    #endregion
+
+    #region Capture the point
+    static float CaptureTime(Match m, string field) =>
+        Convert.ToSingle(m.Server.Call(nameof(BattleSide.Config), "configCapturePoint.Records.0." + field));
+
+    [Fact]
+    public void ThePointIsTakenAfterTheCaptureTimeAndScoresEachCountUp()
+    {
+        using (var m = new Match(mode: 2))
+        {
+            float capture = CaptureTime(m, "timeRequireCapture"), countUp = CaptureTime(m, "timeCountUp");
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, true);
+            m.Run(capture - 0.5f);
+            Assert.All(m.All, w => Assert.Equal((sbyte)-1, w.Call(nameof(BattleSide.Point), "syncTeamCaptured")));
+
+            m.Run(1);
+            Assert.All(m.All, w => Assert.Equal((sbyte)0, w.Call(nameof(BattleSide.Point), "syncTeamCaptured")));
+
+            m.Run(3 * countUp);
+            Assert.All(m.All, w => Assert.Equal((sbyte)3, w.Call(nameof(BattleSide.Point), "pointTeamA")));
+            Assert.All(m.All, w => Assert.Equal((sbyte)0, w.Call(nameof(BattleSide.Point), "pointTeamB")));
+        }
+    }
+
+    [Fact]
+    public void LeavingBeforeTheCaptureTimeLeavesThePointNeutral()
+    {
+        using (var m = new Match(mode: 2))
+        {
+            float capture = CaptureTime(m, "timeRequireCapture");
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, true);
+            m.Run(capture - 1);
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, false);
+            m.Run(capture);
+            Assert.All(m.All, w => Assert.Equal((sbyte)-1, w.Call(nameof(BattleSide.Point), "syncTeamCaptured")));
+        }
+    }
+
+    [Fact]
+    public void AnOwnedPointChangesHandsOnlyWithNoOwnerInsideAndAfterTheStopTime()
+    {
+        using (var m = new Match(mode: 2))
+        {
+            float capture = CaptureTime(m, "timeRequireCapture"), stop = CaptureTime(m, "timeStopCaptured");
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, true);
+            m.Run(capture + 0.5f);
+
+            // B comes in while A holds the point: nothing changes.
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), B, true);
+            m.Run(stop + 1);
+            Assert.Equal((sbyte)0, m.Server.Call(nameof(BattleSide.Point), "syncTeamCaptured"));
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), B, false);
+
+            // With A gone, B takes it over after the stop time; A coming back during that time stops the takeover.
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, false);
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), B, true);
+            m.Run(stop - 1);
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, true);
+            m.Run(stop);
+            Assert.All(m.All, w => Assert.Equal((sbyte)0, w.Call(nameof(BattleSide.Point), "syncTeamCaptured")));
+
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), A, false);
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), B, false);
+            m.Server.Call(nameof(BattleSide.CapturePointTrigger), B, true);
+            m.Run(stop - 0.5f);
+            Assert.Equal((sbyte)0, m.Server.Call(nameof(BattleSide.Point), "syncTeamCaptured"));
+            m.Run(1);
+            Assert.All(m.All, w => Assert.Equal((sbyte)1, w.Call(nameof(BattleSide.Point), "syncTeamCaptured")));
+        }
+    }
+    #endregion
+
+    #region End of match
+    [Fact]
+    public void WhenTheTimeRunsOutTheServerReportsTheResultAndTheClientsEndTheGame()
+    {
+        using (var m = new Match(gameTime: 4))
+        {
+            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Run(12);
+
+            Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "isEndGame")));
+            var report = Assert.Single(m.Server.Call<string[]>(nameof(BattleSide.Reports)).Where(r => r.StartsWith("REWARD_MATCH")));
+            // Not enough players for a team result (solo deathmatch ranks instead), not custom; then per player, ranked
+            // by kills: user id, kills, deaths, best kill streak, assists, minutes played, result (none in solo: the winner
+            // gets RpcWinPlayer), car id, damage dealt, cars destroyed.
+            Assert.Equal("REWARD_MATCH [False,False,[uid-b,uid-a],[1,0],[0,1],[1,0],[0,0],[0,0],[],[0,0],[5000,0],[1,0]]", report);
+            Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(0, w.Call(nameof(BattleSide.Observer), "currentTimeInGame")));
+        }
+    }
+
+    [Fact]
+    public void ACustomRoomEndsWithNoRewardReport()
+    {
+        using (var m = new Match(gameTime: 4, group: "customsolo"))
+        {
+            m.Run(12);
+
+            Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "isEndGame")));
+            Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "gotCheckMatchResponse")));
+            Assert.DoesNotContain(m.Server.Call<string[]>(nameof(BattleSide.Reports)), r => r.StartsWith("REWARD_MATCH"));
+        }
+    }
+    #endregion
+}
