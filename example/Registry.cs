@@ -5,7 +5,9 @@
 //
 // A root is written "Name#Tag: TypeA TypeB member=value"; a lone "Type" is a root of that name with that one type;
 // "Root/Name: ..." is a child of a root made before it. A member=value is set on the object's components that have
-// that member, before their Awake (a scene's saved value; for a reference, the path of an object made before it).
+// that member, once the scene's objects are made and before their Awake (a scene's saved value; for a reference, the
+// path of an object of the scene; a colour #RRGGBB; an array, its items separated by commas). "active=false" holds
+// the object inactive, as a scene holds a panel that the code shows with SetActive(true): it wakes when first shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,13 +43,23 @@ static class Registry
 
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
 
+    // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
     static readonly string[] Garage =
     {
-        "GarageUI: GarageSceneController InvitationController",
+        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
-        "CarListComp", "CharacterListComp", "SkinListComp", "InfoUIController", "UnlockCarUI", "UnlockSkinUI", "PlayerPropComp",
-        "CharacterInforUI", "PlayModeUI", "QuickPlayUI", "ListCustomRoomUI", "CreateRoomUI", "CustomLobbyHandler", "BuddyController",
-        "PrepareBattleUI", "ChipListUI", "ChipMenuUI", "InventoryUI", "UpgradeUI", "BreakChipUI", "TotalBonusUI", "SkillTreeUI",
+        "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI", "SkinListComp: SkinListComp active=false",
+        "InfoUIController: InfoUIController objUnlockCarMenu=UnlockCarUI objUnlockMenu=UnlockSkinUI lbCarSkinNameColor=#FFFFFF,#FFFFFF"
+            + " slotIconChipBody=InfoUIController/body1,InfoUIController/body2 slotIconChipWeapon=InfoUIController/weapon1,InfoUIController/weapon2"
+            + " slotIconChipSpecial=InfoUIController/special1,InfoUIController/special2",
+        "InfoUIController/body1: UnityEngine.UI.Image", "InfoUIController/body2: UnityEngine.UI.Image",
+        "InfoUIController/weapon1: UnityEngine.UI.Image", "InfoUIController/weapon2: UnityEngine.UI.Image",
+        "InfoUIController/special1: UnityEngine.UI.Image", "InfoUIController/special2: UnityEngine.UI.Image",
+        "UnlockCarUI: UnlockCarUI active=false", "UnlockSkinUI: UnlockSkinUI active=false", "PlayerPropComp",
+        "CharacterInforUI", "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
+        "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false",
+        "BuddyController", "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF",
+        "ChipListUI", "ChipMenuUI", "InventoryUI", "UpgradeUI: UpgradeUI active=false", "BreakChipUI", "TotalBonusUI", "SkillTreeUI",
         "SkillPageList", "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
         "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
         "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",

@@ -308,10 +308,11 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(ft))
                 {
                     // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is
-                    // one (first in the owner's own object tree, then anywhere in the scene).
+                    // one (first in the owner's own object tree, then anywhere in the scene, active or not).
                     if (ft.Assembly != stubs && owner != null)
                     {
-                        var there = InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null : FindObjects(ft).FirstOrDefault());
+                        var there = InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null :
+                            SceneObjects().SelectMany(g => g.comps).FirstOrDefault(c => !c.destroyed && ft.IsInstanceOfType(c)));
                         if (there != null) return there;
                     }
                     return AddComponent(PlaceholderChild(owner, name), ft, depth);
