@@ -118,8 +118,9 @@ namespace UnityEngine
             return c;
         }
 
+        // A root whose components the start names holds none of the project's own behaviours but those.
         internal static Component AddPlaceholderComponent(GameObject go, Type type) =>
-            type.IsAbstract || !typeof(Component).IsAssignableFrom(type) ? null : AddComponent(go, type, 1);
+            type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || (go.named && type.Assembly != stubs) ? null : AddComponent(go, type, 1);
 
         internal static RectTransform ToRect(GameObject go)
         {
@@ -288,8 +289,15 @@ namespace UnityEngine
             if (depth >= MaxDepth) return;
             foreach (var f in SerializedFields(target.GetType()))
             {
-                if (f.GetValue(target) != null) continue;
                 var ft = f.FieldType;
+                if (f.GetValue(target) is Array given && IsObject(ft.GetElementType()))
+                {
+                    // An array the code sized: the scene would have set each of its elements.
+                    for (int i = 0; i < given.Length; i++)
+                        if (given.GetValue(i) == null) given.SetValue(Placeholder(ft.GetElementType(), owner, f.Name + i, depth + 1), i);
+                    continue;
+                }
+                if (f.GetValue(target) != null) continue;
                 object v = null;
                 if (ft.IsArray && IsObject(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
@@ -304,19 +312,20 @@ namespace UnityEngine
             {
                 if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
                 if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
-                if (ft.IsAbstract) return null;
                 if (typeof(Component).IsAssignableFrom(ft))
                 {
-                    // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is
-                    // one (first in the owner's own object tree, then anywhere in the scene, active or not).
-                    if (ft.Assembly != stubs && owner != null)
+                    // A project's own behaviour (or any of an abstract type): the scene or prefab would have pointed at
+                    // the one it holds, if there is one (first in the owner's own object tree, then anywhere in the
+                    // scene, active or not).
+                    if ((ft.Assembly != stubs || ft.IsAbstract) && owner != null)
                     {
                         var there = InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null :
                             SceneObjects().SelectMany(g => g.comps).FirstOrDefault(c => !c.destroyed && ft.IsInstanceOfType(c)));
                         if (there != null) return there;
                     }
-                    return AddComponent(PlaceholderChild(owner, name), ft, depth);
+                    return ft.IsAbstract ? null : AddComponent(PlaceholderChild(owner, name), ft, depth);
                 }
+                if (ft.IsAbstract) return null;
                 var o = (Object)Activator.CreateInstance(ft, true);
                 o.name = name;
                 if (o is ScriptableObject so) { Fill(so, null, depth); AwakeAsset(so); }
@@ -380,7 +389,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder };
+            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder, named = s.named };
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);

@@ -15,6 +15,7 @@ namespace UnityEngine
         internal Transform tr;
         internal bool selfActive = true;
         internal bool placeholder;  // answers GetComponent<T> by adding a T
+        internal bool named;        // a scene root or prefab whose components the start names
         internal bool asset;        // a Resources prefab: outside every scene, never active in the hierarchy
         internal bool keep;         // DontDestroyOnLoad root
         string tagName = "Untagged";

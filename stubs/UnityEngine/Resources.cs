@@ -112,7 +112,7 @@ namespace UnityEngine
                 if (type != typeof(GameObject) && loaded.TryGetValue(path + "|" + typeof(GameObject).FullName, out var p) && p) prefab = (GameObject)p;
                 if (prefab == null)
                 {
-                    var made = prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true };
+                    var made = prefab = new GameObject(name, typeof(RectTransform)) { placeholder = true, asset = true, named = types.Length > 0 };
                     Engine.Build(() => { foreach (var t in types) made.AddComponent(t); });
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
                 }

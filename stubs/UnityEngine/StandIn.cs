@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public static GameObject Root(string name, params Type[] components)
         {
-            var g = new GameObject(name, typeof(RectTransform)) { placeholder = true };
+            var g = new GameObject(name, typeof(RectTransform)) { placeholder = true, named = true };
             foreach (var t in components) g.AddComponent(t);
             return g;
         }

@@ -37,14 +37,6 @@ public static class BattleSide
         foreach (var map in Enum.GetNames(typeof(MapName)))
             StandIn.Assets["Prefabs/Online/PlayerSpawnPos/" + map + "_SpawnPos"] = new[] { typeof(NetworkStartPosition) };
         StandIn.SceneBuilder = build;
-        // The engine stand-in gives a placeholder object any component it is asked for. RadarDetect and CarEventHandler
-        // ask a car for an AIController or a PlayerController to tell a bot or an offline car from a network player;
-        // a player's car prefab has neither, so they are taken off again (else the bot's death handling destroys it).
-        StandIn.EachFrame += () =>
-        {
-            foreach (var c in UnityEngine.Object.FindObjectsOfType<BaseController>().Where(c => c.GetComponent<PlayerControllerNetwork>() != null))
-                UnityEngine.Object.DestroyImmediate(c);
-        };
     }
 
     static void NetworkRoots()
