@@ -118,8 +118,9 @@ namespace UnityEngine
             return c;
         }
 
+        // A root whose components the start names holds none of the project's own behaviours but those.
         internal static Component AddPlaceholderComponent(GameObject go, Type type) =>
-            type.IsAbstract || !typeof(Component).IsAssignableFrom(type) ? null : AddComponent(go, type, 1);
+            type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || (go.named && type.Assembly != stubs) ? null : AddComponent(go, type, 1);
 
         internal static RectTransform ToRect(GameObject go)
         {
@@ -282,34 +283,30 @@ namespace UnityEngine
             return fields;
         }
 
-        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one,
-        // and an array the code sizes itself a placeholder in each empty place. A field hidden from the inspector gets
-        // only a behaviour the scene or prefab already holds (the code sets the others: a scene's player, a spawned car).
+        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one.
+        // A field of a project's behaviour type hidden from the inspector gets only one the scene or prefab holds (the
+        // code sets the others: a scene's player car, spawned later).
         internal static void Fill(object target, GameObject owner, int depth)
         {
             if (depth >= MaxDepth) return;
             foreach (var f in SerializedFields(target.GetType()))
             {
                 var ft = f.FieldType;
-                if (f.GetValue(target) is Array sized && IsObject(ft.GetElementType()))
-                    for (int i = 0; i < sized.Length; i++)
-                        if (sized.GetValue(i) == null) sized.SetValue(Placeholder(ft.GetElementType(), owner, f.Name + i, depth + 1), i);
+                if (f.GetValue(target) is Array given && IsObject(ft.GetElementType()))
+                {
+                    // An array the code sized: the scene would have set each of its elements.
+                    for (int i = 0; i < given.Length; i++)
+                        if (given.GetValue(i) == null) given.SetValue(Placeholder(ft.GetElementType(), owner, f.Name + i, depth + 1), i);
+                    continue;
+                }
                 if (f.GetValue(target) != null) continue;
                 object v = null;
                 if (ft.IsArray && IsObject(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
-                else if (IsObject(ft) && f.IsDefined(typeof(HideInInspector), true)) v = Held(ft, owner);
+                else if (ft.Assembly != stubs && typeof(Component).IsAssignableFrom(ft) && f.IsDefined(typeof(HideInInspector), true)) v = Held(ft, owner);
                 else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1);
                 if (v != null) f.SetValue(target, v);
             }
-        }
-
-        // A project's own behaviour that the scene or prefab holds: first in the owner's own object tree, then anywhere in
-        // the scene; an abstract type (a car's special skill) only in the owner's own tree.
-        static Component Held(Type ft, GameObject owner)
-        {
-            if (owner == null || ft.Assembly == stubs || !typeof(Component).IsAssignableFrom(ft)) return null;
-            return InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) || ft.IsAbstract ? null : (Component)FindObjects(ft).FirstOrDefault());
         }
 
         static Object Placeholder(Type ft, GameObject owner, string name, int depth)
@@ -318,16 +315,24 @@ namespace UnityEngine
             {
                 if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
                 if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
-                // A project's own behaviour: the scene or prefab would have pointed at the one it holds, if there is one.
-                if (Held(ft, owner) is Component there) return there;
+                if (typeof(Component).IsAssignableFrom(ft))
+                    return Held(ft, owner) ?? (ft.IsAbstract ? null : AddComponent(PlaceholderChild(owner, name), ft, depth));
                 if (ft.IsAbstract) return null;
-                if (typeof(Component).IsAssignableFrom(ft)) return AddComponent(PlaceholderChild(owner, name), ft, depth);
                 var o = (Object)Activator.CreateInstance(ft, true);
                 o.name = name;
                 if (o is ScriptableObject so) { Fill(so, null, depth); AwakeAsset(so); }
                 return o;
             }
             catch (Exception e) { Log(e); return null; }
+        }
+
+        // A project's own behaviour (or any of an abstract type): the scene or prefab would have pointed at the one it
+        // holds, if there is one (first in the owner's own object tree, then anywhere in the scene, active or not).
+        static Component Held(Type ft, GameObject owner)
+        {
+            if ((ft.Assembly == stubs && !ft.IsAbstract) || owner == null) return null;
+            return InChildren(owner.tr.root.go, ft, true).FirstOrDefault() ?? (IsAsset(owner) ? null :
+                SceneObjects().SelectMany(g => g.comps).FirstOrDefault(c => !c.destroyed && ft.IsInstanceOfType(c)));
         }
 
         // A blank child of owner (or, without an owner, a blank asset outside the scene). Placeholders have a

@@ -25,8 +25,15 @@ namespace UnityEngine
 
         public static GameObject Root(string name, params Type[] components)
         {
-            var g = new GameObject(name, typeof(RectTransform)) { placeholder = true };
-            foreach (var t in components) g.AddComponent(t);
+            var g = new GameObject(name, typeof(RectTransform)) { placeholder = true, named = true };
+            // As a scene holds it: all its components are there before the first of them wakes (in a scene being
+            // built, the scene's build waits for all its roots).
+            if (Engine.deferred != null) foreach (var t in components) g.AddComponent(t);
+            else
+            {
+                Engine.Build(() => { foreach (var t in components) g.AddComponent(t); });
+                Engine.Refresh(g, true);
+            }
             return g;
         }
 
