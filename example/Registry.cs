@@ -44,22 +44,29 @@ static class Registry
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
 
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
-    static readonly string[] Garage =
+    static readonly string[] Garage = new[]
     {
         "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
         "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI", "SkinListComp: SkinListComp active=false",
+        // The car info: the unlock menus, and the chip icons in two slots per chip type and their plus icons (Images).
         "InfoUIController: InfoUIController objUnlockCarMenu=UnlockCarUI objUnlockMenu=UnlockSkinUI lbCarSkinNameColor=#FFFFFF,#FFFFFF"
-            + " slotIconChipBody=InfoUIController/body1,InfoUIController/body2 slotIconChipWeapon=InfoUIController/weapon1,InfoUIController/weapon2"
-            + " slotIconChipSpecial=InfoUIController/special1,InfoUIController/special2",
-        "InfoUIController/body1: UnityEngine.UI.Image", "InfoUIController/body2: UnityEngine.UI.Image",
-        "InfoUIController/weapon1: UnityEngine.UI.Image", "InfoUIController/weapon2: UnityEngine.UI.Image",
-        "InfoUIController/special1: UnityEngine.UI.Image", "InfoUIController/special2: UnityEngine.UI.Image",
+            + " slotIconChipBody=" + Paths("InfoUIController/body", 2) + " slotIconChipWeapon=" + Paths("InfoUIController/weapon", 2)
+            + " slotIconChipSpecial=" + Paths("InfoUIController/special", 2) + " plusIcon=" + Paths("InfoUIController/plus", 6),
         "UnlockCarUI: UnlockCarUI active=false", "UnlockSkinUI: UnlockSkinUI active=false", "PlayerPropComp",
-        "CharacterInforUI", "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
+        // The chip card it copies is a template, not a card of its own.
+        "CharacterInforUI: CharacterInforUI chipUI=CharacterInforUI/chipUI", "CharacterInforUI/chipUI: ChipUI active=false",
+        "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
         "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false",
         "BuddyController", "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF",
-        "ChipListUI", "ChipMenuUI", "InventoryUI", "UpgradeUI: UpgradeUI active=false", "BreakChipUI", "TotalBonusUI", "SkillTreeUI",
+        // The chip menu: its tabs (one on), and a slot bar per chip type, indexed by the type (1 to 3; see SlotBar).
+        "ChipListUI: ChipListUI" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF") + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip")
+            + " toggleTabEquipment=ChipListUI/tabs EquipSlots=ChipListUI/Body,ChipListUI/Body,ChipListUI/Weapon,ChipListUI/Special",
+        "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true",
+        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs", "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipMenuUI",
+        "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF") + PerRarity("ChipFlare", "flare"),
+        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI", "SkillTreeUI",
         "SkillPageList", "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
         "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
         "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",
@@ -70,7 +77,28 @@ static class Registry
         "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
         "Purchaser",
         "Music: CustomMusicController",
-    };
+    }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
+     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific")).ToArray();
+
+    static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
+    static IEnumerable<string> Images(string path, int count) => Paths(path, count).Split(',').Select(p => p + ": UnityEngine.UI.Image");
+
+    // A slot bar of the chip menu: two slots, each a chip card that is empty while inactive, with its plus image and
+    // toggle (one object for both here), the toggles in the bar's group.
+    static IEnumerable<string> SlotBar(string type)
+    {
+        string bar = "ChipListUI/" + (type == "Specific" ? "Special" : type), slots = bar + "/1," + bar + "/2", plus = bar + "/plus1," + bar + "/plus2";
+        yield return bar + ": SlotChipUI UnityEngine.UI.ToggleGroup chipType=" + type + " Slots=" + slots + " ImgPlus=" + plus + " ToggleSlots=" + plus;
+        foreach (var i in new[] { "1", "2" })
+        {
+            yield return bar + "/" + i + ": ChipUI active=false";
+            yield return bar + "/plus" + i + ": UnityEngine.UI.Toggle m_Group=" + bar;
+        }
+    }
+
+    // The colours or images a chip panel indexes by rarity (1 common, 2 rare, 3 epic): " member=v,v,v,v" for each member.
+    static string PerRarity(string members, string value) =>
+        string.Concat(members.Split(' ').Select(m => " " + m + "=" + string.Join(",", Enumerable.Repeat(value, 4))));
 
     // What every battle scene shows; the objects the code finds by tag carry it.
     static readonly string[] BattleHud =
