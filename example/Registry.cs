@@ -66,8 +66,14 @@ static class Registry
         "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs", "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
         "ChipMenuUI",
         "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF") + PerRarity("ChipFlare", "flare"),
-        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI", "SkillTreeUI",
-        "SkillPageList", "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
+        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI",
+        // The skill screen: three trees of five skills (see SkillTree), and the skill pages, those not owned inactive.
+        "SkillTreeUI: SkillTreeUI PageList=SkillPageList OffenseTree=SkillTreeUI/Offense DefendTree=SkillTreeUI/Defense"
+            + " AbilityTree=SkillTreeUI/Ability SkillTypeColors=#FFFFFF,#FFFFFF,#FFFFFF",
+        "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
+        "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
+        "SkillPageList/3: SkillPage pageID=3 active=false",
+        "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
         "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
         "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",
         "PurchaseUI Package: PurchaseUI typeBuy=Package", "PurchaseUI Membership: PurchaseUI typeBuy=Membership",
@@ -78,7 +84,8 @@ static class Registry
         "Purchaser",
         "Music: CustomMusicController",
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
-     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific")).ToArray();
+     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
+     .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
     static IEnumerable<string> Images(string path, int count) => Paths(path, count).Split(',').Select(p => p + ": UnityEngine.UI.Image");
@@ -94,6 +101,16 @@ static class Registry
             yield return bar + "/" + i + ": ChipUI active=false";
             yield return bar + "/plus" + i + ": UnityEngine.UI.Toggle m_Group=" + bar;
         }
+    }
+
+    // A tree of the skill screen: its five skills by id (SkillTreeUI.GetSkillTypeById), each with its tier: two in
+    // tier 1, two in tier 2, one in tier 3 (SkillTree.MaxTierPoint).
+    static IEnumerable<string> SkillTree(string type, int first)
+    {
+        string tree = "SkillTreeUI/" + type;
+        yield return tree + ": SkillTree type=" + type + " Skills=" + Paths(tree + "/", 5);
+        for (int i = 1; i <= 5; i++)
+            yield return tree + "/" + i + ": SkillItemUI skillData.skillID=" + (first + i - 1) + " skillData.skillTier=" + (i + 1) / 2;
     }
 
     // The colours or images a chip panel indexes by rarity (1 common, 2 rare, 3 epic): " member=v,v,v,v" for each member.

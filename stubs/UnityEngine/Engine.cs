@@ -282,7 +282,8 @@ namespace UnityEngine
             return fields;
         }
 
-        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one.
+        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one;
+        // a field of a [Serializable] class an instance of it.
         internal static void Fill(object target, GameObject owner, int depth)
         {
             if (depth >= MaxDepth) return;
@@ -294,6 +295,9 @@ namespace UnityEngine
                 if (ft.IsArray && IsObject(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
                 else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1);
+                // A field of a plain [Serializable] class is never null in a deserialized object.
+                else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsAbstract && !ft.IsGenericType
+                         && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(ft);
                 if (v != null) f.SetValue(target, v);
             }
         }
