@@ -43,6 +43,10 @@ static class Registry
 
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
 
+    // The shop tabs in the order UserInfoController.OnClickedActionButton numbers them.
+    static readonly string[] ShopTabs = { "Kubik", "Gem", "Coin", "BoostExp", "BoostCoin", "Package", "Membership" };
+    const string PackageColours = " packageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF namePackageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF";
+
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
     static readonly string[] Garage = new[]
     {
@@ -73,18 +77,24 @@ static class Registry
         "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
         "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
         "SkillPageList/3: SkillPage pageID=3 active=false",
-        "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
-        "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
-        "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",
-        "PurchaseUI Package: PurchaseUI typeBuy=Package", "PurchaseUI Membership: PurchaseUI typeBuy=Membership",
-        "PurchaseUI RentCarPackage: PurchaseUI typeBuy=RentCarPackage",
-        "UserInfoController", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp", "InfoRewardRankingPopup",
+        "SkillPageListComp", "SkillListComp", "ShopInventoryUI", "OpenCubeUI",
+        // The menu panels slide in and out (menu 0 is the shop); the shop's tabs, in the order of
+        // UserInfoController.OnClickedActionButton, show one panel each (the car rentals sit in the package panel,
+        // whose rows take a colour by package type).
+        "Menus: CustomButtonToggleUI ListUI=Shop",
+        "Shop: CustomToggleUI active=false UI=" + string.Join(",", ShopTabs.Select(t => "Shop/" + t)) + " toggleTabs=" + Paths("Shop/tab", 7),
+        "Shop/Kubik: ShopCubeUI active=false", "Shop/Gem: PurchaseUI typeBuy=Gem active=false",
+        "Shop/Coin: PurchaseUI typeBuy=Coin active=false", "Shop/BoostExp: PurchaseUI typeBuy=BoostExp active=false",
+        "Shop/BoostCoin: PurchaseUI typeBuy=BoostCoin active=false", "Shop/Membership: PurchaseUI typeBuy=Membership active=false",
+        "Shop/Package: PurchaseUI typeBuy=Package active=false itemPrefab=Shop/Package/item skinPackagePrefab=Shop/Package/skins",
+        "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
+        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp", "InfoRewardRankingPopup",
         "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
         "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
         "Purchaser",
         "Music: CustomMusicController",
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
-     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
+     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("Shop/tab", 7).Split(',').Select(p => p + ": UnityEngine.UI.Toggle")).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
      .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
