@@ -43,6 +43,8 @@ static class Registry
 
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
 
+    const string Card = "OpenCubeUI/screen/content/card/";
+
     // The shop tabs in the order UserInfoController.OnClickedActionButton numbers them.
     static readonly string[] ShopTabs = { "Kubik", "Gem", "Coin", "BoostExp", "BoostCoin", "Package", "Membership" };
     const string PackageColours = " packageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF namePackageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF";
@@ -77,7 +79,15 @@ static class Registry
         "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
         "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
         "SkillPageList/3: SkillPage pageID=3 active=false",
-        "SkillPageListComp", "SkillListComp", "ShopInventoryUI", "OpenCubeUI",
+        "SkillPageListComp", "SkillListComp", "ShopInventoryUI",
+        // The box opening: a box model per LootBoxType (0 gift, 1 classic, 2 premium), whose animation event opens it
+        // (OpenCubeEvents), and the reward screen with its card template (colours and marks by rarity 0 to 3).
+        "OpenCubeUI: OpenCubeUI ListCubeModel=OpenCubeUI/Gift,OpenCubeUI/Classic,OpenCubeUI/Premium ItemIcons=coin,scrap,shard"
+            + " CubeItemPrefab=OpenCubeUI/screen/content/card ContentObj=OpenCubeUI/screen/content",
+        "OpenCubeUI/Gift: CubeUI OpenCubeEvents active=false", "OpenCubeUI/Classic: CubeUI OpenCubeEvents active=false",
+        "OpenCubeUI/Premium: CubeUI OpenCubeEvents active=false", "OpenCubeUI/screen: active=false", "OpenCubeUI/screen/content:",
+        "OpenCubeUI/screen/content/card: CubeItemUI active=false NameColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF BGColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF"
+            + " CoinRarityIcons=" + Paths(Card + "coin", 4) + " ShardRarityIcons=" + Paths(Card + "shard", 4) + " ItemRarityPS=" + Paths(Card + "effect", 3),
         // The menu panels slide in and out (menu 0 is the shop); the shop's tabs, in the order of
         // UserInfoController.OnClickedActionButton, show one panel each (the car rentals sit in the package panel,
         // whose rows take a colour by package type).
@@ -94,11 +104,13 @@ static class Registry
         "Purchaser",
         "Music: CustomMusicController",
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
-     .Concat(Images("InfoUIController/plus", 6)).Concat(Paths("Shop/tab", 7).Split(',').Select(p => p + ": UnityEngine.UI.Toggle")).Concat(Paths("BreakChipUI/star", 10).Split(',').Select(p => p + ":")).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
+     .Concat(Images("InfoUIController/plus", 6)).Concat(Objects("Shop/tab", 7, "UnityEngine.UI.Toggle"))
+     .Concat(Objects(Card + "coin", 4)).Concat(Objects(Card + "shard", 4)).Concat(Objects(Card + "effect", 3)).Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
      .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
-    static IEnumerable<string> Images(string path, int count) => Paths(path, count).Split(',').Select(p => p + ": UnityEngine.UI.Image");
+    static IEnumerable<string> Objects(string path, int count, string type = "") => Paths(path, count).Split(',').Select(p => p + ": " + type);
+    static IEnumerable<string> Images(string path, int count) => Objects(path, count, "UnityEngine.UI.Image");
 
     // A slot bar of the chip menu: two slots, each a chip card that is empty while inactive, with its plus image and
     // toggle (one object for both here), the toggles in the bar's group.
