@@ -304,10 +304,12 @@ namespace UnityEngine
 
         static Object Placeholder(Type ft, GameObject owner, string name, int depth)
         {
+            // A field named for a prefab (itemPrefab, prefabObj) holds a prefab: a blank one outside the scene.
+            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) owner = null;
             try
             {
-                if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
-                if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
+                if (ft == typeof(GameObject)) return PlaceholderChild(owner, name, true);
+                if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name, true).tr;
                 if (ft.IsAbstract) return null;
                 if (typeof(Component).IsAssignableFrom(ft))
                 {
@@ -319,7 +321,7 @@ namespace UnityEngine
                             SceneObjects().SelectMany(g => g.comps).FirstOrDefault(c => !c.destroyed && ft.IsInstanceOfType(c)));
                         if (there != null) return there;
                     }
-                    return AddComponent(PlaceholderChild(owner, name), ft, depth);
+                    return AddComponent(PlaceholderChild(owner, name, true), ft, depth);
                 }
                 var o = (Object)Activator.CreateInstance(ft, true);
                 o.name = name;
@@ -331,13 +333,27 @@ namespace UnityEngine
 
         // A blank child of owner (or, without an owner, a blank asset outside the scene). Placeholders have a
         // RectTransform (a Transform that also serves where the code expects a UI object's).
-        internal static GameObject PlaceholderChild(GameObject owner, string name)
+        internal static GameObject PlaceholderChild(GameObject owner, string name, bool field = false)
         {
             var g = new GameObject(name, typeof(RectTransform)) { placeholder = true };
             if (owner == null) { g.asset = true; return g; }
             g.tr.par = owner.tr;
             owner.tr.kids.Add(g.tr);
+            g.loose = field;
             return g;
+        }
+
+        // Puts a blank parent of the same name between a field's placeholder and the field's holder, in its place.
+        internal static void PlaceholderParent(GameObject g)
+        {
+            g.loose = false;
+            var owner = g.tr.par;
+            if (owner == null) return;
+            var holder = new GameObject(g.name, typeof(RectTransform)) { placeholder = true, loose = true };
+            owner.kids[owner.kids.IndexOf(g.tr)] = holder.tr;
+            holder.tr.par = owner;
+            g.tr.par = holder.tr;
+            holder.tr.kids.Add(g.tr);
         }
 
         internal static Transform PlaceholderPath(Transform from, string path)
@@ -384,7 +400,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder };
+            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder, loose = s.loose };
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);

@@ -15,6 +15,7 @@ namespace UnityEngine
         internal Transform tr;
         internal bool selfActive = true;
         internal bool placeholder;  // answers GetComponent<T> by adding a T
+        internal bool loose;        // a placeholder for a field, under the field's holder until its parent is asked for
         internal bool asset;        // a Resources prefab: outside every scene, never active in the hierarchy
         internal bool keep;         // DontDestroyOnLoad root
         string tagName = "Untagged";
@@ -38,7 +39,7 @@ namespace UnityEngine
         public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
         public bool CompareTag(string t) => tagName == t;
         public bool activeSelf => selfActive;
-        public bool activeInHierarchy => selfActive && (tr.parent == null ? !asset && !destroyed : tr.parent.go.activeInHierarchy);
+        public bool activeInHierarchy => selfActive && (tr.par == null ? !asset && !destroyed : tr.par.go.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -70,7 +71,7 @@ namespace UnityEngine
 
         public Component GetComponentInParent(Type type)
         {
-            for (var t = tr; t != null; t = t.parent)
+            for (var t = tr; t != null; t = t.par)
                 if (t.go.activeInHierarchy)
                     foreach (var c in t.go.comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
@@ -93,7 +94,7 @@ namespace UnityEngine
                 int cut = parts.IndexOf('/');
                 string rootName = cut < 0 ? parts : parts.Substring(0, cut);
                 foreach (var g in Engine.SceneObjects())
-                    if (g.tr.parent == null && g.name == rootName)
+                    if (g.tr.par == null && g.name == rootName)
                     {
                         var t = cut < 0 ? g.tr : g.tr.FindExisting(parts.Substring(cut + 1));
                         if (t != null && t.go.activeInHierarchy) return t.go;

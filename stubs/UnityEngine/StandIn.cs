@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             if (g == null) return "";
             var parts = new List<string>();
-            for (var t = g.transform; t != null; t = t.parent) parts.Add(t.gameObject.name);
+            for (var t = g.transform; t != null; t = t.par) parts.Add(t.gameObject.name);
             parts.Reverse();
             return string.Join("/", parts);
         }

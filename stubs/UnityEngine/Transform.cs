@@ -17,7 +17,9 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent { get { return par; } set { SetParent(value, true); } }
+        // A placeholder made for a field sits right under the object that holds the field; the scene would have had it
+        // in a parent of its own (a badge's label, a panel's content), so that parent, when asked for, is a blank one.
+        public Transform parent { get { if (go != null && go.loose) Engine.PlaceholderParent(go); return par; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
         public int childCount => kids.Count;
         public Transform GetChild(int index)
@@ -33,6 +35,7 @@ namespace UnityEngine
         {
             if (p == par) return;
             for (var t = p; t != null; t = t.par) if (t == this) return;
+            go.loose = false;
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
             par?.kids.Remove(this);
             par = p;
