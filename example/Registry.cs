@@ -66,12 +66,15 @@ static class Registry
         "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false",
         "BuddyController", "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF",
         // The chip menu: its tabs (one on), and a slot bar per chip type, indexed by the type (1 to 3; see SlotBar).
-        "ChipListUI: ChipListUI" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF") + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip")
+        "ChipListUI: ChipListUI" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")
+            + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip")
             + " toggleTabEquipment=ChipListUI/tabs EquipSlots=ChipListUI/Body,ChipListUI/Body,ChipListUI/Weapon,ChipListUI/Special",
         "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true",
-        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs", "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
         "ChipMenuUI",
-        "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF") + PerRarity("ChipFlare", "flare"),
+        "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF")
+            + PerRarity("ChipFlare", "flare"),
         "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI",
         // The skill screen: three trees of five skills (see SkillTree), and the skill pages, those not owned inactive.
         "SkillTreeUI: SkillTreeUI PageList=SkillPageList OffenseTree=SkillTreeUI/Offense DefendTree=SkillTreeUI/Defense"
@@ -86,8 +89,9 @@ static class Registry
             + " CubeItemPrefab=OpenCubeUI/screen/content/card ContentObj=OpenCubeUI/screen/content",
         "OpenCubeUI/Gift: CubeUI OpenCubeEvents active=false", "OpenCubeUI/Classic: CubeUI OpenCubeEvents active=false",
         "OpenCubeUI/Premium: CubeUI OpenCubeEvents active=false", "OpenCubeUI/screen: active=false", "OpenCubeUI/screen/content:",
-        "OpenCubeUI/screen/content/card: CubeItemUI active=false NameColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF BGColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF"
-            + " CoinRarityIcons=" + Paths(Card + "coin", 4) + " ShardRarityIcons=" + Paths(Card + "shard", 4) + " ItemRarityPS=" + Paths(Card + "effect", 3),
+        "OpenCubeUI/screen/content/card: CubeItemUI active=false" + PerRarity("NameColor BGColor", "#FFFFFF")
+            + " CoinRarityIcons=" + Paths(Card + "coin", 4) + " ShardRarityIcons=" + Paths(Card + "shard", 4)
+            + " ItemRarityPS=" + Paths(Card + "effect", 3),
         // The menu panels slide in and out (menu 0 is the shop); the shop's tabs, in the order of
         // UserInfoController.OnClickedActionButton, show one panel each (the car rentals sit in the package panel,
         // whose rows take a colour by package type).
@@ -98,7 +102,8 @@ static class Registry
         "Shop/BoostCoin: PurchaseUI typeBuy=BoostCoin active=false", "Shop/Membership: PurchaseUI typeBuy=Membership active=false",
         "Shop/Package: PurchaseUI typeBuy=Package active=false itemPrefab=Shop/Package/item skinPackagePrefab=Shop/Package/skins",
         "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
-        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
+        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI",
+        "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
         "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
         "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
@@ -106,7 +111,8 @@ static class Registry
         "Music: CustomMusicController",
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
      .Concat(Images("InfoUIController/plus", 6)).Concat(Objects("Shop/tab", 7, "UnityEngine.UI.Toggle"))
-     .Concat(Objects(Card + "coin", 4)).Concat(Objects(Card + "shard", 4)).Concat(Objects(Card + "effect", 3)).Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
+     .Concat(Objects(Card + "coin", 4)).Concat(Objects(Card + "shard", 4)).Concat(Objects(Card + "effect", 3))
+     .Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
      .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
@@ -117,7 +123,7 @@ static class Registry
     // toggle (one object for both here), the toggles in the bar's group.
     static IEnumerable<string> SlotBar(string type)
     {
-        string bar = "ChipListUI/" + (type == "Specific" ? "Special" : type), slots = bar + "/1," + bar + "/2", plus = bar + "/plus1," + bar + "/plus2";
+        string bar = "ChipListUI/" + (type == "Specific" ? "Special" : type), slots = Paths(bar + "/", 2), plus = Paths(bar + "/plus", 2);
         yield return bar + ": SlotChipUI UnityEngine.UI.ToggleGroup chipType=" + type + " Slots=" + slots + " ImgPlus=" + plus + " ToggleSlots=" + plus;
         foreach (var i in new[] { "1", "2" })
         {
@@ -136,7 +142,7 @@ static class Registry
             yield return tree + "/" + i + ": SkillItemUI skillData.skillID=" + (first + i - 1) + " skillData.skillTier=" + (i + 1) / 2;
     }
 
-    // The colours or images a chip panel indexes by rarity (1 common, 2 rare, 3 epic): " member=v,v,v,v" for each member.
+    // The colours or images a panel indexes by rarity (chips 1 common, 2 rare, 3 epic; box rewards from 0): " member=v,v,v,v".
     static string PerRarity(string members, string value) =>
         string.Concat(members.Split(' ').Select(m => " " + m + "=" + string.Join(",", Enumerable.Repeat(value, 4))));
 
