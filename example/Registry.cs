@@ -43,34 +43,108 @@ static class Registry
 
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
 
+    const string Card = "OpenCubeUI/screen/content/card/";
+
+    // The shop tabs in the order UserInfoController.OnClickedActionButton numbers them.
+    static readonly string[] ShopTabs = { "Kubik", "Gem", "Coin", "BoostExp", "BoostCoin", "Package", "Membership" };
+    const string PackageColours = " packageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF namePackageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF";
+
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
-    static readonly string[] Garage =
+    static readonly string[] Garage = new[]
     {
         "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
         "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI", "SkinListComp: SkinListComp active=false",
+        // The car info: the unlock menus, and the chip icons in two slots per chip type and their plus icons (Images).
         "InfoUIController: InfoUIController objUnlockCarMenu=UnlockCarUI objUnlockMenu=UnlockSkinUI lbCarSkinNameColor=#FFFFFF,#FFFFFF"
-            + " slotIconChipBody=InfoUIController/body1,InfoUIController/body2 slotIconChipWeapon=InfoUIController/weapon1,InfoUIController/weapon2"
-            + " slotIconChipSpecial=InfoUIController/special1,InfoUIController/special2",
-        "InfoUIController/body1: UnityEngine.UI.Image", "InfoUIController/body2: UnityEngine.UI.Image",
-        "InfoUIController/weapon1: UnityEngine.UI.Image", "InfoUIController/weapon2: UnityEngine.UI.Image",
-        "InfoUIController/special1: UnityEngine.UI.Image", "InfoUIController/special2: UnityEngine.UI.Image",
+            + " slotIconChipBody=" + Paths("InfoUIController/body", 2) + " slotIconChipWeapon=" + Paths("InfoUIController/weapon", 2)
+            + " slotIconChipSpecial=" + Paths("InfoUIController/special", 2) + " plusIcon=" + Paths("InfoUIController/plus", 6),
         "UnlockCarUI: UnlockCarUI active=false", "UnlockSkinUI: UnlockSkinUI active=false", "PlayerPropComp",
-        "CharacterInforUI", "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
+        // The chip card it copies is a template, not a card of its own.
+        "CharacterInforUI: CharacterInforUI chipUI=CharacterInforUI/chipUI", "CharacterInforUI/chipUI: ChipUI active=false",
+        "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
         "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false",
         "BuddyController", "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF",
-        "ChipListUI", "ChipMenuUI", "InventoryUI", "UpgradeUI: UpgradeUI active=false", "BreakChipUI", "TotalBonusUI", "SkillTreeUI",
-        "SkillPageList", "SkillPageListComp", "SkillListComp", "ShopCubeUI", "ShopInventoryUI", "OpenCubeUI",
-        "PurchaseUI Gem: PurchaseUI typeBuy=Gem", "PurchaseUI Coin: PurchaseUI typeBuy=Coin",
-        "PurchaseUI BoostExp: PurchaseUI typeBuy=BoostExp", "PurchaseUI BoostCoin: PurchaseUI typeBuy=BoostCoin",
-        "PurchaseUI Package: PurchaseUI typeBuy=Package", "PurchaseUI Membership: PurchaseUI typeBuy=Membership",
-        "PurchaseUI RentCarPackage: PurchaseUI typeBuy=RentCarPackage",
-        "UserInfoController", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI", "RankingSystemComp", "InfoRewardRankingPopup",
+        // The chip menu: its tabs (one on), and a slot bar per chip type, indexed by the type (1 to 3; see SlotBar).
+        "ChipListUI: ChipListUI" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")
+            + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip")
+            + " toggleTabEquipment=ChipListUI/tabs EquipSlots=ChipListUI/Body,ChipListUI/Body,ChipListUI/Weapon,ChipListUI/Special",
+        "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true",
+        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipMenuUI",
+        "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF")
+            + PerRarity("ChipFlare", "flare"),
+        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI",
+        // The skill screen: three trees of five skills (see SkillTree), and the skill pages, those not owned inactive.
+        "SkillTreeUI: SkillTreeUI PageList=SkillPageList OffenseTree=SkillTreeUI/Offense DefendTree=SkillTreeUI/Defense"
+            + " AbilityTree=SkillTreeUI/Ability SkillTypeColors=#FFFFFF,#FFFFFF,#FFFFFF",
+        "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
+        "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
+        "SkillPageList/3: SkillPage pageID=3 active=false",
+        "SkillPageListComp", "SkillListComp", "ShopInventoryUI",
+        // The box opening: a box model per LootBoxType (0 gift, 1 classic, 2 premium), whose animation event opens it
+        // (OpenCubeEvents), and the reward screen with its card template (colours and marks by rarity 0 to 3).
+        "OpenCubeUI: OpenCubeUI ListCubeModel=OpenCubeUI/Gift,OpenCubeUI/Classic,OpenCubeUI/Premium ItemIcons=coin,scrap,shard"
+            + " CubeItemPrefab=OpenCubeUI/screen/content/card ContentObj=OpenCubeUI/screen/content",
+        "OpenCubeUI/Gift: CubeUI OpenCubeEvents active=false", "OpenCubeUI/Classic: CubeUI OpenCubeEvents active=false",
+        "OpenCubeUI/Premium: CubeUI OpenCubeEvents active=false", "OpenCubeUI/screen: active=false", "OpenCubeUI/screen/content:",
+        "OpenCubeUI/screen/content/card: CubeItemUI active=false" + PerRarity("NameColor BGColor", "#FFFFFF")
+            + " CoinRarityIcons=" + Paths(Card + "coin", 4) + " ShardRarityIcons=" + Paths(Card + "shard", 4)
+            + " ItemRarityPS=" + Paths(Card + "effect", 3),
+        // The menu panels slide in and out (menu 0 is the shop); the shop's tabs, in the order of
+        // UserInfoController.OnClickedActionButton, show one panel each (the car rentals sit in the package panel,
+        // whose rows take a colour by package type).
+        "Menus: CustomButtonToggleUI ListUI=Shop",
+        "Shop: CustomToggleUI active=false UI=" + string.Join(",", ShopTabs.Select(t => "Shop/" + t)) + " toggleTabs=" + Paths("Shop/tab", 7),
+        "Shop/Kubik: ShopCubeUI active=false", "Shop/Gem: PurchaseUI typeBuy=Gem active=false",
+        "Shop/Coin: PurchaseUI typeBuy=Coin active=false", "Shop/BoostExp: PurchaseUI typeBuy=BoostExp active=false",
+        "Shop/BoostCoin: PurchaseUI typeBuy=BoostCoin active=false", "Shop/Membership: PurchaseUI typeBuy=Membership active=false",
+        "Shop/Package: PurchaseUI typeBuy=Package active=false itemPrefab=Shop/Package/item skinPackagePrefab=Shop/Package/skins",
+        "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
+        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI",
+        "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
+        "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
         "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
         "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
         "Purchaser",
         "Music: CustomMusicController",
-    };
+    }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
+     .Concat(Images("InfoUIController/plus", 6)).Concat(Objects("Shop/tab", 7, "UnityEngine.UI.Toggle"))
+     .Concat(Objects(Card + "coin", 4)).Concat(Objects(Card + "shard", 4)).Concat(Objects(Card + "effect", 3))
+     .Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
+     .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
+
+    static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
+    static IEnumerable<string> Objects(string path, int count, string type = "") => Paths(path, count).Split(',').Select(p => p + ": " + type);
+    static IEnumerable<string> Images(string path, int count) => Objects(path, count, "UnityEngine.UI.Image");
+
+    // A slot bar of the chip menu: two slots, each a chip card that is empty while inactive, with its plus image and
+    // toggle (one object for both here), the toggles in the bar's group.
+    static IEnumerable<string> SlotBar(string type)
+    {
+        string bar = "ChipListUI/" + (type == "Specific" ? "Special" : type), slots = Paths(bar + "/", 2), plus = Paths(bar + "/plus", 2);
+        yield return bar + ": SlotChipUI UnityEngine.UI.ToggleGroup chipType=" + type + " Slots=" + slots + " ImgPlus=" + plus + " ToggleSlots=" + plus;
+        foreach (var i in new[] { "1", "2" })
+        {
+            yield return bar + "/" + i + ": ChipUI active=false";
+            yield return bar + "/plus" + i + ": UnityEngine.UI.Toggle m_Group=" + bar;
+        }
+    }
+
+    // A tree of the skill screen: its five skills by id (SkillTreeUI.GetSkillTypeById), each with its tier: two in
+    // tier 1, two in tier 2, one in tier 3 (SkillTree.MaxTierPoint).
+    static IEnumerable<string> SkillTree(string type, int first)
+    {
+        string tree = "SkillTreeUI/" + type;
+        yield return tree + ": SkillTree type=" + type + " Skills=" + Paths(tree + "/", 5);
+        for (int i = 1; i <= 5; i++)
+            yield return tree + "/" + i + ": SkillItemUI skillData.skillID=" + (first + i - 1) + " skillData.skillTier=" + (i + 1) / 2;
+    }
+
+    // The colours or images a panel indexes by rarity (chips 1 common, 2 rare, 3 epic; box rewards from 0): " member=v,v,v,v".
+    static string PerRarity(string members, string value) =>
+        string.Concat(members.Split(' ').Select(m => " " + m + "=" + string.Join(",", Enumerable.Repeat(value, 4))));
 
     // What every battle scene shows; the objects the code finds by tag carry it. MainUI finds each slot's "disable"
     // beside the slot (the special skill's) or beside the slot's parent (the weapons' cooldown images), so it sits in a Canvas.

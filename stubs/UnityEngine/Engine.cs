@@ -283,9 +283,9 @@ namespace UnityEngine
             return fields;
         }
 
-        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one.
-        // A field of a project's behaviour type hidden from the inspector gets only one the scene or prefab holds (the
-        // code sets the others: a scene's player car, spawned later).
+        // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one;
+        // a field of a [Serializable] class an instance of it. A field of a project's behaviour type hidden from the
+        // inspector gets only one the scene or prefab holds (the code sets the others: a scene's player car, spawned later).
         internal static void Fill(object target, GameObject owner, int depth)
         {
             if (depth >= MaxDepth) return;
@@ -305,18 +305,29 @@ namespace UnityEngine
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
                 else if (ft.Assembly != stubs && typeof(Component).IsAssignableFrom(ft) && f.IsDefined(typeof(HideInInspector), true)) v = Held(ft, owner);
                 else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1);
+                // A field of a plain [Serializable] class is never null in a deserialized object.
+                else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsAbstract && !ft.IsGenericType
+                         && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(ft);
                 if (v != null) f.SetValue(target, v);
             }
         }
 
         static Object Placeholder(Type ft, GameObject owner, string name, int depth)
         {
+            // A field named for a prefab (itemPrefab, prefabObj) holds a prefab: a blank one outside the scene.
+            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) owner = null;
             try
             {
-                if (ft == typeof(GameObject)) return PlaceholderChild(owner, name);
-                if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name).tr;
+                if (ft == typeof(GameObject)) return PlaceholderChild(owner, name, true);
+                if (typeof(Transform).IsAssignableFrom(ft)) return PlaceholderChild(owner, name, true).tr;
                 if (typeof(Component).IsAssignableFrom(ft))
-                    return Held(ft, owner) ?? (ft.IsAbstract ? null : AddComponent(PlaceholderChild(owner, name), ft, depth));
+                {
+                    // A project's own behaviour (or any of an abstract type): the scene or prefab would have pointed at
+                    // the one it holds, if there is one (first in the owner's own object tree, then anywhere in the
+                    // scene, active or not).
+                    if (Held(ft, owner) is Component there) return there;
+                    return ft.IsAbstract ? null : AddComponent(PlaceholderChild(owner, name, true), ft, depth);
+                }
                 if (ft.IsAbstract) return null;
                 var o = (Object)Activator.CreateInstance(ft, true);
                 o.name = name;
@@ -326,8 +337,6 @@ namespace UnityEngine
             catch (Exception e) { Log(e); return null; }
         }
 
-        // A project's own behaviour (or any of an abstract type): the scene or prefab would have pointed at the one it
-        // holds, if there is one (first in the owner's own object tree, then anywhere in the scene, active or not).
         static Component Held(Type ft, GameObject owner)
         {
             if ((ft.Assembly == stubs && !ft.IsAbstract) || owner == null) return null;
@@ -337,13 +346,27 @@ namespace UnityEngine
 
         // A blank child of owner (or, without an owner, a blank asset outside the scene). Placeholders have a
         // RectTransform (a Transform that also serves where the code expects a UI object's).
-        internal static GameObject PlaceholderChild(GameObject owner, string name)
+        internal static GameObject PlaceholderChild(GameObject owner, string name, bool field = false)
         {
             var g = new GameObject(name, typeof(RectTransform)) { placeholder = true };
             if (owner == null) { g.asset = true; return g; }
             g.tr.par = owner.tr;
             owner.tr.kids.Add(g.tr);
+            g.loose = field;
             return g;
+        }
+
+        // Puts a blank parent of the same name between a field's placeholder and the field's holder, in its place.
+        internal static void PlaceholderParent(GameObject g)
+        {
+            g.loose = false;
+            var owner = g.tr.par;
+            if (owner == null) return;
+            var holder = new GameObject(g.name, typeof(RectTransform)) { placeholder = true, loose = true };
+            owner.kids[owner.kids.IndexOf(g.tr)] = holder.tr;
+            holder.tr.par = owner;
+            g.tr.par = holder.tr;
+            holder.tr.kids.Add(g.tr);
         }
 
         internal static Transform PlaceholderPath(Transform from, string path)
@@ -390,7 +413,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder, named = s.named };
+            var g = new GameObject(s.name) { tag = s.tag, selfActive = s.selfActive, placeholder = s.placeholder, named = s.named, loose = s.loose };
             if (s.tr is RectTransform sr)
             {
                 var r = ToRect(g);
