@@ -146,6 +146,9 @@ static class Registry
     static string PerRarity(string members, string value) =>
         string.Concat(members.Split(' ').Select(m => " " + m + "=" + string.Join(",", Enumerable.Repeat(value, 4))));
 
+    // The parts of every car (its prefab's root and a scene's car).
+    static readonly string[] Car = { "CarProperties", "CarEventHandler", "RCCCarControllerV2", "UnityEngine.Rigidbody", "UnityEngine.AudioSource" };
+
     // What every battle scene shows; the objects the code finds by tag carry it. MainUI finds each slot's "disable"
     // beside the slot (the special skill's) or beside the slot's parent (the weapons' cooldown images), so it sits in a Canvas.
     static readonly string[] BattleHud =
@@ -187,12 +190,25 @@ static class Registry
         "PracticeUI", "NotifyWaveUI", "ResultMatchUI", "ButtonShareFB", "EmoticonUI",
     }).ToArray();
 
+    // The tutorial brings its own two enemies (held inactive until their step), no waves. Its steps light the HUD
+    // controls by index (CustomTutorialUI_City: the special skill's slot 0 ... forward 8), open the checkpoints that
+    // report their names, and begin after the guide's lines (NPCDialogKeyID, keys of ConfigString).
     static readonly string[] Tutorial = BattleHud.Concat(OfflineMap).Concat(new[]
     {
-        "SpawnManager: SpawnManager isTutorial=true enemySpawnPosContainer=EnemySpawnPos itemSpawnPosContainer=ItemSpawnPos",
+        "SpawnManager: SpawnManager isTutorial=true wave=0 enemySpawnPosContainer=EnemySpawnPos itemSpawnPosContainer=ItemSpawnPos",
         "PracticeUI", "NotifyWaveUI", "ResultMatchUI",
-        "TutorialCity: Tutorial_Routine_City CustomTutorialUI_City", "CheckPointTrigger",
-    }).ToArray();
+        "TutorialCity: Tutorial_Routine_City CustomTutorialUI_City NPCDialogKeyID=tutorial_Welcome UIObjects=" + Paths("TutorialCity/control", 9)
+            + " CheckPoint1=CheckPoint1 CheckPoint2=CheckPoint2 CheckPoint3=CheckPoint3 Enemy1=Enemy1 Enemy2=Enemy2",
+        "CheckPoint1: CheckPointTrigger TriggerName=CheckPoint1 active=false", "CheckPoint2: CheckPointTrigger TriggerName=CheckPoint2 active=false",
+        "CheckPoint3: CheckPointTrigger TriggerName=CheckPoint3 active=false",
+    }).Concat(Images("TutorialCity/control", 9)).Concat(TutorialEnemy("Enemy1")).Concat(TutorialEnemy("Enemy2")).ToArray();
+
+    // A bigfoot bot (car id 0) of the tutorial scene, its special skill in its Gunner.
+    static IEnumerable<string> TutorialEnemy(string name) => new[]
+    {
+        name + "#Enemy: " + string.Join(" ", Car) + " AIController BigFootAI active=false",
+        name + "/Gunner: GunnerController", name + "/Gunner/BigfootSpecialSkill: BigFootSpecialSkill",
+    };
 
     // OverloadSFS first: its Awake decides isServerHeadless, which SGConfigManager's Awake reads.
     static readonly string[] ServerOnly = new[]
@@ -248,8 +264,6 @@ static class Registry
     {
         { "Mine", "ProximityMine" }, { "MineProjectile", "Mine" },
     };
-
-    static readonly string[] Car = { "CarProperties", "CarEventHandler", "RCCCarControllerV2", "UnityEngine.Rigidbody", "UnityEngine.AudioSource" };
 
     /// <summary>Adds what the config tables name: the map scenes, the cars, the guns, the items and the skills.</summary>
     public static void AddFromConfigs()
