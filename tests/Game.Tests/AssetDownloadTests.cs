@@ -28,7 +28,7 @@ public class AssetDownloadTests : IDisposable
     {
         StandIn.SceneBuilder = scene =>
         {
-            StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(SpriteRepository));
+            StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(SpriteRepository)).GetComponent<OverloadSFS>().host = "localhost";
             StandIn.Root("UIRoot", typeof(UIManager));
             StandIn.Root("AssetBundleManager", typeof(OverloadAssetBundle)).GetComponent<OverloadAssetBundle>().hostAsset = hostAsset;
             var download = StandIn.Root("LoginUI", typeof(LoginUIController), typeof(ProcessDownloadAsset)).GetComponent<ProcessDownloadAsset>();

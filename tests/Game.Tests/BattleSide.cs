@@ -58,7 +58,7 @@ public static class BattleSide
     {
         Begin(scene =>
         {
-            StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager));
+            StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager)).GetComponent<OverloadSFS>().host = "localhost";
             NetworkRoots();
             // Its Start would read the launcher's command line, which a test cannot give; the values are set below.
             StandIn.Root("SFSUnetConnector", typeof(SFSUnetConnector)).GetComponent<SFSUnetConnector>().enabled = false;
@@ -104,6 +104,7 @@ public static class BattleSide
             if (scene == SceneName.Login)
             {
                 var managers = StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(GlobalTimer), typeof(UIManager));
+                managers.GetComponent<OverloadSFS>().host = "localhost";
                 UnityEngine.Object.DontDestroyOnLoad(managers);
                 return;
             }

@@ -24,6 +24,7 @@ public class LoginTests : IDisposable
             if (scene == SceneName.Login)
             {
                 var managers = StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(GlobalTimer));
+                managers.GetComponent<OverloadSFS>().host = "localhost";
                 UnityEngine.Object.DontDestroyOnLoad(managers);
                 StandIn.Root("UIRoot", typeof(UIManager));
                 // Nothing answers there, so the download fails.
