@@ -13,13 +13,7 @@ namespace TMPro
         public string text
         {
             get { return shown; }
-            set
-            {
-                value = value ?? "";
-                if (value == shown) return;
-                shown = value;
-                StandIn.Show(this, value);
-            }
+            set { StandIn.ShowChange(this, ref shown, value); }
         }
 
         public TMP_TextInfo textInfo { get; } = new TMP_TextInfo();

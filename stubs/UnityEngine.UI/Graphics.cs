@@ -25,13 +25,7 @@ namespace UnityEngine.UI
         public virtual string text
         {
             get { return shown; }
-            set
-            {
-                value = value ?? "";
-                if (value == shown) return;
-                shown = value;
-                StandIn.Show(this, value);
-            }
+            set { StandIn.ShowChange(this, ref shown, value); }
         }
 
         // What an InputField puts in its text component: shown as the field's own text, not as a second line.

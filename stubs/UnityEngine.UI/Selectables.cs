@@ -73,11 +73,7 @@ namespace UnityEngine.UI
             get { return shown; }
             set
             {
-                value = value ?? "";
-                if (value == shown) return;
-                shown = value;
-                m_TextComponent?.Keep(value);
-                StandIn.Show(this, value);
+                if (StandIn.ShowChange(this, ref shown, value)) m_TextComponent?.Keep(shown);
             }
         }
     }

@@ -69,6 +69,16 @@ namespace UnityEngine
             try { EachFrame?.Invoke(); } catch (Exception e) { Engine.Log(e); }
         }
 
+        // A shown text's setter: keeps and writes out the new text only when it differs from the one shown.
+        internal static bool ShowChange(Component c, ref string shown, string value)
+        {
+            value = value ?? "";
+            if (value == shown) return false;
+            shown = value;
+            Show(c, value);
+            return true;
+        }
+
         public static void Show(Component c, string text) =>
             Console.Out.WriteLine(PathOf(c == null ? null : c.gameObject) + ": " + (text ?? "").Replace("\r", "").Replace("\n", "\\n"));
 
