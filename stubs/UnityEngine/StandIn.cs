@@ -7,6 +7,7 @@
 //   RunFrames(n), RunSeconds(s) run frames until done or QuitRequested (Application.Quit)
 //   Reset()              destroys every object and clears all engine state (hooks and assets too), for the next scenario
 //   Show(c, text)        what the player sees: writes "<object path>: <text>" (used by the UI/TMPro stand-ins)
+//   PathOf(g), AtPath(p) an object's path as Show writes it (siblings of one name told apart by [n]), and back
 //   EachFrame, Resetting events for other stand-ins: per-frame work, and clearing their own static state
 using System;
 using System.Collections.Generic;
@@ -82,13 +83,37 @@ namespace UnityEngine
         public static void Show(Component c, string text) =>
             Console.Out.WriteLine(PathOf(c == null ? null : c.gameObject) + ": " + (text ?? "").Replace("\r", "").Replace("\n", "\\n"));
 
+        // "Root/Child/...": a name that siblings share (the rows of a list) is followed by [n], its place among them from 1.
         public static string PathOf(GameObject g)
         {
             if (g == null) return "";
             var parts = new List<string>();
-            for (var t = g.transform; t != null; t = t.par) parts.Add(t.gameObject.name);
+            for (var t = g.transform; t != null; t = t.par)
+            {
+                var same = Siblings(t).Where(s => s.go.name == t.go.name).ToList();
+                parts.Add(t.go.name + (same.Count > 1 ? "[" + (same.IndexOf(t) + 1) + "]" : ""));
+            }
             parts.Reverse();
             return string.Join("/", parts);
         }
+
+        /// <summary>The object (active or not) at a path as PathOf writes it; a name without [n] is the first of that name.</summary>
+        public static GameObject AtPath(string path)
+        {
+            Transform t = null;
+            foreach (var part in path.Trim('/').Split('/'))
+            {
+                int open = part.EndsWith("]") ? part.LastIndexOf('[') : -1;
+                string name = open > 0 ? part.Substring(0, open) : part;
+                int n = open > 0 && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out var i) ? i : 1;
+                t = (t == null ? Engine.SceneObjects().Where(g => g.tr.par == null).Select(g => g.tr) : t.kids)
+                    .Where(k => k.go.name == name).Skip(n - 1).FirstOrDefault();
+                if (t == null) return null;
+            }
+            return t?.go;
+        }
+
+        static IEnumerable<Transform> Siblings(Transform t) =>
+            t.par != null ? t.par.kids : Engine.gameObjects.Where(g => g.tr.par == null && g.asset == t.go.asset).Select(g => g.tr);
     }
 }
