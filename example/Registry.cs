@@ -26,7 +26,10 @@ static class Registry
         "AssetBundleManager: OverloadAssetBundle",
         // The download bar sits in its own panel, which the download shows and hides.
         "DownloadPanel:", "DownloadPanel/bar: UnityEngine.UI.Image",
-        "LoginUI: LoginUIController ProcessDownloadAsset downloadProgressBar=DownloadPanel/bar",
+        "LoginUI: LoginUIController ProcessDownloadAsset downloadProgressBar=DownloadPanel/bar"
+            + " registerPanel=LoginUI/registerPanel inputNickname=LoginUI/registerPanel/inputNickname",
+        // A new account's nickname panel, shown by the login.
+        "LoginUI/registerPanel: active=false", "LoginUI/registerPanel/inputNickname: UnityEngine.UI.InputField",
         "Music: CustomMusicController",
     };
 

@@ -16,7 +16,8 @@ using RALNEREX.UnityPlugin;
 /// session, or the uid kept in local data) logs in at once, else the login choices are shown.
 /// Every login goes the same way: connect to the chosen server, log in to the zone with the uid as
 /// the user name, send the matching LoginVia request, fill PlayerMe from its user data and load the
-/// garage. Offline play loads the garage with neither connection nor player.
+/// garage. An account without a nickname yet first chooses one (RegisterNewUser), whose answer goes on
+/// as a login's. Offline play loads the garage with neither connection nor player.
 /// </summary>
 public class LoginUIController : MonoBehaviour
 {
@@ -32,10 +33,12 @@ public class LoginUIController : MonoBehaviour
 
     [Header("UIs")]
     public GameObject loginPanel;
+    public GameObject registerPanel;
 
     [Header("Texts")]
     public Text lbServerName;
     public InputField inputUsername;
+    public InputField inputNickname;
 
     /// <summary>
     /// The social ids of the login in progress; SetUserDataFromLogin copies them to PlayerMe.
@@ -262,6 +265,28 @@ public class LoginUIController : MonoBehaviour
     }
 
     /// <summary>
+    /// The chosen nickname goes with the social ids and the platform of the login in progress.
+    /// </summary>
+    public void OnClickedRegister()
+    {
+        string refusal = SGConfigManager.configBadNickname.CheckNickname(inputNickname.text);
+        if (refusal != null)
+        {
+            UIManager.ShowMessage(refusal, "Error");
+            return;
+        }
+        registerPanel.SetActive(false);
+        UIManager.ShowLoading();
+        OverloadSFS.Instance.Request<RegisterNewUserResponse>(new RegisterNewUserRequest(inputNickname.text, fbid, googleId, Application.platform.ToString(), Application.systemLanguage.ToString()), (res, state, unit) =>
+        {
+            if (CheckResponse(res, state))
+            {
+                OnUserData(res.nickname, res.userdata);
+            }
+        });
+    }
+
+    /// <summary>
     /// The account has another uid (the server's answer to a Facebook, Google or username login,
     /// or a user data whose UID differs): it is kept and the same login runs again under it.
     /// </summary>
@@ -408,7 +433,7 @@ public class LoginUIController : MonoBehaviour
 
     /// <summary>
     /// A player who has not played the city tutorial (step 0) starts there; the tutorial saves step
-    /// 1 and goes on to the garage itself.
+    /// 1 and goes on to the garage itself. An empty nickname is an account that has none yet.
     /// </summary>
     private void OnUserData(string nickname, ISFSObject userdata)
     {
@@ -426,6 +451,11 @@ public class LoginUIController : MonoBehaviour
         }
 
         UIManager.HideLoading();
+        if (string.IsNullOrEmpty(nickname))
+        {
+            registerPanel.SetActive(true);
+            return;
+        }
         OpenCubeUI.isFromLoginScene = true;
         SGSceneManager.LoadLevel(Singleton<SGPlayersManager>.Instance.PlayerMe.Property.StepTutorial == 0 ? SceneName.Tutorial_City : SceneName.Garage);
     }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using UnityEngine.UI;
+using RALNEREX.SFS2X.Network;
 
 /// <summary>
 /// The player's own profile dialog. It has the same layout as the profile of another player, so it
@@ -8,6 +10,7 @@ using System.Collections.Generic;
 public class PlayerProfileUI : OtherPlayeProfileUI
 {
     public new static PlayerProfileUI Instance;
+    public InputField inputNickname;
 
     private void Awake()
     {
@@ -27,5 +30,37 @@ public class PlayerProfileUI : OtherPlayeProfileUI
     public void ShowMostCharacterPlayed()
     {
         ShowMostCharacterPlayed(Singleton<SGPlayersManager>.Instance.PlayerMe.ListCarIDMostPlayed);
+    }
+
+    /// <summary>
+    /// The server takes the change's gems and answers the gems left and the nickname, which the
+    /// garage and this dialog show (the gem label follows the player's gems).
+    /// </summary>
+    public void OnClickedChangeName()
+    {
+        string refusal = SGConfigManager.configBadNickname.CheckNickname(inputNickname.text);
+        if (refusal != null)
+        {
+            UIManager.ShowMessage(refusal, "Error");
+            return;
+        }
+        OverloadSFS.Instance.Request<ChangeNameResponse>(new ChangeNameRequest(inputNickname.text), (res, state, unit) =>
+        {
+            if (state == SGSFRequestUnit.State.Completed)
+            {
+                if (res.ErrorCode == SGSFErrorCode.SUCCESS)
+                {
+                    PlayerMeModel playerMe = Singleton<SGPlayersManager>.Instance.PlayerMe;
+                    playerMe.Nickname = res.userNickName;
+                    playerMe.Property.Gem = res.userGem;
+                    GarageSceneController.Instance.lbPlayerName.text = res.userNickName;
+                    Text_Username.text = res.userNickName;
+                }
+                else if (res.ErrorCode == SGSFErrorCode.NOT_ENOUGH_GEM)
+                {
+                    UIManager.ShowMessage("Not Enough Gem", "Error");
+                }
+            }
+        });
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SmartFoxStandIn;
 using UnityEngine;
 
@@ -15,6 +17,8 @@ static class Play
         StandIn.Reset();
         GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
+        // GlobalData keeps the names of the objects it keeps for the app's life; each start is a new app.
+        ((IDictionary)typeof(GlobalData).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         if (replies != null)
         {
             string file = Path.Combine(Path.GetTempPath(), "replies-" + Environment.ProcessId + ".json");
