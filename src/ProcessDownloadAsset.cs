@@ -119,14 +119,17 @@ public class ProcessDownloadAsset : MonoBehaviour
 
     private void ShowErrorDownload()
     {
-        // Retry reloads the login scene, which runs the whole download again. Cancel is the
-        // offline choice and uses locally stored configs.
+        // Retry drops the kept asset-bundle manager (it holds the failure) and reloads the login scene,
+        // which runs the whole download again. Cancel is the offline choice and uses locally stored configs.
         UIManager.ShowMessage("<color=#ff0000>Download resources failed!\nPlease check your network and try again!</color>",
             "Error",
             MessageBox.Buttons.RetryOffline,
             call => {
                 if (call == MessageBox.DialogResult.Retry)
+                {
+                    Destroy(ManualSingletonMono<OverloadAssetBundle>.Instance.gameObject);
                     SceneManager.LoadScene("scene_login");
+                }
                 else if (call == MessageBox.DialogResult.Cancel)
                 {
                     SGConfigManager.Instance.LoadAllConfigLocal();

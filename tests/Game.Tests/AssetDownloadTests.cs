@@ -42,7 +42,7 @@ public class AssetDownloadTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<LoginUIController>();
     }
 
-    static int FreePort()
+    internal static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
@@ -75,5 +75,19 @@ public class AssetDownloadTests : IDisposable
         Assert.True(UIManager.messageBox.guiControlLocation.activeSelf);
         Assert.Equal("OFFLINE", UIManager.messageBox.lbButton2.text);
         Assert.False(offline.loginPanel.activeSelf);
+    }
+
+    // Retry reloads scene_login, whose asset-bundle manager downloads again (the kept one held the failure).
+    [Fact]
+    public void RetryDownloadsOnceAnAssetHostAnswers()
+    {
+        string http = "http://127.0.0.1:" + FreePort();
+        Play.Start(null, "--http", http);
+        Play.Input("wait 2");
+        Assert.Equal("RETRY", Play.Shown("UIRoot/uiMessageBox/lbButton1"));
+        using (new AssetHost(http + "/AssetBundles"))
+            Play.Input("UIMessageBox.OnClickedButton1", "wait 3");
+        Assert.True(SGConfigManager.configLoaded);
+        Assert.True(UnityEngine.Object.FindObjectOfType<LoginUIController>().loginPanel.activeSelf);
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SmartFoxStandIn;
 using UnityEngine;
 
@@ -15,6 +17,11 @@ static class Play
         StandIn.Reset();
         GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
+        // What a new program starts without: the kept objects' names, the sprites and bundles loaded, the tutorial ended.
+        foreach (var cache in new[] { (typeof(GlobalData), "cache"), (typeof(SpriteRepository), "dict") })
+            ((IDictionary)cache.Item1.GetField(cache.Item2, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        SGConfigManager.configLoaded = SpriteRepository.skinBundleLoaded = false;
+        Tutorial_Routine_Garage.PlayTutorial = true;
         if (replies != null)
         {
             string file = Path.Combine(Path.GetTempPath(), "replies-" + Environment.ProcessId + ".json");
