@@ -240,6 +240,8 @@ static class Registry
         { "Ability/StatusEffect/SlowIceCream", new[] { "SlowEffect" } },
         { "Ability/StatusEffect/Virus", new[] { "VirusEffect" } },
         { "Ability/StatusEffect/Frost", new[] { "FrostEffect" } },
+        // The icons a gift's boosters show (SpriteRepository.GetUISprite): blank sprites of those names.
+        { "Sprites/shopicons/exp_booster_icon", new string[0] }, { "Sprites/shopicons/coin_booster_icon", new string[0] },
     };
 
     // Per car (ConfigStats name): its special skill, passive skill and the AI that drives it offline. The special skill

@@ -90,7 +90,7 @@ public class GiftBoxContent
     public const string KEY_BOOST_EXP_BY_HOUR = "BOOST_EXP_BY_HOUR";
     public const string KEY_BOOST_COIN_BY_HOUR = "BOOST_COIN_BY_HOUR";
     public const string KEY_BOOST_EXP_BY_MATCH = "BOOST_EXP_BY_MATCH";
-    public const string KEY_BOOST_COIN_BY_MATCH = "BOOST_EXP_BY_MATCH";
+    public const string KEY_BOOST_COIN_BY_MATCH = "BOOST_COIN_BY_MATCH";
     public const string KEY_EXPIRATION_DATE = "BOOST_EXPIRATION_DATE";
 
     public int id;

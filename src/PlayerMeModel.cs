@@ -604,7 +604,7 @@ public class PlayerMeModel : PlayerModel
                             giftBoxObj.GetInt(GiftBoxContent.KEY_LOOT_COMMON),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_LOOT_RARE),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_MATCH),
-                            giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_MATCH),
+                            giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_COIN_BY_MATCH),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_HOUR),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_COIN_BY_HOUR))));
                     }
@@ -636,7 +636,7 @@ public class PlayerMeModel : PlayerModel
                             giftBoxObj.GetInt(GiftBoxContent.KEY_LOOT_COMMON),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_LOOT_RARE),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_MATCH),
-                            giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_MATCH),
+                            giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_COIN_BY_MATCH),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_EXP_BY_HOUR),
                             giftBoxObj.GetInt(GiftBoxContent.KEY_BOOST_COIN_BY_HOUR))));
                     }
