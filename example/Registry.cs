@@ -84,9 +84,10 @@ static class Registry
         "SkillPageList/3: SkillPage pageID=3 active=false",
         "SkillPageListComp", "SkillListComp", "ShopInventoryUI",
         // The box opening: a box model per LootBoxType (0 gift, 1 classic, 2 premium), whose animation event opens it
-        // (OpenCubeEvents), and the reward screen with its card template (colours and marks by rarity 0 to 3).
+        // (OpenCubeEvents), and the reward screen with its card template (colours and marks by rarity 0 to 3). The tutorial's
+        // box is the gift one; after it, OpenCubeUI shows the garage tutorial (Tutorial_EquipChip).
         "OpenCubeUI: OpenCubeUI ListCubeModel=OpenCubeUI/Gift,OpenCubeUI/Classic,OpenCubeUI/Premium ItemIcons=coin,scrap,shard"
-            + " CubeItemPrefab=OpenCubeUI/screen/content/card ContentObj=OpenCubeUI/screen/content",
+            + " CubeItemPrefab=OpenCubeUI/screen/content/card ContentObj=OpenCubeUI/screen/content Tutorial_EquipChip=Tutorial",
         "OpenCubeUI/Gift: CubeUI OpenCubeEvents active=false", "OpenCubeUI/Classic: CubeUI OpenCubeEvents active=false",
         "OpenCubeUI/Premium: CubeUI OpenCubeEvents active=false", "OpenCubeUI/screen: active=false", "OpenCubeUI/screen/content:",
         "OpenCubeUI/screen/content/card: CubeItemUI active=false" + PerRarity("NameColor BGColor", "#FFFFFF")
@@ -106,7 +107,7 @@ static class Registry
         "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
         "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
-        "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
+        "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage active=false",
         "Purchaser",
         "Music: CustomMusicController",
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))

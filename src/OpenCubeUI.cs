@@ -256,7 +256,7 @@ public class OpenCubeUI : MonoBehaviour
     {
         if (Tutorial_Routine_Garage.PlayTutorial) {
             UIManager.ShowMessage ("You got 1 Gift Kubik. Open now!", string.Empty, MessageBox.Buttons.OK, delegate (MessageBox.DialogResult call) {
-                ListCubeModel [(int)LootBoxType.TUTORIAL].ActivateCube ();
+                ListCubeModel [(int)LootBoxType.LEVEL_UP].ActivateCube ();
                 ManualSingletonMono<GarageSceneController>.Instance.OnClickedMenuButtons ();
                 ManualSingletonMono<GarageSceneController>.Instance.mainGarageUI.transform.parent.parent.gameObject.SetActive (false);
                 StartCoroutine (OpenTutorialBox ());
@@ -415,7 +415,7 @@ public class OpenCubeUI : MonoBehaviour
         ListCubeItem [2].SetRarityColor (chip.rarity);
         CustomMusicController.instance.PlaySFX("Audio/UI_sfx/sfx_overload_open_cube", 0.5f, CustomMusicController.VOLUME_SFX);
 
-        ListCubeModel [(int)LootBoxType.TUTORIAL].OpenedAnim ();
+        ListCubeModel [(int)LootBoxType.LEVEL_UP].OpenedAnim ();
         // Moves the tutorial on to step 2, the chip-equip hint.
         SaveStepTutorial (2);
         if (Facebook.Unity.FB.IsInitialized) {
