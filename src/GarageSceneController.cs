@@ -288,6 +288,7 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 				// membership config record.
 				if(Singleton<SGPlayersManager>.Instance.PlayerMe.Property.IsMembershipDailyLogin)
 				{
+					Singleton<SGPlayersManager>.Instance.PlayerMe.Property.IsMembershipDailyLogin = false;
 					ConfigMemberShipDailyLoginRecord conf = SGConfigManager.configMembershipDailyLogin.GetConfigByID(Singleton<SGPlayersManager>.Instance.PlayerMe.Property.MembershipType);
 					Singleton<SGPlayersManager>.Instance.PlayerMe.Property.Scrap += conf.scrap;
 					Singleton<SGPlayersManager>.Instance.PlayerMe.Property.Gem += conf.gem;
