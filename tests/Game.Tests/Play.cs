@@ -17,8 +17,11 @@ static class Play
         StandIn.Reset();
         GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
-        // GlobalData keeps the names of the objects it keeps for the app's life; each start is a new app.
-        ((IDictionary)typeof(GlobalData).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        // What a new program starts without: the kept objects' names, the sprites and bundles loaded, the tutorial ended.
+        foreach (var cache in new[] { (typeof(GlobalData), "cache"), (typeof(SpriteRepository), "dict") })
+            ((IDictionary)cache.Item1.GetField(cache.Item2, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        SGConfigManager.configLoaded = SpriteRepository.skinBundleLoaded = false;
+        Tutorial_Routine_Garage.PlayTutorial = true;
         if (replies != null)
         {
             string file = Path.Combine(Path.GetTempPath(), "replies-" + Environment.ProcessId + ".json");
