@@ -2,7 +2,11 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using SmartFoxStandIn;
 using UnityEngine;
 
@@ -19,6 +23,10 @@ static class Play
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
         // GlobalData keeps the names of the objects it keeps for the app's life; each start is a new app.
         ((IDictionary)typeof(GlobalData).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        // So does the store listener: a new app has neither its listener nor an open store yet.
+        Purchaser.instance = null;
+        Purchaser.m_StoreController = null;
+        Purchaser.m_StoreExtensionProvider = null;
         if (replies != null)
         {
             string file = Path.Combine(Path.GetTempPath(), "replies-" + Environment.ProcessId + ".json");
@@ -44,4 +52,36 @@ static class Play
 
     /// <summary>The guest reply file of the start's example (example/replies-guest.json).</summary>
     public static string GuestReplies => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies-guest.json"));
+
+    /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives) and logs in to the garage.
+    /// "replies" is merged into the guest's "$SG" replies (by request type name) and "user" into its login's user data:
+    /// objects member by member, arrays item by item (a null item keeps the guest's).</summary>
+    public static void Garage(string replies = null, string user = null)
+    {
+        JsonNode guest = JsonNode.Parse(GuestReplies, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
+        if (user != null) Merge(guest["$SG"]["LOGIN_VIA_GUESS"]["body"][1], JsonNode.Parse(user));
+        if (replies != null) Merge(guest["$SG"], JsonNode.Parse(replies));
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        string http = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        Start(guest.ToJsonString(), "--assets", "--http", http);
+        Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 5");
+    }
+
+    // "from" merged into "into": objects member by member, arrays item by item (a null item keeps into's), else "from".
+    static JsonNode Merge(JsonNode into, JsonNode from)
+    {
+        if (from is JsonObject o && into is JsonObject)
+        {
+            foreach (var m in o.ToList()) into[m.Key] = Merge(into[m.Key]?.DeepClone(), m.Value);
+        }
+        else if (from is JsonArray a && into is JsonArray b)
+        {
+            for (int i = 0; i < a.Count; i++)
+                if (i >= b.Count) b.Add(a[i]?.DeepClone()); else if (a[i] != null) b[i] = Merge(b[i]?.DeepClone(), a[i]);
+        }
+        else return from?.DeepClone();
+        return into;
+    }
 }

@@ -1,0 +1,194 @@
+using System;
+using System.Linq;
+using RALNEREX.SFS2X.Network;
+using Sfs2X.Entities.Data;
+using SmartFoxStandIn;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// The garage's jobs, each run from the guest login as the user clicks them, with the replies the job's requests get;
+// the result is read from the player's model or the shown texts.
+[Collection("StandIn engine")]
+public class GarageTests : IDisposable
+{
+    const string Box = "UIRoot/uiMessageBox/lbMessage", Popup = "UIRoot/rectView/PopupMailContent(Clone)/";
+    const string Hummer = "on CarListComp/content/carItemPrefab(Clone)[3] CarItemComp.OnItemClick"; // 200 gems or 2000 coins
+    const string Rich = """{ "tb_property": [{ "GEM": 400 }] }""";
+    static PlayerMeModel Me => Singleton<SGPlayersManager>.Instance.PlayerMe;
+
+    public void Dispose() { StandIn.Reset(); }
+
+    [Fact]
+    public void ACarIsBoughtWithGemsAndCoinsShortForItAreBoughtWithGems()
+    {
+        Play.Garage("""{ "PURCHASE_DIRECTLY": { "body": [2000, 25, 2, 395] }, "PURCHASE_CAR": { "body": [195, 2000, "0;1;2"] } }""", Rich);
+        Play.Input(Hummer, "CarListComp.PurchaseCarByCoin");
+        Assert.Equal("Not Enough Coin! Buy 500 Coin with 5 Gems?", Play.Shown(Box));
+        Play.Input("UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal(2000, Me.Property.Coin);
+
+        Play.Input("CarListComp.PurchaseCarByGem", "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("0;1;2", Me.StrCarID);
+        Assert.Equal("195", Play.Shown("PlayerPropComp/lbGem"));
+    }
+
+    [Fact]
+    public void ASkinIsUnlockedWithGems()
+    {
+        Play.Garage("""{ "UNLOCK_SKIN": { "body": [0, 300, 2, "1;2"] } }""", Rich);
+        Play.Input("on CarListComp/content/carItemPrefab(Clone) CarItemComp.OnItemClick", "CarListComp.ButtonShowSkinList",
+            "on SkinListComp/content/SkinItemPrefab(Clone)[2] SkinItemComp.OnItemClick", "SkinListComp.OnUnlockSkinByGem");
+        Assert.Equal("Do you want to unlock this skin for 100 Gems?", Play.Shown(Box));
+        Play.Input("UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("Skin Unlocked !", Play.Shown(Box));
+        Assert.Equal("1;2", Me.ListCarSkins[0]);
+    }
+
+    [Fact]
+    public void RefillingACarsStaminaFillsIt()
+    {
+        long full = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 25 * 60000;
+        Play.Garage("""{ "REFILL_CAR_STAMINA": { "body": [30] } }""", $$"""{ "tb_car_chip": [null, null, { "TIME_FULL_STAMINA:long": {{full}} }] }""");
+        Play.Input(Hummer, "InfoUIController.ShowStaminaInfo", "wait 1");
+        Assert.Equal("70%", Play.Shown("UIRoot/rectView/StaminaDialog(Clone)/lbDmg"));
+        Play.Input("StaminaUIDialog.OnClickedRefillStamina", "wait 1");
+        Assert.Equal("100%", Play.Shown("UIRoot/rectView/StaminaDialog(Clone)/lbDmg"));
+        Assert.Equal(1000000000000, Me.CarChip.listCarTimeStamina[2]);
+    }
+
+    [Fact]
+    public void AChipIsUpgradedThenBrokenIntoScrap()
+    {
+        Play.Garage("""{ "UPGRADE_CHIP": { "body": [15, 1400, 100001, 2] }, "BREAK_CHIP": { "body": [30, 5, 100001] } }""",
+            """{ "tb_inventory_chip": [{ "ID_CHIP": 100001, "LEVEL": 1 }] }""");
+        Play.Input("on InventoryUI/contentChipsParent/prefabObj(Clone) ChipUI.OnChipSelected", "InventoryUI.OnActionButton ConfirmUpgrade", "wait 2");
+        Assert.Equal(2, Me.InventoryChip.listChips[100001]);
+        Assert.Equal("200", Play.Shown("UpgradeUI/coinRequired")); // the next level's price
+
+        Play.Input("InventoryUI.OnActionButton ConfirmBreakChip", "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.False(Me.InventoryChip.listChips.ContainsKey(100001));
+        Assert.Equal("30", Play.Shown("InventoryUI/lbScrapValue"));
+    }
+
+    [Fact]
+    public void LearnedSkillsAreAppliedAndAResetEmptiesThePage()
+    {
+        Play.Garage("""{ "LEARN_SKILL": { "body": [1, "1:2"] }, "RESET_SKILL": { "body": [1] } }""");
+        Play.Input("on SkillTreeUI/Offense/1 SkillItemUI.SelectSkill true", "SkillTreeUI.OnButtonLearnClicked", "SkillTreeUI.OnButtonLearnClicked");
+        Assert.Equal("2", Play.Shown("SkillTreeUI/Offense/1/skillLevel"));
+        Assert.Equal("1", Play.Shown("SkillTreeUI/TextSkillPoint"));
+        Play.Input("SkillTreeUI.OnButtonApplyClicked", "wait 1");
+        Assert.Equal("1:2", Me.ListPlayerSkills[1]);
+
+        Play.Input("SkillTreeUI.OnButtonResetClicked", "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("", Me.ListPlayerSkills[1]);
+        Assert.Equal("0", Play.Shown("SkillTreeUI/Offense/1/skillLevel"));
+    }
+
+    [Fact]
+    public void ASkillPageAndSkillPointsAreBoughtWithGems()
+    {
+        Play.Garage("""{ "BUY_SKILL_PAGE": { "body": [2, 300] }, "BUY_SKILL_POINT": { "body": [1, 4, 290] } }""", Rich);
+        Play.Input("SkillPageList.OnClikcedAddNewPage", "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.True(StandIn.AtPath("SkillPageList/2").activeSelf);
+        Assert.Equal("200", Play.Shown("SkillPageList/TextPrice")); // the third page's price
+
+        Play.Input("SkillTreeUI.OnButtonOpenOrCloseBuySkillPointPopup Open", "BuySkillPopup.OnClickedBuySkillPointBtn", "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("4", Play.Shown("SkillTreeUI/TextSkillPoint"));
+        Assert.Equal("290", Play.Shown("PlayerPropComp/lbGem"));
+    }
+
+    [Fact]
+    public void ACoinPackIsBoughtWithGems()
+    {
+        Play.Garage("""{ "BUY_COIN": { "body": [30, 2500] } }""");
+        Play.Input("UserInfoController.OnClickedActionButton ToggleCoin", "on Shop/Coin/content/itemPrefab(Clone) PurchaseItem.OnClickedBuyCoin",
+            "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("Purchase Successful", Play.Shown(Box));
+        Assert.Equal("2500", Play.Shown("PlayerPropComp/lbCoin"));
+    }
+
+    [Fact]
+    public void AnExpBoosterIsBoughtWithGems()
+    {
+        Play.Garage("""{ "BUY_BOOST_EXP_ITEM": { "body": [20, 3, 0, 0] } }""");
+        Play.Input("UserInfoController.OnClickedActionButton ToggleBoostExp", "on Shop/BoostExp/content/itemPrefab(Clone) PurchaseItem.OnClickedBuyBoostExpItem",
+            "UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal("EXP Boost Expries In - 3 Matches", Play.Shown("CountDownExpiredItemUI/lbExpiredExpBoostItem"));
+        Assert.Equal(3, Me.Property.BoostExpMatch);
+        Assert.Equal("Purchase Successful", Play.Shown(Box));
+    }
+
+    [Fact]
+    public void AnOwnedKubikOpensToItsRewards()
+    {
+        Play.Garage("""{ "OPEN_LOOTBOX": { "body": [1650, 25, 1, 0, [{ "coin": 250 }, { "newChip": 100002 }], 2, 10] } }""");
+        Play.Input("ShopInventoryUI.OnClickedOpenClassicBox 1", "wait 1", "OpenCubeEvents.OpenCube", "wait 1");
+        Assert.Equal("250", Play.Shown("OpenCubeUI/screen/content/card(Clone)/TextAmountValue"));
+        Assert.Equal("Gun Tuner", Play.Shown("OpenCubeUI/screen/content/card(Clone)[2]/TextAmountValue"));
+        Assert.True(Me.InventoryChip.listChips.ContainsKey(100002));
+        Assert.Equal(0, Me.Property.LootCommon);
+    }
+
+    [Fact]
+    public void ABoughtKubikAndTheFreeOneAreOpenedAsClassicKubiks()
+    {
+        Play.Garage("""{ "BUY_LOOTBOX": { "body": [1400, 40, 1, 0, 0, 1, true, 1700003600000, 1700000000000] }, "OPEN_LOOTBOX": { "body": [1400, 25, 1, 0, [], 2, 10] } }""",
+            """{ "tb_property": [{ "RESET_TIME_FREE_LOOT_BOX:long": 0 }] }"""); // the free Kubik is ready
+        Play.Input("UserInfoController.OnClickedActionButton ToggleKubik", "ShopCubeUI.BuyClassicCube false", "wait 1", "ShopCubeUI.OnClickedFreeLootBox", "wait 2");
+        Func<SGSFRequestType, int[]> sent = type => GameServer.Instance.Received.Where(r => r.RequestType == (int)type).Select(r => r.Body.GetInt(0)).ToArray();
+        Assert.Equal(new[] { (int)LootBoxType.COMMON, (int)LootBoxType.FREE }, sent(SGSFRequestType.BUY_LOOTBOX));
+        Assert.Equal(new[] { (int)LootBoxType.COMMON, (int)LootBoxType.COMMON }, sent(SGSFRequestType.OPEN_LOOTBOX));
+        Assert.StartsWith("NEXT FREE IN 00 : 59", Play.Shown("Shop/Kubik/lbCountDownNextFree"));
+    }
+
+    [Fact]
+    public void ARealMoneyPurchaseEndsUnpaidAndGrantsNothing()
+    {
+        Play.Garage("""{ "BUY_GEM": { "body": [140, 1500] } }""");
+        Play.Input("UserInfoController.OnClickedActionButton ToggleGem", "on Shop/Gem/content/itemPrefab(Clone) PurchaseItem.OnClickedPurchase", "wait 1");
+        // A store that took the payment would hand its receipt on; the receipt check refuses it.
+        Assert.Equal(PurchaseProcessingResult.Pending, UnityPurchasing.DeliverForTest("gem_pack_1", "tx-1", "{}"));
+        Play.Input("wait 2");
+        Assert.Equal(40, Me.Property.Gem);
+        Assert.NotEqual("Purchase Successful", Play.Shown(Box));
+    }
+
+    [Fact]
+    public void MailIsReadAndDeletedAndAGiftIsClaimed()
+    {
+        const string Mailbox = "UIRoot/rectView/MailboxUI(Clone)/";
+        Play.Garage("""{ "READ_MAIL": { "body": [5, 0] }, "REWARD_GIFTBOX": { "body": [9, 0, 2000, 50, 25, 2, 1, 0, 0, 0, 0, 0, 1700000000000] } }""",
+            """{ "tb_user_mail": [{ "ID": 5, "SENDER": "Admin", "TITLE": "Welcome", "MESSAGE": "Hello driver" }],"""
+            + """ "tb_giftbox_private": [{ "ID": 9, "TITLE": "Gift", "MESSAGE": "For you", "COIN_REWARD": 500 }] }""");
+        Play.Input("GarageSceneController.OnButtonMailBoxClicked", "wait 1", "on " + Mailbox + "contentSystem/itemPrefab(Clone) MailItem.OnClickedOpen", "wait 1");
+        Assert.Equal("Hello driver", Play.Shown(Popup + "lbContentMessage"));
+        Assert.Equal("1", Play.Shown("GarageUI/lbMailCount"));
+        Play.Input("MailContentPopup.OnClickedOK", "wait 1");
+        Assert.Empty(Me.MailSystem.dictPrivateMailBox);
+
+        Play.Input("on " + Mailbox + "contentReward/itemPrefab(Clone) MailItem.OnClickedClaim", "wait 1");
+        Assert.Equal("You Got", Play.Shown(Popup + "lbTitle"));
+        Assert.Equal(2000, Me.Property.Coin);
+        Assert.Equal("0", Play.Shown("GarageUI/lbMailCount"));
+    }
+
+    [Fact]
+    public void AGiftCodeIsRedeemedAndFiveBadCodesLockTheField()
+    {
+        Play.Garage("""{ "GIFT_CODE": { "body": [0, 2000, 40, 25, 2, 1, 0, 0, 0, 0, 0, 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, "Launch gift", "Thanks!", 0] },"""
+            + """ "BAN_GIFT_CODE": { "body": [1800] } }""");
+        Play.Input("type GiftCodeUI/giftCodeInputField \"launch\"", "GiftCodeUI.OnClickedClaimGiftCode", "wait 1");
+        Assert.Equal("Launch gift", Play.Shown(Popup + "lbTitle"));
+        Assert.Equal(2000, Me.Property.Coin);
+
+        GameServer.Instance.SetReply((int)SGSFRequestType.GIFT_CODE, new SFSArray(), 99); // any other error: an invalid code
+        Play.Input("type GiftCodeUI/giftCodeInputField \"nope\"", "GiftCodeUI.OnClickedClaimGiftCode", "GiftCodeUI.OnClickedClaimGiftCode",
+            "GiftCodeUI.OnClickedClaimGiftCode", "GiftCodeUI.OnClickedClaimGiftCode", "wait 2");
+        Assert.Equal("Invalid GiftCode", Play.Shown(Box));
+        Assert.True(string.IsNullOrEmpty(Play.Shown("GiftCodeUI/lbTimeLeft")));
+        Play.Input("GiftCodeUI.OnClickedClaimGiftCode", "wait 2");
+        Assert.Equal("Try again after 30 minutes", Play.Shown("GiftCodeUI/lbTimeLeft"));
+    }
+}
