@@ -8,6 +8,10 @@
 // that member, once the scene's objects are made and before their Awake (a scene's saved value; for a reference, the
 // path of an object of the scene; a colour #RRGGBB; an array, its items separated by commas). "active=false" holds
 // the object inactive, as a scene holds a panel that the code shows with SetActive(true): it wakes when first shown.
+// A button's or toggle's event is wired as a scene wires it: "onClick=Path.Method" (or onValueChanged) calls the
+// method of the object at that path (its component that has it, or the GameObject's own, e.g. SetActive), with the
+// value in "Path.Method(value)", else with the toggle's new value if it takes one; several separated by commas.
+// A prefab's entry (and "path#child" for an object in it) may hold member=value words too, its paths inside the prefab.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,21 +31,45 @@ static class Registry
         // The download bar sits in its own panel, which the download shows and hides.
         "DownloadPanel:", "DownloadPanel/bar: UnityEngine.UI.Image",
         "LoginUI: LoginUIController ProcessDownloadAsset downloadProgressBar=DownloadPanel/bar",
-        "Music: CustomMusicController",
+        Music,
     };
 
+    // The music's intro and loop clips (GetMusicTheme sets the two slots of the normal theme by scene).
+    const string Music = "Music: CustomMusicController AudioClips_Normal=intro,loop AudioClips_Battle=intro,loop";
+
     // The dialogs (UIDialogName -> the UIDialog on the root of DialogPrefabs/<name>). UIDialogManager shows only the
-    // dialogs that have a UIDialogController among its children.
+    // dialogs that have a UIDialogController among its children. A profile shows the three most-played cars.
+    const string MostPlayed = " ListMostPlay=MostPlay1,MostPlay2,MostPlay3";
     static readonly Dictionary<string, string> Dialogs = new Dictionary<string, string>
     {
         { "Sample", "UISampleDialog" }, { "SampleFade", "UISampleDialogAlt" }, { "ExpUI", "ExpUI" }, { "ChatLobbyUI", "ChatLobbyUI" },
         { "DailyQuestUI", "DailyQuestUI" }, { "MailboxUI", "MailUI" }, { "PopupMailContent", "MailContentPopup" },
-        { "InviteUI", "InviteListUI" }, { "PopupGiftContent", "GiftContentPopup" }, { "PlayerProfile", "PlayerProfileUI" },
-        { "OtherPlayerProfile", "OtherPlayeProfileUI" }, { "PopupUserActions", "UserActionPopup" }, { "NewsUIDialog", "NewsUIDialog" },
+        { "InviteUI", "InviteListUI" }, { "PopupGiftContent", "GiftContentPopup" }, { "PlayerProfile", "PlayerProfileUI" + MostPlayed },
+        { "OtherPlayerProfile", "OtherPlayeProfileUI" + MostPlayed }, { "PopupUserActions", "UserActionPopup" }, { "NewsUIDialog", "NewsUIDialog" },
         { "StaminaDialog", "StaminaUIDialog" }, { "ListServerDialog", "ListServerDialog" }, { "BuySkillUI", "BuySkillPopup" },
     };
 
+    // The objects inside dialogs: the daily quests' rows; the result's boost tabs, by their ConfigBuyBoost*Item id, and
+    // its reward tabs by index (1 exp, 2 coin, 3 skill points).
+    static readonly Dictionary<string, string[]> DialogParts = new Dictionary<string, string[]>
+    {
+        { "DailyQuestUI#DailyQuestList", new[] { "DailyQuestList" } },
+        { "ExpUI#Reward", new[] { "RewardUI", "Tabs=Reward/Tab0," + Paths("Reward/Tab", 3), "TextValues=Reward/Value0," + Paths("Reward/Value", 3) } },
+        { "ExpUI#GetDouble", new[] { "GetDoubleUI", "TabExp=GetDouble/TabExp", "TabCoin=GetDouble/TabCoin" } },
+        { "ExpUI#GetDouble/TabExp", new[] { "TabRewardUI", "shopID=1" } }, { "ExpUI#GetDouble/TabCoin", new[] { "TabRewardUI", "shopID=1" } },
+    };
+
     static readonly string[] Loading = { "LoadingUI: LoadingSceneController" };
+
+    // The garage tutorial's guide lines (keys of ConfigString) by Tutorial_Routine_Garage's chat index: the chip
+    // lesson 0 to 10, the skill lesson 11 to 20.
+    static readonly string[] GarageTutorial =
+    {
+        "tutorial_Chip", "tutorial_ChipEquip", "tutorial_ChipInfo", "tutorial_ChipSocket", "tutorial_ChipList", "tutorial_ChipPick",
+        "tutorial_ChipEquipButton", "tutorial_ChipApply", "tutorial_ChipDone", "tutorial_ChipMore", "tutorial_ChipBack",
+        "tutorial_Skill", "tutorial_SkillPoint", "tutorial_SkillOpen", "tutorial_SkillTree", "tutorial_SkillPick",
+        "tutorial_SkillLearn", "tutorial_SkillApply", "tutorial_SkillDone", "tutorial_SkillPage", "tutorial_Completed",
+    };
 
     const string Card = "OpenCubeUI/screen/content/card/";
 
@@ -52,37 +80,57 @@ static class Registry
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
     static readonly string[] Garage = new[]
     {
-        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI",
+        // Before a battle: the support skill and the skill page choosers, and the page chosen (shown online). It goes
+        // before GarageUI, as its OnDisable at the scene's unload still reads GarageSceneController.Instance.
+        "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF chooseSkillUI=SkillListComp"
+            + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage",
+        "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
+        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
-        "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI", "SkinListComp: SkinListComp active=false",
+        // The skin view's buttons, in a bar that offline hides: Skin shows the selected car's skins, Back the cars again.
+        "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI ButtonSkin=" + Bar + "ButtonSkin ButtonBack=" + Bar + "ButtonBack",
+        "CharacterListComp/bar:", Bar + "ButtonSkin: UnityEngine.UI.Button onClick=CarListComp.ButtonShowSkinList,CarListComp.HideCarItems," + Bar + "ButtonSkin.SetActive(false)",
+        Bar + "ButtonBack: UnityEngine.UI.Button onClick=SkinListComp.HideSkinItems,CarListComp.ShowCarItems," + Bar + "ButtonSkin.SetActive(true)",
+        "SkinListComp: SkinListComp active=false",
         // The car info: the unlock menus, and the chip icons in two slots per chip type and their plus icons (Images).
         "InfoUIController: InfoUIController objUnlockCarMenu=UnlockCarUI objUnlockMenu=UnlockSkinUI lbCarSkinNameColor=#FFFFFF,#FFFFFF"
             + " slotIconChipBody=" + Paths("InfoUIController/body", 2) + " slotIconChipWeapon=" + Paths("InfoUIController/weapon", 2)
             + " slotIconChipSpecial=" + Paths("InfoUIController/special", 2) + " plusIcon=" + Paths("InfoUIController/plus", 6),
         "UnlockCarUI: UnlockCarUI active=false", "UnlockSkinUI: UnlockSkinUI active=false", "PlayerPropComp",
-        // The chip card it copies is a template, not a card of its own.
-        "CharacterInforUI: CharacterInforUI chipUI=CharacterInforUI/chipUI", "CharacterInforUI/chipUI: ChipUI active=false",
         "PlayModeUI: PlayModeUI active=false", "QuickPlayUI: QuickPlayUI active=false",
-        "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false",
-        "BuddyController", "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF",
-        // The chip menu: its tabs (one on), and a slot bar per chip type, indexed by the type (1 to 3; see SlotBar).
-        "ChipListUI: ChipListUI" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")
+        // A custom room's player slots: MaxUserCustomRoom (ConfigGameLogic) alone, or half of them in each team.
+        "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false listSoloPlayers="
+            + Paths("CustomLobbyHandler/solo", 6) + " teamA=" + Paths("CustomLobbyHandler/teamA", 3) + " teamB=" + Paths("CustomLobbyHandler/teamB", 3),
+        "BuddyController",
+        // The chip screen, shown by the inventory's chip buttons (EquipChip): its tabs (one on, each filters the chips),
+        // a slot bar per chip type, indexed by the type (1 to 3; see SlotBar), the bonus and the car's chips.
+        "ChipListUI: ChipListUI active=false" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")
             + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip")
             + " toggleTabEquipment=ChipListUI/tabs EquipSlots=ChipListUI/Body,ChipListUI/Body,ChipListUI/Weapon,ChipListUI/Special",
-        "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true",
-        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
-        "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs",
+        "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true" + ChipTab,
+        "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs" + ChipTab,
+        "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs" + ChipTab,
+        // The chip card it copies is a template, not a card of its own.
+        "ChipListUI/TotalBonusUI: TotalBonusUI", "ChipListUI/CharacterInforUI: CharacterInforUI chipUI=ChipListUI/CharacterInforUI/chipUI",
+        "ChipListUI/CharacterInforUI/chipUI: ChipUI active=false",
         "ChipMenuUI",
+        // The inventory: its filter toggle, and a button per chip type that opens the chip screen on that type's tab.
         "InventoryUI: InventoryUI" + PerRarity("ChipNameRarityColors ChipBorderColors ChipBackgroundColor ChipLightRay", "#FFFFFF")
-            + PerRarity("ChipFlare", "flare"),
-        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10), "TotalBonusUI",
+            + PerRarity("ChipFlare", "flare") + " toggleHideLockedChip=InventoryUI/toggleHideLockedChip buttonBodyChipInfo=InventoryUI/Body"
+            + " buttonWeaponChipInfo=InventoryUI/Weapon buttonSpecialChipInfo=InventoryUI/Special",
+        "InventoryUI/toggleHideLockedChip: UnityEngine.UI.Toggle onValueChanged=InventoryUI.OnHideLockedChip",
+        "InventoryUI/Body: " + ChipButton("Body"), "InventoryUI/Weapon: " + ChipButton("Weapon"), "InventoryUI/Special: " + ChipButton("Special"),
+        "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10),
         // The skill screen: three trees of five skills (see SkillTree), and the skill pages, those not owned inactive.
         "SkillTreeUI: SkillTreeUI PageList=SkillPageList OffenseTree=SkillTreeUI/Offense DefendTree=SkillTreeUI/Defense"
             + " AbilityTree=SkillTreeUI/Ability SkillTypeColors=#FFFFFF,#FFFFFF,#FFFFFF",
         "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
         "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
         "SkillPageList/3: SkillPage pageID=3 active=false",
-        "SkillPageListComp", "SkillListComp", "ShopInventoryUI",
+        // The skill page chooser: an item per page a player may own (those not owned inactive); the support skill chooser.
+        "SkillPageListComp: SkillPageListComp selectedPage=PrepareBattleUI/selectedSkillPage skillPageList=" + Paths("SkillPageListComp/", 3),
+        "SkillPageListComp/1: SkillPageItemComp pageId=1 active=false", "SkillPageListComp/2: SkillPageItemComp pageId=2 active=false",
+        "SkillPageListComp/3: SkillPageItemComp pageId=3 active=false", "SkillListComp: SkillListComp active=false",
         // The box opening: a box model per LootBoxType (0 gift, 1 classic, 2 premium), whose animation event opens it
         // (OpenCubeEvents), and the reward screen with its card template (colours and marks by rarity 0 to 3).
         "OpenCubeUI: OpenCubeUI ListCubeModel=OpenCubeUI/Gift,OpenCubeUI/Classic,OpenCubeUI/Premium ItemIcons=coin,scrap,shard"
@@ -92,28 +140,34 @@ static class Registry
         "OpenCubeUI/screen/content/card: CubeItemUI active=false" + PerRarity("NameColor BGColor", "#FFFFFF")
             + " CoinRarityIcons=" + Paths(Card + "coin", 4) + " ShardRarityIcons=" + Paths(Card + "shard", 4)
             + " ItemRarityPS=" + Paths(Card + "effect", 3),
-        // The menu panels slide in and out (menu 0 is the shop); the shop's tabs, in the order of
-        // UserInfoController.OnClickedActionButton, show one panel each (the car rentals sit in the package panel,
-        // whose rows take a colour by package type).
-        "Menus: CustomButtonToggleUI ListUI=Shop",
+        // The menu panels slide in and out (menu 0 is the shop, 1 the ranking); offline hides the menus (and the garage
+        // tutorial in them). The shop's tabs, in the order of UserInfoController.OnClickedActionButton, show one panel
+        // each (the car rentals sit in the package panel, whose rows take a colour by package type; the kubik tab
+        // holds the player's own kubiks too).
+        "Menus: CustomButtonToggleUI ListUI=Shop,RankingSystemComp",
         "Shop: CustomToggleUI active=false UI=" + string.Join(",", ShopTabs.Select(t => "Shop/" + t)) + " toggleTabs=" + Paths("Shop/tab", 7),
-        "Shop/Kubik: ShopCubeUI active=false", "Shop/Gem: PurchaseUI typeBuy=Gem active=false",
+        "Shop/Kubik: ShopCubeUI active=false", "Shop/Kubik/ShopInventoryUI: ShopInventoryUI", "Shop/Gem: PurchaseUI typeBuy=Gem active=false",
         "Shop/Coin: PurchaseUI typeBuy=Coin active=false", "Shop/BoostExp: PurchaseUI typeBuy=BoostExp active=false",
         "Shop/BoostCoin: PurchaseUI typeBuy=BoostCoin active=false", "Shop/Membership: PurchaseUI typeBuy=Membership active=false",
         "Shop/Package: PurchaseUI typeBuy=Package active=false itemPrefab=Shop/Package/item skinPackagePrefab=Shop/Package/skins",
         "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
-        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController", "SettingUI", "GiftCodeUI", "NewsUI",
+        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController: MenuUIController giftCodeUI=GiftCodeUI", "SettingUI",
+        "GiftCodeUI: GiftCodeUI active=false", "NewsUI",
         "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
         "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
-        "Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage",
-        "Purchaser",
-        "Music: CustomMusicController",
+        "Menus/Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage NPCDialogKeyID=" + string.Join(",", GarageTutorial),
+        "Purchaser", Music,
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
      .Concat(Images("InfoUIController/plus", 6)).Concat(Objects("Shop/tab", 7, "UnityEngine.UI.Toggle"))
      .Concat(Objects(Card + "coin", 4)).Concat(Objects(Card + "shard", 4)).Concat(Objects(Card + "effect", 3))
      .Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
-     .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11)).ToArray();
+     .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11))
+     .Concat(Objects("CustomLobbyHandler/solo", 6, "SlotActivePlayer")).Concat(Objects("CustomLobbyHandler/teamA", 3, "SlotActivePlayer"))
+     .Concat(Objects("CustomLobbyHandler/teamB", 3, "SlotActivePlayer")).ToArray();
+
+    const string Bar = "CharacterListComp/bar/", ChipTab = " onValueChanged=ChipListUI.OnClickedToggleEquipment";
+    static string ChipButton(string tab) => "UnityEngine.UI.Button onClick=ChipListUI.SetActive(true),ChipListUI/tabs/" + tab + ".set_isOn(true)";
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
     static IEnumerable<string> Objects(string path, int count, string type = "") => Paths(path, count).Split(',').Select(p => p + ": " + type);
@@ -155,8 +209,7 @@ static class Registry
     {
         "Canvas:", "Canvas/MainUI: MainUI", "Canvas/MainUI/disable:", "PlayerInfo: PlayerInfoUI", "MainGameNotification", "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
         "CamTarget#CamTarget: UnityEngine.Camera SmoothFollow",
-        "CameraCanvas#CameraCanvas: UnityEngine.Canvas",
-        "Music: CustomMusicController",
+        "CameraCanvas#CameraCanvas: UnityEngine.Canvas", Music,
     };
 
     static readonly string[] Network =
@@ -259,6 +312,9 @@ static class Registry
         { "Motor", new[] { "MotorSpecialSkill", "MotorPassiveSkill", "CarAI" } },
     };
 
+    // The bullet a special skill holds on an object of its own (FerrariSpecialSkill casts its bullet to a FlameThrower).
+    static readonly Dictionary<string, string> SkillBullets = new Dictionary<string, string> { { "FerrariSpecialSkill", "FlameThrower" } };
+
     // Weapon and projectile prefab names in ConfigGun whose class is not the name (+ "Gun" or "Projectile").
     static readonly Dictionary<string, string> WeaponClasses = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
     {
@@ -273,9 +329,18 @@ static class Registry
             Scenes[map["sceneNameOnline"]] = Online;
             Scenes[map["sceneNameOffline"]] = Practice;
         }
+        // A battle map's player spawn points and capture point.
         foreach (var map in Enum.GetNames(Types.Find("MapName")))
+        {
+            Prefabs["Prefabs/Online/PlayerSpawnPos/" + map + "_SpawnPos"] = new[] { "UnityEngine.Networking.NetworkStartPosition" };
             Prefabs["Prefabs/Online/CapturePoints/" + map + "_CapturePoint"] = new[] { "CaptureThePoint", Identity };
-        foreach (var dialog in Dialogs) Prefabs["DialogPrefabs/" + dialog.Key] = new[] { dialog.Value };
+        }
+        foreach (var dialog in Dialogs)
+        {
+            Prefabs["DialogPrefabs/" + dialog.Key] = dialog.Value.Split(' ');
+            for (int i = 1; dialog.Value.Contains(MostPlayed) && i <= 3; i++) Prefabs["DialogPrefabs/" + dialog.Key + "#MostPlay" + i] = new[] { "MostPlayUI" };
+        }
+        foreach (var part in DialogParts) Prefabs["DialogPrefabs/" + part.Key] = part.Value;
 
         var carNames = Table("Configs/ConfigStats").ToDictionary(r => r["id"], r => r["name"]);
         foreach (var car in Table("Configs/ClientOnly/ConfigCharacter"))
@@ -289,7 +354,10 @@ static class Registry
             string skill = "#Gunner/" + (own.Length > 3 ? own[3] : carName + "SpecialSkill");
             foreach (var path in new[] { "Prefabs/Offline/Player/" + prefab, "Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online"),
                                          "Prefabs/Offline/AI/" + prefab.Replace("Offline", "AI") })
+            {
                 Prefabs[path + skill] = new[] { own[0] };
+                if (SkillBullets.TryGetValue(own[0] ?? "", out var bullet)) Prefabs[path + skill + "/" + bullet] = new[] { bullet };
+            }
             Prefabs["Prefabs/Offline/Player/" + prefab] = Car.Concat(new[] { "PlayerController", "CarUserControl" }).ToArray();
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online")] =
                 Car.Concat(new[] { "PlayerControllerNetwork", "CarUserControlNetwork", Identity }).ToArray();
@@ -305,8 +373,10 @@ static class Registry
         }
         foreach (var item in Table("Configs/ConfigItem"))
             Prefabs["Prefabs/Items/" + item["itemPrefab"]] = new[] { "BaseItem", Identity, "UnityEngine.SpriteRenderer" };
+        // A support skill's asset holds its config row's id, icon, effect and cooldown.
         foreach (var skill in Table("Configs/ConfigSupportSkill"))
-            Prefabs["Ability/SupportSkill/" + skill["classNameActive"]] = new[] { skill["classNameActive"] };
+            Prefabs["Ability/SupportSkill/" + skill["classNameActive"]] = new[] { skill["classNameActive"], "id=" + skill["id"],
+                "iconName=" + skill["iconName"], "nameSkillFX=" + skill["nameSkillFX"], "timeCooldown=" + skill["timeCooldown"] };
     }
 
     static string WeaponClass(string name, string suffix) =>

@@ -286,10 +286,12 @@ namespace UnityEngine
         // Gives each unset serialized reference field of target a blank placeholder; arrays and lists of them an empty one;
         // a field of a [Serializable] class an instance of it. A field of a project's behaviour type hidden from the
         // inspector gets only one the scene or prefab holds (the code sets the others: a scene's player car, spawned later).
+        // Two fields of one type each get an object of their own (unless the start names one).
         internal static void Fill(object target, GameObject owner, int depth)
         {
             if (depth >= MaxDepth) return;
-            foreach (var f in SerializedFields(target.GetType()))
+            var fields = SerializedFields(target.GetType());
+            foreach (var f in fields)
             {
                 var ft = f.FieldType;
                 if (f.GetValue(target) is Array given && IsObject(ft.GetElementType()))
@@ -304,7 +306,7 @@ namespace UnityEngine
                 if (ft.IsArray && IsObject(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObject(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
                 else if (ft.Assembly != stubs && typeof(Component).IsAssignableFrom(ft) && f.IsDefined(typeof(HideInInspector), true)) v = Held(ft, owner);
-                else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1);
+                else if (IsObject(ft)) v = Placeholder(ft, owner, f.Name, depth + 1, fields.Count(x => x.FieldType == ft) > 1);
                 // A field of a plain [Serializable] class is never null in a deserialized object.
                 else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsAbstract && !ft.IsGenericType
                          && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(ft);
@@ -312,7 +314,7 @@ namespace UnityEngine
             }
         }
 
-        static Object Placeholder(Type ft, GameObject owner, string name, int depth)
+        static Object Placeholder(Type ft, GameObject owner, string name, int depth, bool own = false)
         {
             // A field named for a prefab (itemPrefab, prefabObj) holds a prefab: a blank one outside the scene.
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) owner = null;
@@ -325,7 +327,7 @@ namespace UnityEngine
                     // A project's own behaviour (or any of an abstract type): the scene or prefab would have pointed at
                     // the one it holds, if there is one (first in the owner's own object tree, then anywhere in the
                     // scene, active or not).
-                    if (Held(ft, owner) is Component there) return there;
+                    if (!own && Held(ft, owner) is Component there) return there;
                     return ft.IsAbstract ? null : AddComponent(PlaceholderChild(owner, name, true), ft, depth);
                 }
                 if (ft.IsAbstract) return null;

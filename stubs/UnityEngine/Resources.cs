@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AssetBundle. A TextAsset is read from the folder Resources/ next to the
 // running assembly (<path>.txt, .json or .bytes; missing: null). Other assets are blank placeholders of the asked type,
 // one per path: a prefab GameObject (outside the scene) gets the root components StandIn.Assets names for its path
-// (and an object inside it, made on its path, those named for "<path>#<child path>");
+// (and an object inside it, made on its path, those named for "<path>#<child path>"), then StandIn.AssetBuilder has it;
 // a ScriptableObject path named there gives an instance of that type. LoadAll answers from StandIn.Assets and the files.
 // An AssetBundle's file is a zip archive of its assets: an entry's name without extension is the asset's name; a text
 // entry (.txt, .json, .bytes, ...) is a TextAsset of its bytes, an image entry (.png, .jpg) a blank Texture2D; other
@@ -98,6 +98,7 @@ namespace UnityEngine
             {
                 var so = ScriptableObject.CreateInstance(types[0]);
                 so.name = name;
+                StandIn.AssetBuilder?.Invoke(path, so);
                 return type.IsInstanceOfType(so) ? so : null;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -120,6 +121,7 @@ namespace UnityEngine
                         // An object inside the prefab: StandIn.Assets names its components under "<path>#<child path>".
                         foreach (var part in StandIn.Assets.Where(a => a.Key.StartsWith(path + "#", StringComparison.OrdinalIgnoreCase)).ToList())
                             foreach (var t in part.Value) Engine.PlaceholderPath(made.tr, part.Key.Substring(path.Length + 1)).go.AddComponent(t);
+                        StandIn.AssetBuilder?.Invoke(path, made);
                     });
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
                 }

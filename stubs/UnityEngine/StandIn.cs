@@ -3,6 +3,8 @@
 //   Root(name, types)    a scene root object with these components (a placeholder object: see GameObject)
 //   Assets               Resources paths -> the component types on that prefab's root object, or one ScriptableObject type
 //                        (Resources.Load/LoadAll answer from it; an unknown prefab path gives a blank prefab)
+//   AssetBuilder         called with the path and the prefab or asset made for a path of Assets, once its parts exist and
+//                        before they wake: the start sets the values a prefab file would hold
 //   LoadFirstScene(name) loads the first scene at once; Step() runs one frame of FrameLength seconds;
 //   RunFrames(n), RunSeconds(s) run frames until done or QuitRequested (Application.Quit)
 //   Reset()              destroys every object and clears all engine state (hooks and assets too), for the next scenario
@@ -19,6 +21,7 @@ namespace UnityEngine
     {
         public static float FrameLength = 1f / 30;
         public static Action<string> SceneBuilder;
+        public static Action<string, Object> AssetBuilder;
         public static readonly Dictionary<string, Type[]> Assets = new Dictionary<string, Type[]>(StringComparer.OrdinalIgnoreCase);
         public static bool QuitRequested { get; internal set; }
         public static event Action EachFrame;
@@ -59,6 +62,7 @@ namespace UnityEngine
             Debug.Reset();
             GUI.skin = null;
             SceneBuilder = null;
+            AssetBuilder = null;
             Assets.Clear();
             QuitRequested = false;
             FrameLength = 1f / 30;

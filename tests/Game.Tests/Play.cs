@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SmartFoxStandIn;
 using UnityEngine;
 
@@ -15,6 +16,8 @@ static class Play
         StandIn.Reset();
         GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
+        // As in a new process: GlobalData keeps the names of the persistent objects it has seen.
+        ((System.Collections.IDictionary)typeof(GlobalData).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         if (replies != null)
         {
             string file = Path.Combine(Path.GetTempPath(), "replies-" + Environment.ProcessId + ".json");
