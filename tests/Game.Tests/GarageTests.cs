@@ -191,4 +191,26 @@ public class GarageTests : IDisposable
         Play.Input("GiftCodeUI.OnClickedClaimGiftCode", "wait 2");
         Assert.Equal("Try again after 30 minutes", Play.Shown("GiftCodeUI/lbTimeLeft"));
     }
+
+    [Fact]
+    public void DailyQuestsDialogShowsARowPerQuest()
+    {
+        Play.Garage();
+        Play.Input("GarageSceneController.OnButtonDailyQuestClicked", "wait 1");
+
+        const string rows = "UIRoot/rectView/DailyQuestUI(Clone)/DailyQuestList/ContentObj/PrefabObj(Clone)";
+        Assert.Equal("Play 3 matches", Play.Shown(rows + "/TextQuestDetails"));
+        Assert.Equal("4/10", Play.Shown(rows + "[2]/TextQuestProgress"));
+    }
+
+    [Fact]
+    public void ASecondSkillPageChosenBeforeAMatchIsThePlayersPage()
+    {
+        Play.Garage();
+        Play.Input("GarageSceneController.OnClickedButtonPlay", "wait 1", "PlayModeUI.OnClickedPracticeMode", "wait 1",
+            "PrepareBattleUI.OnClickedChooseSkillPage", "on SkillPageListComp/2 SkillPageItemComp.OnSkillPageClicked");
+
+        Assert.Equal(2, Me.selectedTableSkill);
+        Assert.Equal("2", Play.Shown("PrepareBattleUI/selectedSkillPage/TextSkillPageId"));
+    }
 }
