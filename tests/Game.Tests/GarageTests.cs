@@ -124,7 +124,7 @@ public class GarageTests : IDisposable
     public void AnOwnedKubikOpensToItsRewards()
     {
         Play.Garage("""{ "OPEN_LOOTBOX": { "body": [1650, 25, 1, 0, [{ "coin": 250 }, { "newChip": 100002 }], 2, 10] } }""");
-        Play.Input("ShopInventoryUI.OnClickedOpenClassicBox 1", "wait 1", "OpenCubeEvents.OpenCube", "wait 1");
+        Play.Input("UserInfoController.OnClickedActionButton ToggleKubik", "ShopInventoryUI.OnClickedOpenClassicBox 1", "wait 1", "OpenCubeEvents.OpenCube", "wait 1");
         Assert.Equal("250", Play.Shown("OpenCubeUI/screen/content/card(Clone)/TextAmountValue"));
         Assert.Equal("Gun Tuner", Play.Shown("OpenCubeUI/screen/content/card(Clone)[2]/TextAmountValue"));
         Assert.True(Me.InventoryChip.listChips.ContainsKey(100002));
@@ -179,7 +179,7 @@ public class GarageTests : IDisposable
     {
         Play.Garage("""{ "GIFT_CODE": { "body": [0, 2000, 40, 25, 2, 1, 0, 0, 0, 0, 0, 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, "Launch gift", "Thanks!", 0] },"""
             + """ "BAN_GIFT_CODE": { "body": [1800] } }""");
-        Play.Input("type GiftCodeUI/giftCodeInputField \"launch\"", "GiftCodeUI.OnClickedClaimGiftCode", "wait 1");
+        Play.Input("on MenuUIController/tabGiftCode Toggle.set_isOn true", "MenuUIController.ActiveTab", "type GiftCodeUI/giftCodeInputField \"launch\"", "GiftCodeUI.OnClickedClaimGiftCode", "wait 1");
         Assert.Equal("Launch gift", Play.Shown(Popup + "lbTitle"));
         Assert.Equal(2000, Me.Property.Coin);
 

@@ -24,6 +24,6 @@ public class OpenCubeTests
             new[] { 1, 2, 3 }.Select(i => Play.Shown(cards + "[" + i + "]/TextAmountValue")));
         var save = GameServer.Instance.Received.Single(r => r.RequestType == (int)SGSFRequestType.SAVE_STEP_TUTORIAL);
         Assert.Equal(2, save.Params.GetSFSArray("$D").GetInt(0));
-        Assert.True(StandIn.AtPath("Tutorial").activeSelf);
+        Assert.True(StandIn.AtPath("Menus/Tutorial").activeSelf);
     }
 }

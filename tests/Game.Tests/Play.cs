@@ -57,13 +57,13 @@ static class Play
     public static string GuestReplies => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies-guest.json"));
 
     /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives) and logs in to the garage.
-    /// "replies" is merged into the guest's "$SG" replies (by request type name) and "user" into its login's user data:
-    /// objects member by member, arrays item by item (a null item keeps the guest's).</summary>
+    /// "replies" adds to or replaces the guest's "$SG" replies (by request type name), and "user" is merged into its login's
+    /// user data: objects member by member, arrays item by item (a null item keeps the guest's).</summary>
     public static void Garage(string replies = null, string user = null)
     {
         JsonNode guest = JsonNode.Parse(GuestReplies, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         if (user != null) Merge(guest["$SG"]["LOGIN_VIA_GUESS"]["body"][1], JsonNode.Parse(user));
-        if (replies != null) Merge(guest["$SG"], JsonNode.Parse(replies));
+        if (replies != null) foreach (var reply in JsonNode.Parse(replies).AsObject().ToList()) guest["$SG"][reply.Key] = reply.Value.DeepClone();
         var port = new TcpListener(IPAddress.Loopback, 0);
         port.Start();
         string http = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
