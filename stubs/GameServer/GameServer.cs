@@ -1,22 +1,21 @@
-// A plain stand-in game server, NOT the real SmartFox server or its zone extension: it lives in this
-// process and the Sfs2X stand-in's connections reach it. It accepts any connection and any login (the
+// A plain stand-in game server, NOT the real SmartFox server or its zone extension: one for every program on
+// this machine. The first program started hosts it (Host: on 127.0.0.1 at the port the start gives); the Sfs2X
+// stand-in's connections, of this program and of the others, reach it over a socket (Link.cs), requests and events
+// crossing as typed data; the clients apply the rooms and users it sends. It accepts any connection and any login (the
 // user's name is the login name), holds rooms ("The Lobby" in group "lobby" from the start), joins and
 // leaves, relays public and private messages, room and user variable changes and invitations, and
-// answers every extension request: with the reply handed to it for that request (by a test, or from a
-// reply file, see ReplyFile.cs), else with an error reply, so no request hangs. It runs no game rules
+// answers every extension request: with the reply handed to it for that request (from the reply file of the
+// user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
 // (matchmaking, prices, rewards): a test or the reply file plays that part through the methods below.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sfs2X;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Sfs2X.Core;
-using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Invitation;
 using Sfs2X.Entities.Variables;
-using Sfs2X.Requests;
-using Sfs2X.Requests.Buddylist;
-using Sfs2X.Requests.Game;
 
 namespace SmartFoxStandIn
 {
@@ -44,44 +43,78 @@ namespace SmartFoxStandIn
 
         static GameServer instance;
         static readonly object instanceGate = new object();
+        static string programReplies;
 
-        /// <summary>The server of this process (made on first use).</summary>
+        /// <summary>The server this program hosts, or null (another program hosts it).</summary>
         public static GameServer Instance
         {
-            get { lock (instanceGate) return instance ?? (instance = new GameServer()); }
+            get { lock (instanceGate) return instance; }
         }
 
-        /// <summary>Starts over with a new server (no users, only The Lobby, no replies); the connections to the old
-        /// one are dropped (CONNECTION_LOST with reason "reset").</summary>
+        /// <summary>Hosts the server on 127.0.0.1 at this port, unless this program hosts one already or another program
+        /// holds the port (and so hosts it); returns the port of the server this program's connections reach.</summary>
+        public static int Host(int port)
+        {
+            lock (instanceGate)
+            {
+                if (instance != null) return instance.Port;
+                try { instance = new GameServer(port); }
+                catch (SocketException) { return port; }
+                return instance.Port;
+            }
+        }
+
+        /// <summary>Starts over with a new server of this program at a free port (no users, only The Lobby, no replies,
+        /// no reply file of the program); the connections to the old one are dropped (CONNECTION_LOST with reason "reset").</summary>
         public static GameServer Reset()
         {
             GameServer old;
             lock (instanceGate)
             {
                 old = instance;
-                instance = new GameServer();
+                instance = new GameServer(0);
             }
+            programReplies = null;
             if (old != null)
             {
+                old.listener.Stop();
                 lock (old.gate)
                 {
-                    foreach (Session s in old.sessions.ToList())
-                    {
-                        s.Client.ConnectionLost("reset");
-                        old.Disconnect(s);
-                    }
+                    foreach (Session s in old.sessions.ToList()) old.Drop(s, "reset");
                 }
             }
             return Instance;
         }
 
+        /// <summary>The reply file (its JSON) that this program's connections hand the server, whichever program hosts
+        /// it: the server answers their users from it first. Checked when set (a FormatException or JsonException).</summary>
+        public static string ProgramReplies
+        {
+            get { return programReplies; }
+            set
+            {
+                if (value != null) ReplyFile.Load(new Replies(), value);
+                programReplies = value;
+            }
+        }
+
+        /// <summary>The launcher's part, from any program: on the server at host:port, makes the game room (when there is
+        /// none of that name) and sets its variables, as the real server does before it launches a battle server.</summary>
+        public static void PrepareRoom(string host, int port, string name, string groupId, string password, IDictionary<string, object> variables)
+        {
+            var link = new Link(new TcpClient(host, port));
+            link.Start(m => { }, () => { });
+            link.Call(Data("r", "PrepareRoom", "name", name, "groupId", groupId, "password", password, "variables", Vars(variables)));
+            link.Close();
+        }
+
         #region State
         internal sealed class Session
         {
-            public GameServer Server;
-            public SmartFox Client;
+            public Link Link;
             public SUser User;
             public string Zone;
+            public Replies Replies = new Replies();
         }
 
         internal sealed class SUser
@@ -105,12 +138,6 @@ namespace SmartFoxStandIn
             public int Spectators { get { return PlayerIds.Values.Count(p => p < 0); } }
         }
 
-        sealed class SgReply
-        {
-            public int ErrorCode;
-            public ISFSArray Body;
-        }
-
         sealed class Invite
         {
             public int Id;
@@ -123,21 +150,29 @@ namespace SmartFoxStandIn
         readonly List<SRoom> rooms = new List<SRoom>();
         readonly List<Invite> invites = new List<Invite>();
         readonly List<ReceivedRequest> received = new List<ReceivedRequest>();
-        readonly Dictionary<int, SgReply> sgReplies = new Dictionary<int, SgReply>();
-        readonly Dictionary<string, SgReply> sgRepliesByName = new Dictionary<string, SgReply>();
-        readonly Dictionary<string, ISFSObject> commandReplies = new Dictionary<string, ISFSObject>();
+        readonly Replies shared = new Replies();
+        readonly TcpListener listener;
         int lastUserId, lastRoomId, lastInviteId;
 
-        GameServer()
+        GameServer(int port)
         {
             Accepting = true;
             ErrorCode = -1;
             LoginVariables = name => new Dictionary<string, object> { { "NICK_NAME", name } };
             CreateRoom(LOBBY_NAME, LOBBY_GROUP, false, 10000);
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            new Thread(Accept) { IsBackground = true, Name = "game server" }.Start();
         }
         #endregion
 
         #region Settings and what tests read
+        /// <summary>The port it listens at, on 127.0.0.1.</summary>
+        public int Port
+        {
+            get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+        }
+
         /// <summary>When false, a connection is refused (CONNECTION with success false).</summary>
         public bool Accepting { get; set; }
 
@@ -179,54 +214,46 @@ namespace SmartFoxStandIn
         /// <summary>Hands the reply to every "$SG" request of this type: "$H" [true, errorCode, request id, type], "$D" body.</summary>
         public void SetReply(int requestType, ISFSArray body, int errorCode = 0)
         {
-            lock (gate) sgReplies[requestType] = new SgReply { ErrorCode = errorCode, Body = body ?? new SFSArray() };
+            SetReply(requestType.ToString(), body, errorCode);
         }
 
         /// <summary>As SetReply(int, ...), the type given as its number in text or as its name (resolved by RequestTypeResolver).</summary>
         public void SetReply(string requestType, ISFSArray body, int errorCode = 0)
         {
-            int number;
-            if (int.TryParse(requestType, out number)) SetReply(number, body, errorCode);
-            else lock (gate) sgRepliesByName[requestType] = new SgReply { ErrorCode = errorCode, Body = body ?? new SFSArray() };
+            lock (gate) shared.Sg[requestType] = new Turns<SgReply>(new[] { new SgReply { ErrorCode = errorCode, Body = body ?? new SFSArray() } });
         }
 
         /// <summary>Hands the reply to every request of this named command: an EXTENSION_RESPONSE with the same cmd and these params (give them their "code").</summary>
         public void SetReply(string command, ISFSObject parameters)
         {
-            lock (gate) commandReplies[command] = parameters ?? new SFSObject();
+            lock (gate) shared.Commands[command] = new Turns<ISFSObject>(new[] { parameters ?? new SFSObject() });
         }
 
         public void ClearReplies()
         {
             lock (gate)
             {
-                sgReplies.Clear();
-                sgRepliesByName.Clear();
-                commandReplies.Clear();
+                shared.Sg.Clear();
+                shared.Commands.Clear();
             }
         }
 
-        /// <summary>Reads replies (and login user variables) from a reply file; see ReplyFile.cs for the format.</summary>
-        public void LoadReplyFile(string path)
+        /// <summary>The reply of the user's own reply file, else the one a test handed.</summary>
+        SgReply FindReply(SUser u, int type)
         {
-            ReplyFile.Load(this, System.IO.File.ReadAllText(path));
+            return FindReply(u.Session.Replies, type) ?? FindReply(shared, type);
         }
 
-        public void LoadReplies(string json)
+        SgReply FindReply(Replies replies, int type)
         {
-            ReplyFile.Load(this, json);
-        }
-
-        SgReply FindReply(int type)
-        {
-            SgReply reply;
-            if (sgReplies.TryGetValue(type, out reply)) return reply;
+            Turns<SgReply> reply;
+            if (replies.Sg.TryGetValue(type.ToString(), out reply)) return reply.Take();
             if (RequestTypeResolver == null) return null;
-            foreach (KeyValuePair<string, SgReply> named in sgRepliesByName)
+            foreach (KeyValuePair<string, Turns<SgReply>> named in replies.Sg)
             {
                 try
                 {
-                    if (RequestTypeResolver(named.Key) == type) return named.Value;
+                    if (RequestTypeResolver(named.Key) == type) return named.Value.Take();
                 }
                 catch (Exception e)
                 {
@@ -274,11 +301,7 @@ namespace SmartFoxStandIn
                 rooms.Add(r);
                 if (!isHidden)
                 {
-                    foreach (SUser u in users)
-                    {
-                        RoomInfo info = Info(r, false);
-                        Post(u, c => SmartFox.Evt(SFSEvent.ROOM_ADD, "room", c.ApplyRoom(info)));
-                    }
+                    foreach (SUser u in users) Post(u, Evt(SFSEvent.ROOM_ADD, "room", Info(r, false)));
                 }
                 return r.Id;
             }
@@ -336,24 +359,31 @@ namespace SmartFoxStandIn
             {
                 SUser u = UserByName(userName);
                 if (u == null) return false;
-                Session s = u.Session;
-                s.Client.ConnectionLost(reason);
-                Disconnect(s);
+                Drop(u.Session, reason);
                 return true;
             }
         }
         #endregion
 
         #region Connections and requests
-        internal Session Connect(SmartFox client)
+        void Accept()
         {
-            lock (gate)
+            try
             {
-                if (!Accepting) return null;
-                var s = new Session { Server = this, Client = client };
-                sessions.Add(s);
-                return s;
+                while (true)
+                {
+                    var s = new Session { Link = new Link(listener.AcceptTcpClient()) };
+                    lock (gate) sessions.Add(s);
+                    s.Link.Start(m =>
+                    {
+                        try { Handle(s, m); }
+                        catch (Exception e) { Warn("request " + m.GetUtfString("r") + " failed: " + e); }
+                        s.Link.Send(Link.Message("ack", ""));
+                    }, () => Disconnect(s));
+                }
             }
+            catch (SocketException) { }   // stopped (Reset)
+            catch (ObjectDisposedException) { }
         }
 
         internal void Disconnect(Session s)
@@ -365,103 +395,142 @@ namespace SmartFoxStandIn
             }
         }
 
-        /// <summary>A request from a client; lastJoinedRoom is the client's own, the target of requests that name no room.</summary>
-        internal void Handle(Session s, IRequest request, Room lastJoinedRoom)
+        /// <summary>The server ends a connection: the client gets CONNECTION_LOST with this reason, the others USER_EXIT_ROOM.</summary>
+        void Drop(Session s, string reason)
+        {
+            Post(s, Evt(SFSEvent.CONNECTION_LOST, "reason", reason));
+            Disconnect(s);
+            s.Link.Close();
+        }
+
+        /// <summary>A request from a client, as data: "r" its kind (the request class's name, or the wire's own "hello",
+        /// "sync", "bye"), "last" the id of the client's last joined room (the target of requests that name no room), then
+        /// the request's fields by name, rooms by id.</summary>
+        internal void Handle(Session s, ISFSObject req)
         {
             lock (gate)
             {
                 if (!sessions.Contains(s)) return;
-                var login = request as LoginRequest;
-                if (login != null)
+                string kind = req.GetUtfString("r");
+                int lastJoinedRoom = req.GetInt("last");
+                switch (kind)
                 {
-                    Login(s, login);
-                    return;
+                    case "sync":
+                        return;
+                    case "hello":
+                        s.Zone = req.GetUtfString("zone");
+                        if (req.GetUtfString("replies") != null) ReplyFile.Load(s.Replies, req.GetUtfString("replies"));
+                        if (Accepting) Post(s, Evt(SFSEvent.CONNECTION, "success", true));
+                        else
+                        {
+                            Post(s, Evt(SFSEvent.CONNECTION, "success", false, "errorMessage", "Connection refused"));
+                            Disconnect(s);
+                            s.Link.Close();
+                        }
+                        return;
+                    case "bye":
+                        Disconnect(s);
+                        return;
+                    case "PrepareRoom":
+                        string name = req.GetUtfString("name");
+                        if (RoomByName(name) == null) CreateRoom(name, req.GetUtfString("groupId"), true, 20, 0, req.GetUtfString("password"));
+                        SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
+                        return;
+                    case "LoginRequest":
+                        Login(s, req);
+                        return;
                 }
                 SUser u = s.User;
                 if (u == null)
                 {
-                    Warn(request.GetType().Name + " before login ignored");
+                    Warn(kind + " before login ignored");
                     return;
                 }
-                if (request is LogoutRequest) Logout(u);
-                else if (request is ExtensionRequest) Extension(u, (ExtensionRequest)request);
-                else if (request is JoinRoomRequest) JoinRequest(u, (JoinRoomRequest)request);
-                else if (request is LeaveRoomRequest)
+                switch (kind)
                 {
-                    SRoom r = Target(u, ((LeaveRoomRequest)request).room, lastJoinedRoom);
-                    if (r != null) Leave(u, r);
+                    case "LogoutRequest":
+                        Logout(u);
+                        break;
+                    case "ExtensionRequest":
+                        Extension(u, req);
+                        break;
+                    case "JoinRoomRequest":
+                        JoinRequest(u, req);
+                        break;
+                    case "LeaveRoomRequest":
+                        SRoom left = Target(u, req.GetInt("room"), lastJoinedRoom);
+                        if (left != null) Leave(u, left);
+                        break;
+                    case "PublicMessageRequest":
+                        PublicMessage(u, req, lastJoinedRoom);
+                        break;
+                    case "PrivateMessageRequest":
+                        PrivateMessage(u, req);
+                        break;
+                    case "SetRoomVariablesRequest":
+                        SRoom r = Target(u, req.GetInt("room"), lastJoinedRoom);
+                        if (r != null) SetRoomVars(r, Pairs(req.GetSFSObject("roomVariables")));
+                        break;
+                    case "SetUserVariablesRequest":
+                        SetUserVars(u, Pairs(req.GetSFSObject("userVariables")));
+                        break;
+                    case "SubscribeRoomGroupRequest":
+                        string group = req.GetUtfString("groupId");
+                        var infos = new SFSArray();
+                        foreach (SRoom g in rooms.Where(x => x.GroupId == group && !x.IsHidden)) infos.AddSFSObject(Info(g, false));
+                        Post(u, Evt(SFSEvent.ROOM_GROUP_SUBSCRIBE, "groupId", group, "newRooms", infos));
+                        break;
+                    case "UnsubscribeRoomGroupRequest":
+                        Post(u, Evt(SFSEvent.ROOM_GROUP_UNSUBSCRIBE, "groupId", req.GetUtfString("groupId")));
+                        break;
+                    case "PingPongRequest":
+                        Post(u, Evt(SFSEvent.PING_PONG, "lagValue", 0));
+                        break;
+                    case "InviteUsersRequest":
+                        InviteUsers(u, req);
+                        break;
+                    case "InvitationReplyRequest":
+                        ReplyToInvitation(u, req);
+                        break;
+                    case "AddBuddyRequest":
+                    case "GoOnlineRequest":
+                        Post(u, Evt(SFSBuddyEvent.BUDDY_ERROR, "errorMessage", "The buddy list is not initialized"));
+                        break;
+                    default:
+                        Warn(kind + " not handled");
+                        break;
                 }
-                else if (request is PublicMessageRequest) PublicMessage(u, (PublicMessageRequest)request, lastJoinedRoom);
-                else if (request is PrivateMessageRequest) PrivateMessage(u, (PrivateMessageRequest)request);
-                else if (request is SetRoomVariablesRequest)
-                {
-                    var req = (SetRoomVariablesRequest)request;
-                    SRoom r = Target(u, req.room, lastJoinedRoom);
-                    if (r != null) SetRoomVars(r, req.roomVariables.Select(v => new KeyValuePair<string, object>(v.Name, v.Value)).ToList());
-                }
-                else if (request is SetUserVariablesRequest)
-                    SetUserVars(u, ((SetUserVariablesRequest)request).userVariables.Select(v => new KeyValuePair<string, object>(v.Name, v.Value)).ToList());
-                else if (request is SubscribeRoomGroupRequest)
-                {
-                    string group = ((SubscribeRoomGroupRequest)request).groupId;
-                    List<RoomInfo> infos = rooms.Where(r => r.GroupId == group && !r.IsHidden).Select(r => Info(r, false)).ToList();
-                    Post(u, c => SmartFox.Evt(SFSEvent.ROOM_GROUP_SUBSCRIBE, "groupId", group, "newRooms", infos.Select(c.ApplyRoom).ToList()));
-                }
-                else if (request is UnsubscribeRoomGroupRequest)
-                {
-                    string group = ((UnsubscribeRoomGroupRequest)request).groupId;
-                    Post(u, c =>
-                    {
-                        c.ApplyUnsubscribe(group);
-                        return SmartFox.Evt(SFSEvent.ROOM_GROUP_UNSUBSCRIBE, "groupId", group);
-                    });
-                }
-                else if (request is PingPongRequest) Post(u, c => SmartFox.Evt(SFSEvent.PING_PONG, "lagValue", 0));
-                else if (request is InviteUsersRequest) InviteUsers(u, (InviteUsersRequest)request);
-                else if (request is InvitationReplyRequest) ReplyToInvitation(u, (InvitationReplyRequest)request);
-                else if (request is AddBuddyRequest || request is GoOnlineRequest)
-                    Post(u, c => SmartFox.Evt(SFSBuddyEvent.BUDDY_ERROR, "errorMessage", "The buddy list is not initialized"));
-                else Warn(request.GetType().Name + " not handled");
             }
         }
 
-        void Login(Session s, LoginRequest req)
+        void Login(Session s, ISFSObject req)
         {
             string error = null;
-            string name = string.IsNullOrEmpty(req.userName) ? "Guest#" + (lastUserId + 1) : req.userName;
+            string name = string.IsNullOrEmpty(req.GetUtfString("userName")) ? "Guest#" + (lastUserId + 1) : req.GetUtfString("userName");
             if (s.User != null) error = "Already logged in";
             else if (UserByName(name) != null) error = "User name '" + name + "' is already logged in";
             if (error != null)
             {
-                Post(s, c => SmartFox.Evt(SFSEvent.LOGIN_ERROR, "errorMessage", error));
+                Post(s, Evt(SFSEvent.LOGIN_ERROR, "errorMessage", error));
                 return;
             }
             var u = new SUser { Id = ++lastUserId, Name = name, Session = s };
             IDictionary<string, object> vars = LoginVariables == null ? null : LoginVariables(name);
             if (vars != null) foreach (KeyValuePair<string, object> v in vars) if (v.Value != null) u.Vars[v.Key] = v.Value;
+            foreach (string key in s.Replies.UserVariables.GetKeys()) u.Vars[key] = s.Replies.UserVariables.GetValue(key);
             s.User = u;
-            s.Zone = string.IsNullOrEmpty(req.zoneName) ? s.Client.Config.Zone : req.zoneName;
+            if (!string.IsNullOrEmpty(req.GetUtfString("zoneName"))) s.Zone = req.GetUtfString("zoneName");
             users.Add(u);
-            UserInfo me = Info(u);
-            string zone = s.Zone;
-            List<RoomInfo> roomList = rooms.Where(r => !r.IsHidden).Select(r => Info(r, false)).ToList();
-            Post(s, c =>
-            {
-                c.ApplyLogin(me, zone, roomList);
-                return SmartFox.Evt(SFSEvent.LOGIN, "user", c.MySelf, "zone", zone, "data", new SFSObject());
-            });
+            var roomList = new SFSArray();
+            foreach (SRoom r in rooms.Where(r => !r.IsHidden)) roomList.AddSFSObject(Info(r, false));
+            Post(s, Evt(SFSEvent.LOGIN, "user", Info(u), "zone", s.Zone, "rooms", roomList, "data", new SFSObject()));
         }
 
         void Logout(SUser u)
         {
             Session s = u.Session;
-            string zone = s.Zone;
             LogOut(u);
-            Post(s, c =>
-            {
-                c.ResetState();
-                return SmartFox.Evt(SFSEvent.LOGOUT, "zoneName", zone);
-            });
+            Post(s, Evt(SFSEvent.LOGOUT, "zoneName", s.Zone));
         }
 
         /// <summary>Takes the user out of every room (telling the others) and off the server.</summary>
@@ -473,21 +542,25 @@ namespace SmartFoxStandIn
             u.Session.User = null;
         }
 
-        void Extension(SUser u, ExtensionRequest req)
+        void Extension(SUser u, ISFSObject req)
         {
-            ISFSObject p = (ISFSObject)SFSValueCopy(req.parameters) ?? new SFSObject();
-            int roomId = req.room == null ? -1 : req.room.Id;
-            var record = new ReceivedRequest { UserName = u.Name, Command = req.extCmd, Params = p, RoomId = roomId, RequestType = -1 };
+            ISFSObject p = req.GetSFSObject("parameters") ?? new SFSObject();
+            int roomId = req.GetInt("room");
+            string cmd = req.GetUtfString("extCmd");
+            var record = new ReceivedRequest { UserName = u.Name, Command = cmd, Params = p, RoomId = roomId, RequestType = -1 };
             received.Add(record);
-            if (req.extCmd != COMMAND_SG)
+            if (cmd != COMMAND_SG)
             {
+                Turns<ISFSObject> handedCommand;
                 ISFSObject reply;
-                if (!commandReplies.TryGetValue(req.extCmd, out reply))
+                if (u.Session.Replies.Commands.TryGetValue(cmd, out handedCommand) || shared.Commands.TryGetValue(cmd, out handedCommand))
+                    reply = handedCommand.Take();
+                else
                 {
                     reply = new SFSObject();
                     reply.PutInt("code", ErrorCode);
                 }
-                SendExtension(u, req.extCmd, reply, roomId);
+                SendExtension(u, cmd, reply, roomId);
                 return;
             }
             string requestId;
@@ -505,7 +578,7 @@ namespace SmartFoxStandIn
                 return;
             }
             if (record.IsMessage) return;
-            SgReply handed = FindReply(record.RequestType);
+            SgReply handed = FindReply(u, record.RequestType);
             var replyHeader = new SFSArray();
             replyHeader.AddBool(true);
             replyHeader.AddInt(handed == null ? ErrorCode : handed.ErrorCode);
@@ -524,16 +597,16 @@ namespace SmartFoxStandIn
 
         void SendExtension(SUser u, string cmd, ISFSObject parameters, int roomId)
         {
-            var copy = (SFSObject)SFSValueCopy(parameters);
-            Post(u, c => roomId < 0
-                ? SmartFox.Evt(SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", copy)
-                : SmartFox.Evt(SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", copy, "sourceRoom", roomId));
+            Post(u, roomId < 0
+                ? Evt(SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", parameters)
+                : Evt(SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", parameters, "sourceRoom", roomId));
         }
 
-        void JoinRequest(SUser u, JoinRoomRequest req)
+        void JoinRequest(SUser u, ISFSObject req)
         {
-            SRoom r = req.id is int ? rooms.Find(x => x.Id == (int)req.id) : RoomByName(req.id as string);
-            Join(u, r, req.pass, req.asSpectator, req.roomIdToLeave, true);
+            object id = req.GetValue("id");
+            SRoom r = id is int ? rooms.Find(x => x.Id == (int)id) : RoomByName(id as string);
+            Join(u, r, req.GetUtfString("pass"), req.GetBool("asSpectator"), req.ContainsKey("roomIdToLeave") ? req.GetInt("roomIdToLeave") : (int?)null, true);
         }
 
         bool Join(SUser u, SRoom r, string pass, bool asSpectator, int? leaveId, bool checkPassword)
@@ -560,53 +633,26 @@ namespace SmartFoxStandIn
             }
             if (error != null)
             {
-                Post(u, c => SmartFox.Evt(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", error));
+                Post(u, Evt(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", error));
                 return false;
             }
             SRoom old = leaveId.HasValue ? rooms.Find(x => x.Id == leaveId.Value && x.Users.Contains(u)) : null;
             if (old != null) Leave(u, old);
 
-            foreach (SUser other in r.Users)
-            {
-                UserInfo ui = Info(u);
-                int roomId = r.Id, pid = playerId;
-                Post(other, c =>
-                {
-                    Room room = c.GetRoomById(roomId);
-                    if (room == null) return null;
-                    User user = c.ApplyUser(ui);
-                    room.AddUser(user, pid);
-                    return SmartFox.Evt(SFSEvent.USER_ENTER_ROOM, "user", user, "room", room);
-                });
-            }
+            foreach (SUser other in r.Users) Post(other, Evt(SFSEvent.USER_ENTER_ROOM, "user", Info(u), "room", r.Id, "playerId", playerId));
             r.Users.Add(u);
             r.PlayerIds[u] = playerId;
-            RoomInfo info = Info(r, true);
-            Post(u, c =>
-            {
-                Room room = c.ApplyRoom(info);
-                c.ApplyJoin(room);
-                return SmartFox.Evt(SFSEvent.ROOM_JOIN, "room", room);
-            });
+            Post(u, Evt(SFSEvent.ROOM_JOIN, "room", Info(r, true)));
             CountChanged(r);
             return true;
         }
 
         void Leave(SUser u, SRoom r, bool tellLeaver = true)
         {
-            UserInfo ui = Info(u);
-            int roomId = r.Id;
             foreach (SUser other in r.Users)
             {
                 if (other == u && !tellLeaver) continue;
-                Post(other, c =>
-                {
-                    Room room = c.GetRoomById(roomId);
-                    if (room == null) return null;
-                    User user = c.UserManager.GetUserById(ui.Id) ?? c.ApplyUser(ui);
-                    c.ApplyExit(user, room);
-                    return SmartFox.Evt(SFSEvent.USER_EXIT_ROOM, "user", user, "room", room);
-                });
+                Post(other, Evt(SFSEvent.USER_EXIT_ROOM, "user", Info(u), "room", r.Id));
             }
             r.Users.Remove(u);
             r.PlayerIds.Remove(u);
@@ -617,49 +663,29 @@ namespace SmartFoxStandIn
         void CountChanged(SRoom r)
         {
             if (r.IsHidden) return;
-            int roomId = r.Id, uCount = r.IsGame ? r.Players : r.Users.Count, sCount = r.Spectators;
+            int uCount = r.IsGame ? r.Players : r.Users.Count, sCount = r.Spectators;
             foreach (SUser other in users.Where(x => !r.Users.Contains(x)))
-            {
-                Post(other, c =>
-                {
-                    Room room = c.GetRoomById(roomId);
-                    if (room == null) return null;
-                    room.userCount = uCount;
-                    room.specCount = sCount;
-                    return SmartFox.Evt(SFSEvent.USER_COUNT_CHANGE, "room", room, "uCount", uCount, "sCount", sCount);
-                });
-            }
+                Post(other, Evt(SFSEvent.USER_COUNT_CHANGE, "room", r.Id, "uCount", uCount, "sCount", sCount));
         }
 
-        void PublicMessage(SUser u, PublicMessageRequest req, Room lastJoinedRoom)
+        void PublicMessage(SUser u, ISFSObject req, int lastJoinedRoom)
         {
-            SRoom r = Target(u, req.targetRoom, lastJoinedRoom);
+            SRoom r = Target(u, req.GetInt("targetRoom"), lastJoinedRoom);
             if (r == null) return;
-            UserInfo sender = Info(u);
             foreach (SUser other in r.Users)
-            {
-                var data = (ISFSObject)SFSValueCopy(req.parameters);
-                int roomId = r.Id;
-                string message = req.message;
-                Post(other, c => SmartFox.Evt(SFSEvent.PUBLIC_MESSAGE, "room", c.GetRoomById(roomId), "sender", c.ApplyUser(sender), "message", message, "data", data));
-            }
+                Post(other, Evt(SFSEvent.PUBLIC_MESSAGE, "room", r.Id, "sender", Info(u), "message", req.GetUtfString("message"), "data", req.GetSFSObject("parameters")));
         }
 
-        void PrivateMessage(SUser u, PrivateMessageRequest req)
+        void PrivateMessage(SUser u, ISFSObject req)
         {
-            SUser to = users.Find(x => x.Id == req.recipientId);
+            SUser to = users.Find(x => x.Id == req.GetInt("recipientId"));
             if (to == null)
             {
-                Warn("private message to unknown user id " + req.recipientId + " dropped");
+                Warn("private message to unknown user id " + req.GetInt("recipientId") + " dropped");
                 return;
             }
-            UserInfo sender = Info(u);
             foreach (SUser x in to == u ? new[] { u } : new[] { to, u })
-            {
-                var data = (ISFSObject)SFSValueCopy(req.parameters);
-                string message = req.message;
-                Post(x, c => SmartFox.Evt(SFSEvent.PRIVATE_MESSAGE, "sender", c.ApplyUser(sender), "message", message, "data", data));
-            }
+                Post(x, Evt(SFSEvent.PRIVATE_MESSAGE, "sender", Info(u), "message", req.GetUtfString("message"), "data", req.GetSFSObject("parameters")));
         }
 
         void SetRoomVars(SRoom r, List<KeyValuePair<string, object>> changed)
@@ -670,18 +696,7 @@ namespace SmartFoxStandIn
                 if (v.Value == null) r.Vars.Remove(v.Key);
                 else r.Vars[v.Key] = SFSValueCopy(v.Value);
             }
-            int roomId = r.Id;
-            foreach (SUser other in r.Users)
-            {
-                List<KeyValuePair<string, object>> copy = changed.Select(v => new KeyValuePair<string, object>(v.Key, SFSValueCopy(v.Value))).ToList();
-                Post(other, c =>
-                {
-                    Room room = c.GetRoomById(roomId);
-                    if (room == null) return null;
-                    c.ApplyRoomVariables(room, copy);
-                    return SmartFox.Evt(SFSEvent.ROOM_VARIABLES_UPDATE, "room", room, "changedVars", SmartFox.Names(copy));
-                });
-            }
+            foreach (SUser other in r.Users) Post(other, Evt(SFSEvent.ROOM_VARIABLES_UPDATE, "room", r.Id, "changedVars", Vars(changed)));
         }
 
         void SetUserVars(SUser u, List<KeyValuePair<string, object>> changed)
@@ -692,45 +707,34 @@ namespace SmartFoxStandIn
                 if (v.Value == null) u.Vars.Remove(v.Key);
                 else u.Vars[v.Key] = SFSValueCopy(v.Value);
             }
-            var names = new System.Collections.ArrayList(changed.Select(v => v.Key).ToList());
             foreach (SUser other in users.Where(x => x == u || rooms.Any(r => r.Users.Contains(u) && r.Users.Contains(x))))
-            {
-                UserInfo ui = Info(u);
-                Post(other, c => SmartFox.Evt(SFSEvent.USER_VARIABLES_UPDATE, "user", c.ApplyUser(ui), "changedVars", names.Clone()));
-            }
+                Post(other, Evt(SFSEvent.USER_VARIABLES_UPDATE, "user", Info(u), "changedVars", Vars(changed)));
         }
 
-        void InviteUsers(SUser u, InviteUsersRequest req)
+        void InviteUsers(SUser u, ISFSObject req)
         {
-            foreach (object o in req.invitedUsers)
+            foreach (int id in req.GetIntArray("invitedUsers"))
             {
-                var invited = o as User;
-                SUser to = invited == null ? null : users.Find(x => x.Id == invited.Id);
+                SUser to = users.Find(x => x.Id == id);
                 if (to == null || to == u) continue;
                 var inv = new Invite { Id = ++lastInviteId, Inviter = u, Invitee = to };
                 invites.Add(inv);
-                UserInfo inviter = Info(u);
-                var p = (ISFSObject)SFSValueCopy(req.parameters);
-                int seconds = req.secondsForAnswer;
-                Post(to, c => SmartFox.Evt(SFSEvent.INVITATION, "invitation",
-                    new SFSInvitation(c.ApplyUser(inviter), c.MySelf, seconds, p) { Id = inv.Id }));
+                Post(to, Evt(SFSEvent.INVITATION, "inviter", Info(u), "secondsForAnswer", req.GetInt("secondsForAnswer"),
+                    "params", req.GetSFSObject("parameters"), "id", inv.Id));
             }
         }
 
-        void ReplyToInvitation(SUser u, InvitationReplyRequest req)
+        void ReplyToInvitation(SUser u, ISFSObject req)
         {
-            Invite inv = req.invitation == null ? null : invites.Find(i => i.Id == req.invitation.Id && i.Invitee == u);
+            Invite inv = invites.Find(i => i.Id == req.GetInt("invitation") && i.Invitee == u);
             if (inv == null)
             {
-                Post(u, c => SmartFox.Evt(SFSEvent.INVITATION_REPLY_ERROR, "errorMessage", "The invitation does not exist or has expired"));
+                Post(u, Evt(SFSEvent.INVITATION_REPLY_ERROR, "errorMessage", "The invitation does not exist or has expired"));
                 return;
             }
             invites.Remove(inv);
             if (!users.Contains(inv.Inviter)) return;
-            UserInfo invitee = Info(u);
-            var data = (SFSObject)SFSValueCopy(req.parameters);
-            InvitationReply reply = req.reply;
-            Post(inv.Inviter, c => SmartFox.Evt(SFSEvent.INVITATION_REPLY, "invitee", c.ApplyUser(invitee), "reply", reply, "data", data));
+            Post(inv.Inviter, Evt(SFSEvent.INVITATION_REPLY, "invitee", Info(u), "reply", req.GetInt("reply"), "data", req.GetSFSObject("parameters")));
         }
         #endregion
 
@@ -745,14 +749,14 @@ namespace SmartFoxStandIn
             return rooms.Find(r => r.Name == name);
         }
 
-        /// <summary>The room a request names, else the client's last joined room; the user must be in it.</summary>
-        SRoom Target(SUser u, Room named, Room lastJoined)
+        /// <summary>The room a request names (by id), else the client's last joined room; the user must be in it.</summary>
+        SRoom Target(SUser u, int named, int lastJoined)
         {
-            Room target = named ?? lastJoined;
-            SRoom r = target == null ? null : rooms.Find(x => x.Id == target.Id);
+            int target = named > 0 ? named : lastJoined;
+            SRoom r = rooms.Find(x => x.Id == target);
             if (r == null || !r.Users.Contains(u))
             {
-                Warn("user " + u.Name + " is not in room " + (target == null ? "(none)" : target.Name) + ", request ignored");
+                Warn("user " + u.Name + " is not in room " + (r == null ? "(none)" : r.Name) + ", request ignored");
                 return null;
             }
             return r;
@@ -763,35 +767,61 @@ namespace SmartFoxStandIn
             return Sfs2X.Entities.Data.SFSValue.Copy(v);
         }
 
-        static UserInfo Info(SUser u)
+        static List<KeyValuePair<string, object>> Pairs(ISFSObject vars)
         {
-            var info = new UserInfo { Id = u.Id, Name = u.Name };
-            foreach (KeyValuePair<string, object> v in u.Vars) info.Vars.Add(new KeyValuePair<string, object>(v.Key, SFSValueCopy(v.Value)));
+            return vars.GetKeys().Select(k => new KeyValuePair<string, object>(k, vars.GetValue(k))).ToList();
+        }
+
+        static SFSObject Vars(IEnumerable<KeyValuePair<string, object>> vars)
+        {
+            var o = new SFSObject();
+            foreach (KeyValuePair<string, object> v in vars) o.PutValue(v.Key, v.Value);
+            return o;
+        }
+
+        /// <summary>What the server sends of a user: id, name and variables.</summary>
+        static SFSObject Info(SUser u)
+        {
+            return Data("id", u.Id, "name", u.Name, "vars", Vars(u.Vars));
+        }
+
+        /// <summary>What the server sends of a room; the members (each user and player id) only to a user joining it.</summary>
+        static SFSObject Info(SRoom r, bool withMembers)
+        {
+            SFSObject info = Data("id", r.Id, "name", r.Name, "groupId", r.GroupId, "isGame", r.IsGame, "isHidden", r.IsHidden,
+                "isPasswordProtected", r.Password != null, "maxUsers", r.MaxUsers, "maxSpectators", r.MaxSpectators,
+                "userCount", r.IsGame ? r.Players : r.Users.Count, "specCount", r.Spectators, "vars", Vars(r.Vars));
+            if (!withMembers) return info;
+            var members = new SFSArray();
+            foreach (SUser m in r.Users) members.AddSFSObject(Data("user", Info(m), "playerId", r.PlayerIds[m]));
+            info.PutSFSArray("members", members);
             return info;
         }
 
-        static RoomInfo Info(SRoom r, bool withMembers)
+        static SFSObject Data(params object[] keysAndValues)
         {
-            var info = new RoomInfo
-            {
-                Id = r.Id, Name = r.Name, GroupId = r.GroupId, IsGame = r.IsGame, IsHidden = r.IsHidden,
-                IsPasswordProtected = r.Password != null, MaxUsers = r.MaxUsers, MaxSpectators = r.MaxSpectators,
-                UserCount = r.IsGame ? r.Players : r.Users.Count, SpectatorCount = r.Spectators
-            };
-            foreach (KeyValuePair<string, object> v in r.Vars) info.Vars.Add(new KeyValuePair<string, object>(v.Key, SFSValueCopy(v.Value)));
-            if (withMembers) info.Members = r.Users.Select(m => new KeyValuePair<UserInfo, int>(Info(m), r.PlayerIds[m])).ToList();
-            return info;
+            var o = new SFSObject();
+            for (int i = 0; i + 1 < keysAndValues.Length; i += 2) o.PutValue((string)keysAndValues[i], keysAndValues[i + 1]);
+            return o;
         }
 
-        static void Post(SUser u, Func<SmartFox, BaseEvent> step)
+        /// <summary>An event as the wire carries it: "e" its type, and its values by the keys of the event's Params (a
+        /// room or a user as its id or what the server sends of it).</summary>
+        static SFSObject Evt(string type, params object[] keysAndValues)
         {
-            Post(u.Session, step);
+            SFSObject e = Data(keysAndValues);
+            e.PutUtfString("e", type);
+            return e;
         }
 
-        static void Post(Session s, Func<SmartFox, BaseEvent> step)
+        static void Post(SUser u, ISFSObject evt)
         {
-            SmartFox client = s.Client;
-            client.Enqueue(() => step(client));
+            Post(u.Session, evt);
+        }
+
+        static void Post(Session s, ISFSObject evt)
+        {
+            s.Link.Send(evt);
         }
 
         static void Warn(string message)

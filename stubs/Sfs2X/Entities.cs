@@ -6,24 +6,6 @@ using Sfs2X.Entities.Variables;
 
 namespace Sfs2X.Entities
 {
-    /// <summary>What the server sends of a user: id, name and variables (values already copied).</summary>
-    internal sealed class UserInfo
-    {
-        public int Id;
-        public string Name;
-        public List<KeyValuePair<string, object>> Vars = new List<KeyValuePair<string, object>>();
-    }
-
-    /// <summary>What the server sends of a room; Members is set only for a room the client is in.</summary>
-    internal sealed class RoomInfo
-    {
-        public int Id, MaxUsers, MaxSpectators, UserCount, SpectatorCount;
-        public string Name, GroupId;
-        public bool IsGame, IsHidden, IsPasswordProtected;
-        public List<KeyValuePair<string, object>> Vars = new List<KeyValuePair<string, object>>();
-        public List<KeyValuePair<UserInfo, int>> Members;
-    }
-
     public class User
     {
         internal readonly Dictionary<string, UserVariable> vars = new Dictionary<string, UserVariable>();

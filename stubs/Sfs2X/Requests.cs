@@ -1,5 +1,5 @@
 // Stand-in for the SmartFox 2X client library's requests (Sfs2X.Requests, .Game, .Buddylist): each keeps
-// what it was made with; SmartFox.Send hands it to the stand-in game server (stubs/GameServer), which
+// what it was made with; SmartFox.Send sends those fields by name to the stand-in game server (stubs/GameServer), which
 // answers with the events the real server would send.
 using System.Collections.Generic;
 using Sfs2X.Entities;

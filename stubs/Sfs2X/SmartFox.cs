@@ -1,16 +1,21 @@
 // Stand-in for the SmartFox 2X client library's SmartFox class (plus ConfigData, SFSError, the socket
 // engine and the namespaces the code imports). It is plain .NET: Connect reaches the stand-in game server
-// of this process (stubs/GameServer) whatever the host; Send hands each request to that server; what the
-// server sends back is queued and applied to this client's rooms and users, and raised to the listeners,
-// only when ProcessEvents is called (as the real client does).
+// (stubs/GameServer) at the host and port given, over a socket (GameServer/Link.cs), handing it this program's reply
+// file; Send sends each request as data (its fields by name, a room by its id) and returns once the server has handled
+// it; what the server sends back is queued and applied to this client's rooms and users, and raised to the listeners,
+// only when ProcessEvents is called (as the real client does; it first asks the server for what it has sent so far).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Sfs2X.Bitswarm;
 using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Invitation;
 using Sfs2X.Entities.Managers;
 using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
@@ -27,7 +32,7 @@ namespace Sfs2X
         readonly SFSRoomManager roomManager = new SFSRoomManager();
         readonly SFSUserManager userManager = new SFSUserManager();
         readonly SFSBuddyManager buddyManager = new SFSBuddyManager();
-        GameServer.Session session;
+        Link link;
 
         public SmartFox() { ThreadSafeMode = true; }
 
@@ -76,6 +81,8 @@ namespace Sfs2X
         /// </summary>
         public void ProcessEvents()
         {
+            Link l = link;
+            if (l != null) l.Call(Link.Message("r", "sync"));
             Func<BaseEvent>[] steps;
             lock (inbox)
             {
@@ -113,6 +120,11 @@ namespace Sfs2X
         {
             var args = new Dictionary<string, object>();
             for (int i = 0; i + 1 < keysAndValues.Length; i += 2) args[(string)keysAndValues[i]] = keysAndValues[i + 1];
+            return Evt(type, args);
+        }
+
+        static BaseEvent Evt(string type, Dictionary<string, object> args)
+        {
             return type.StartsWith("buddy", StringComparison.Ordinal) ? new SFSBuddyEvent(type, args) : (BaseEvent)new SFSEvent(type, args);
         }
         #endregion
@@ -123,7 +135,7 @@ namespace Sfs2X
             Connect(new ConfigData { Host = host, Port = port });
         }
 
-        /// <summary>Reaches the stand-in game server whatever the host and port; CONNECTION is raised on ProcessEvents.</summary>
+        /// <summary>Reaches the stand-in game server at the host and port; CONNECTION is raised on ProcessEvents.</summary>
         public void Connect(ConfigData cfg)
         {
             if (IsConnected || IsConnecting)
@@ -133,31 +145,40 @@ namespace Sfs2X
             }
             Config = cfg ?? new ConfigData();
             IsConnecting = true;
-            session = GameServer.Instance.Connect(this);
-            bool ok = session != null;
-            Enqueue(() =>
+            Link l;
+            try { l = new Link(new TcpClient(Config.Host, Config.Port)); }
+            catch (SocketException)
             {
-                IsConnecting = false;
-                IsConnected = ok && session != null;
-                return ok ? Evt(SFSEvent.CONNECTION, "success", true)
-                          : Evt(SFSEvent.CONNECTION, "success", false, "errorMessage", "Connection refused");
-            });
+                Enqueue(() =>
+                {
+                    IsConnecting = false;
+                    return Evt(SFSEvent.CONNECTION, "success", false, "errorMessage", "Connection refused");
+                });
+                return;
+            }
+            link = l;
+            l.Start(m => Received(l, m), () => { if (link == l) ConnectionLost("unknown"); });
+            SFSObject hello = Link.Message("r", "hello");
+            hello.PutUtfString("zone", Config.Zone);
+            hello.PutUtfString("replies", GameServer.ProgramReplies);
+            l.Call(hello);
         }
 
         /// <summary>Closes the connection; CONNECTION_LOST with reason "manual" is raised on ProcessEvents.</summary>
         public void Disconnect()
         {
-            if (session == null) return;
-            GameServer.Session s = session;
+            Link l = link;
+            if (l == null) return;
             lock (inbox) inbox.Clear();
             ConnectionLost("manual");
-            s.Server.Disconnect(s);
+            l.Call(Link.Message("r", "bye"));
+            l.Close();
         }
 
         /// <summary>The connection is gone (closed here or by the server).</summary>
         internal void ConnectionLost(string reason)
         {
-            session = null;
+            link = null;
             IsConnected = false;
             IsConnecting = false;
             Enqueue(() =>
@@ -167,15 +188,42 @@ namespace Sfs2X
             });
         }
 
-        /// <summary>Hands the request to the stand-in server; dropped with a warning when not connected.</summary>
+        /// <summary>What the server sent (on the connection's thread): the end of the connection at once, the rest queued.</summary>
+        void Received(Link l, ISFSObject message)
+        {
+            if (l != link) return;
+            if (message.GetUtfString("e") == SFSEvent.CONNECTION && !message.GetBool("success")) link = null;   // refused
+            if (message.GetUtfString("e") == SFSEvent.CONNECTION_LOST) ConnectionLost(message.GetUtfString("reason"));
+            else Enqueue(() => Apply(message));
+        }
+
+        /// <summary>Sends the request to the stand-in server; dropped with a warning when not connected.</summary>
         public void Send(IRequest request)
         {
-            if (!IsConnected || session == null)
+            Link l = link;
+            if (!IsConnected || l == null)
             {
                 Warn("not connected, " + (request == null ? "null request" : request.GetType().Name) + " dropped");
                 return;
             }
-            session.Server.Handle(session, request, LastJoinedRoom);
+            SFSObject data = Link.Message("r", request.GetType().Name);
+            data.PutInt("last", LastJoinedRoom == null ? -1 : LastJoinedRoom.Id);
+            foreach (FieldInfo f in request.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                object v = f.GetValue(request);
+                if (f.FieldType == typeof(Room)) v = v == null ? -1 : ((Room)v).Id;
+                else if (v is Invitation) v = ((Invitation)v).Id;
+                else if (v is Enum) v = Convert.ToInt32(v);
+                else if (v is IEnumerable<Variable>)
+                {
+                    var vars = new SFSObject();
+                    foreach (Variable x in (IEnumerable<Variable>)v) vars.PutValue(x.Name, x.Value);
+                    v = vars;
+                }
+                else if (v is List<object>) v = ((List<object>)v).OfType<User>().Select(u => u.Id).ToArray();
+                if (v != null) data.PutValue(f.Name, v);
+            }
+            l.Call(data);
         }
 
         static void Warn(string message)
@@ -185,6 +233,72 @@ namespace Sfs2X
         #endregion
 
         #region What the server's messages change on this client
+        /// <summary>Applies an event the server sent to this client's rooms and users, and makes the event the listeners get
+        /// (null when it concerns a room this client does not know).</summary>
+        BaseEvent Apply(ISFSObject message)
+        {
+            string type = message.GetUtfString("e");
+            var args = new Dictionary<string, object>();
+            foreach (string key in message.GetKeys()) if (key != "e") args[key] = message.GetValue(key);
+            object v;
+            if (type == SFSEvent.LOGIN)
+            {
+                ApplyLogin((ISFSObject)args["user"], (string)args["zone"], (ISFSArray)args["rooms"]);
+                args["user"] = MySelf;
+                args.Remove("rooms");
+            }
+            if (args.TryGetValue("room", out v))
+            {
+                Room room = v is ISFSObject ? ApplyRoom((ISFSObject)v) : GetRoomById((int)v);
+                if (room == null) return null;
+                args["room"] = room;
+            }
+            foreach (string key in new[] { "user", "sender", "inviter", "invitee" })
+                if (args.TryGetValue(key, out v) && v is ISFSObject) args[key] = ApplyUser((ISFSObject)v);
+            ISFSObject changed = args.TryGetValue("changedVars", out v) ? (ISFSObject)v : null;
+            if (changed != null) args["changedVars"] = new ArrayList(changed.GetKeys());
+            switch (type)
+            {
+                case SFSEvent.CONNECTION:
+                    IsConnecting = false;
+                    IsConnected = (bool)args["success"];
+                    break;
+                case SFSEvent.LOGOUT:
+                    ResetState();
+                    break;
+                case SFSEvent.ROOM_JOIN:
+                    ApplyJoin((Room)args["room"]);
+                    break;
+                case SFSEvent.USER_ENTER_ROOM:
+                    ((Room)args["room"]).AddUser((User)args["user"], (int)args["playerId"]);
+                    break;
+                case SFSEvent.USER_EXIT_ROOM:
+                    ApplyExit((User)args["user"], (Room)args["room"]);
+                    break;
+                case SFSEvent.USER_COUNT_CHANGE:
+                    ((Room)args["room"]).userCount = (int)args["uCount"];
+                    ((Room)args["room"]).specCount = (int)args["sCount"];
+                    break;
+                case SFSEvent.ROOM_VARIABLES_UPDATE:
+                    ApplyRoomVariables((Room)args["room"], changed);
+                    break;
+                case SFSEvent.ROOM_GROUP_SUBSCRIBE:
+                    var rooms = (ISFSArray)args["newRooms"];
+                    args["newRooms"] = Enumerable.Range(0, rooms.Size()).Select(i => ApplyRoom(rooms.GetSFSObject(i))).ToList();
+                    break;
+                case SFSEvent.ROOM_GROUP_UNSUBSCRIBE:
+                    ApplyUnsubscribe((string)args["groupId"]);
+                    break;
+                case SFSEvent.INVITATION:
+                    args["invitation"] = new SFSInvitation((User)args["inviter"], MySelf, (int)args["secondsForAnswer"], (ISFSObject)args["params"]) { Id = (int)args["id"] };
+                    break;
+                case SFSEvent.INVITATION_REPLY:
+                    args["reply"] = (InvitationReply)(int)args["reply"];
+                    break;
+            }
+            return Evt(type, args);
+        }
+
         internal void ResetState()
         {
             MySelf = null;
@@ -195,55 +309,61 @@ namespace Sfs2X
             userManager.users.Clear();
         }
 
-        internal User ApplyUser(UserInfo info)
+        /// <summary>A user as the server sends it: id, name, vars.</summary>
+        internal User ApplyUser(ISFSObject info)
         {
-            User u = userManager.GetUserById(info.Id);
+            User u = userManager.GetUserById(info.GetInt("id"));
             if (u == null)
             {
-                u = new User(info.Id, info.Name);
+                u = new User(info.GetInt("id"), info.GetUtfString("name"));
                 userManager.users.Add(u);
             }
             u.IsItMe = MySelf != null ? MySelf.Id == u.Id : u.IsItMe;
             u.vars.Clear();
-            foreach (KeyValuePair<string, object> v in info.Vars) u.vars[v.Key] = new SFSUserVariable(v.Key, v.Value);
+            ISFSObject vars = info.GetSFSObject("vars");
+            foreach (string key in vars.GetKeys()) u.vars[key] = new SFSUserVariable(key, vars.GetValue(key));
             return u;
         }
 
-        internal Room ApplyRoom(RoomInfo info)
+        /// <summary>A room as the server sends it; "members" (user and playerId each) only for a room the client joins.</summary>
+        internal Room ApplyRoom(ISFSObject info)
         {
-            Room r = roomManager.GetRoomById(info.Id);
+            Room r = roomManager.GetRoomById(info.GetInt("id"));
             if (r == null)
             {
-                r = new Room(info.Id);
+                r = new Room(info.GetInt("id"));
                 roomManager.rooms.Add(r);
             }
-            r.Name = info.Name;
-            r.GroupId = info.GroupId;
-            r.IsGame = info.IsGame;
-            r.IsHidden = info.IsHidden;
-            r.IsPasswordProtected = info.IsPasswordProtected;
-            r.MaxUsers = info.MaxUsers;
-            r.MaxSpectators = info.MaxSpectators;
-            r.userCount = info.UserCount;
-            r.specCount = info.SpectatorCount;
+            r.Name = info.GetUtfString("name");
+            r.GroupId = info.GetUtfString("groupId");
+            r.IsGame = info.GetBool("isGame");
+            r.IsHidden = info.GetBool("isHidden");
+            r.IsPasswordProtected = info.GetBool("isPasswordProtected");
+            r.MaxUsers = info.GetInt("maxUsers");
+            r.MaxSpectators = info.GetInt("maxSpectators");
+            r.userCount = info.GetInt("userCount");
+            r.specCount = info.GetInt("specCount");
             r.vars.Clear();
-            foreach (KeyValuePair<string, object> v in info.Vars) r.vars[v.Key] = new SFSRoomVariable(v.Key, v.Value);
-            if (info.Members != null)
+            ISFSObject vars = info.GetSFSObject("vars");
+            foreach (string key in vars.GetKeys()) r.vars[key] = new SFSRoomVariable(key, vars.GetValue(key));
+            ISFSArray members = info.GetSFSArray("members");
+            if (members != null)
             {
                 r.users.Clear();
                 r.playerIds.Clear();
-                foreach (KeyValuePair<UserInfo, int> m in info.Members) r.AddUser(ApplyUser(m.Key), m.Value);
+                for (int i = 0; i < members.Size(); i++)
+                    r.AddUser(ApplyUser(members.GetSFSObject(i).GetSFSObject("user")), members.GetSFSObject(i).GetInt("playerId"));
             }
             return r;
         }
 
-        internal void ApplyLogin(UserInfo me, string zone, List<RoomInfo> rooms)
+        internal void ApplyLogin(ISFSObject me, string zone, ISFSArray rooms)
         {
             ResetState();
             CurrentZone = zone;
             MySelf = ApplyUser(me);
             MySelf.IsItMe = true;
-            foreach (RoomInfo r in rooms) ApplyRoom(r);
+            for (int i = 0; i < rooms.Size(); i++) ApplyRoom(rooms.GetSFSObject(i));
         }
 
         internal void ApplyJoin(Room r)
@@ -273,25 +393,18 @@ namespace Sfs2X
             userManager.users.Remove(u);
         }
 
-        internal void ApplyRoomVariables(Room r, List<KeyValuePair<string, object>> changed)
+        internal void ApplyRoomVariables(Room r, ISFSObject changed)
         {
-            foreach (KeyValuePair<string, object> v in changed)
+            foreach (string key in changed.GetKeys())
             {
-                if (v.Value == null) r.vars.Remove(v.Key);
-                else r.vars[v.Key] = new SFSRoomVariable(v.Key, v.Value);
+                if (changed.IsNull(key)) r.vars.Remove(key);
+                else r.vars[key] = new SFSRoomVariable(key, changed.GetValue(key));
             }
         }
 
         internal void ApplyUnsubscribe(string groupId)
         {
             roomManager.rooms.RemoveAll(r => r.GroupId == groupId && !r.IsJoined);
-        }
-
-        internal static ArrayList Names(List<KeyValuePair<string, object>> changed)
-        {
-            var names = new ArrayList();
-            foreach (KeyValuePair<string, object> v in changed) names.Add(v.Key);
-            return names;
         }
 
         /// <summary>Drops a room from the joined rooms (LastJoinedRoom falls back to the room joined before it).</summary>
@@ -309,7 +422,7 @@ namespace Sfs2X
 
 namespace Sfs2X.Bitswarm
 {
-    /// <summary>The socket engine: the in-process connection never drops by itself, so it never reconnects.</summary>
+    /// <summary>The socket engine: the stand-in never reconnects by itself.</summary>
     public class BitSwarmClient
     {
         public bool IsReconnecting { get { return false; } }
@@ -352,6 +465,6 @@ namespace Sfs2X.Logging
 
 namespace Sfs2X.Protocol.Serialization
 {
-    /// <summary>Marker of classes the real library serializes by reflection; the stand-in sends objects in process.</summary>
+    /// <summary>Marker of classes the real library serializes by reflection; the stand-in sends only SFS values.</summary>
     public interface SerializableSFSType { }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UNet's NetworkClient and ClientScene: a client connects to a server on a loopback port (see
-// NetworkConnection.cs) and keeps its own copies of the objects the server spawns (made from the registered prefab or
+// Stand-in for UNet's NetworkClient and ClientScene: a client connects to a server at the host and port it is given
+// (see NetworkConnection.cs) and keeps its own copies of the objects the server spawns (made from the registered prefab or
 // spawn handler for their assetId, or the scene object on the same path), applies their synced state, runs the RPCs
 // and SyncList changes sent for them, and removes them when the server destroys them. ClientScene answers for the
 // client that was last made ready (or made at all).
@@ -45,13 +45,12 @@ namespace UnityEngine.Networking
         }
         public int GetRTT() => 0;
 
-        // Any address stands for this machine: the server is found by its port.
         public void Connect(string serverIp, int serverPort)
         {
             this.serverIp = serverIp;
             this.serverPort = serverPort;
             var c = new NetworkConnection { address = serverIp, hostId = 0, client = this };
-            var toServer = Loopback.Connect(serverPort, bytes => c.inbox.Enqueue(bytes));
+            var toServer = Loopback.Connect(serverIp, serverPort, bytes => c.inbox.Enqueue(bytes));
             conn = c;
             if (toServer == null) { failed = true; c.lastError = NetworkError.Timeout; return; }
             c.peer = toServer;

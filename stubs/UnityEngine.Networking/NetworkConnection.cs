@@ -1,13 +1,16 @@
-// Stand-in for UNet's NetworkConnection and PlayerController, over an in-process loopback transport.
-// Transport: a server listening on a port is found by that port (the address is this machine); each message is one
-// byte array (ushort length, short type, payload) put in the receiving end's inbox, and every inbox is read on the
-// frame loop (StandIn.EachFrame), never inside the Send call. The table of listening ports lives in the process's
-// AppDomain data and holds only framework delegates, so a server and clients loaded in separate AssemblyLoadContexts
-// (each with its own engine and statics, as separate programs would be) reach each other too.
+// Stand-in for UNet's NetworkConnection and PlayerController, over a TCP transport between programs on this machine.
+// Transport: a server listens on 127.0.0.1 at its port, a client connects to the host and port it is given; each
+// message is one byte array (ushort length, short type, payload) sent with an int length before it; a reader thread
+// puts each that arrives in the receiving end's inbox, and every inbox is read on the frame loop (StandIn.EachFrame),
+// never inside the Send call.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 
 namespace UnityEngine.Networking
 {
@@ -100,26 +103,66 @@ namespace UnityEngine.Networking
 
     internal static class Loopback
     {
-        const string Key = "UnityEngine.Networking.Loopback.ports";
-
-        static ConcurrentDictionary<int, Func<Action<byte[]>, Action<byte[]>>> Ports
+        // Listens at 127.0.0.1:port; each connection gets link(the way to it), which returns where its messages go. Null
+        // when the port is taken.
+        internal static TcpListener Listen(int port, Func<Action<byte[]>, Action<byte[]>> link)
         {
-            get
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            try { listener.Start(); }
+            catch (SocketException) { return null; }
+            new Thread(() =>
             {
-                lock (AppDomain.CurrentDomain)
-                {
-                    var ports = AppDomain.CurrentDomain.GetData(Key) as ConcurrentDictionary<int, Func<Action<byte[]>, Action<byte[]>>>;
-                    if (ports == null) AppDomain.CurrentDomain.SetData(Key, ports = new ConcurrentDictionary<int, Func<Action<byte[]>, Action<byte[]>>>());
-                    return ports;
-                }
-            }
+                try { while (true) Open(listener.AcceptTcpClient(), link); }
+                catch (SocketException) { }   // stopped
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true, Name = "UNet listener" }.Start();
+            return listener;
         }
 
-        // accept: given the way to the new client, makes the server's end and returns the way to it.
-        internal static bool Listen(int port, Func<Action<byte[]>, Action<byte[]>> accept) => Ports.TryAdd(port, accept);
-        internal static void Close(int port, Func<Action<byte[]>, Action<byte[]>> accept) =>
-            ((ICollection<KeyValuePair<int, Func<Action<byte[]>, Action<byte[]>>>>)Ports).Remove(new KeyValuePair<int, Func<Action<byte[]>, Action<byte[]>>>(port, accept));
-        internal static Action<byte[]> Connect(int port, Action<byte[]> toClient) => Ports.TryGetValue(port, out var accept) ? accept(toClient) : null;
+        // The way to the server at host:port (null when nothing listens there); received gets what it sends.
+        internal static Action<byte[]> Connect(string host, int port, Action<byte[]> received)
+        {
+            Action<byte[]> toServer = null;
+            try { Open(new TcpClient(host, port), send => { toServer = send; return received; }); }
+            catch (SocketException) { }
+            return toServer;
+        }
+
+        // Each message goes as an int length and its bytes; null closes the connection. A reader thread hands each
+        // message that arrives, then null once the connection has closed, to the end that link returns.
+        static void Open(TcpClient tcp, Func<Action<byte[]>, Action<byte[]>> link)
+        {
+            tcp.NoDelay = true;
+            var stream = tcp.GetStream();
+            var received = link(bytes =>
+            {
+                if (bytes == null) { tcp.Close(); return; }
+                var frame = BitConverter.GetBytes(bytes.Length).Concat(bytes).ToArray();
+                lock (stream)
+                {
+                    try { stream.Write(frame, 0, frame.Length); }
+                    catch (IOException) { }
+                    catch (ObjectDisposedException) { }
+                }
+            });
+            new Thread(() =>
+            {
+                var head = new byte[4];
+                try
+                {
+                    while (true)
+                    {
+                        stream.ReadExactly(head);
+                        var bytes = new byte[BitConverter.ToInt32(head, 0)];
+                        stream.ReadExactly(bytes);
+                        received(bytes);
+                    }
+                }
+                catch (IOException) { }   // closed (EndOfStreamException at its end)
+                catch (ObjectDisposedException) { }
+                received(null);
+            }) { IsBackground = true, Name = "UNet connection" }.Start();
+        }
 
         static bool hooked;
         internal static void Hook()

@@ -1,6 +1,6 @@
 // Stand-in for UNet's NetworkManager, NetworkStartPosition and Match.NetworkMatch. StartServer listens on networkPort
-// and spawns the scene's networked objects; StartClient connects to networkAddress:networkPort (this machine: the
-// server is found by port); the On* virtuals are called as UNet calls them (a client that connects becomes ready and
+// and spawns the scene's networked objects; StartClient connects to networkAddress:networkPort over TCP; the On*
+// virtuals are called as UNet calls them (a client that connects becomes ready and
 // asks for player 0; the server answers OnServerAddPlayer with a copy of playerPrefab at a start position).
 using System;
 using System.Collections.Generic;

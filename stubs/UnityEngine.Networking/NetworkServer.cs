@@ -1,4 +1,4 @@
-// Stand-in for UNet's NetworkServer: listens on a loopback port (see NetworkConnection.cs), accepts connections,
+// Stand-in for UNet's NetworkServer: listens on 127.0.0.1 at its port (see NetworkConnection.cs), accepts connections,
 // spawns objects (netIds from 1; each ready connection gets a spawn message with the object's initial state), runs
 // the commands that clients send for objects they own, sends RPCs, SyncList changes and, each frame, the SyncVars
 // that changed, and tells clients when an object is destroyed. A dedicated server: no local client (host) mode.
@@ -7,14 +7,14 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
     public sealed class NetworkServer
     {
         static bool listening;
-        static int listenPort;
-        static Func<Action<byte[]>, Action<byte[]>> accept;
+        static TcpListener listener;
         static readonly ConcurrentQueue<NetworkConnection> accepted = new ConcurrentQueue<NetworkConnection>();
         static readonly List<NetworkConnection> conns = new List<NetworkConnection>();
         static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
@@ -30,25 +30,24 @@ namespace UnityEngine.Networking
         {
             Loopback.Hook();
             if (listening) return true;
-            accept = toClient =>
+            listener = Loopback.Listen(serverPort, toClient =>
             {
                 var c = new NetworkConnection { peer = toClient, open = true, address = "localhost", hostId = 0 };
                 accepted.Enqueue(c);
                 return bytes => c.inbox.Enqueue(bytes);
-            };
-            if (!Loopback.Listen(serverPort, accept))
+            });
+            if (listener == null)
             {
                 Debug.LogError("StartServer listen failed: port " + serverPort + " is in use.");
                 return false;
             }
             listening = true;
-            listenPort = serverPort;
             return true;
         }
 
         public static void Shutdown()
         {
-            if (listening) Loopback.Close(listenPort, accept);
+            if (listening) listener.Stop();
             DisconnectAll();
             listening = false;
             handlers.Clear();

@@ -42,7 +42,7 @@ public class AssetDownloadTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<LoginUIController>();
     }
 
-    static int FreePort()
+    internal static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

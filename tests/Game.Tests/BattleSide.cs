@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 
 // What runs inside one BattleWorld: the roots of the scenes a battle passes through and the prefabs it loads (as the
 // start's Registry names them), the battle server's start, a player's way into the battle, a hit taken, and what the
-// tests read back. Only plain values cross between worlds.
+// tests read back. Only plain values cross between worlds; every world reaches the test's game server at its port.
 public static class BattleSide
 {
     public const string Room = "R", Pass = "X";
@@ -21,7 +21,6 @@ public static class BattleSide
     static void Begin(Action<string> build)
     {
         StandIn.Reset();
-        GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
         Singleton<SGPlayersManager>.Instance.unetPlayers.Clear();
         // The one car both players drive (car 0), and the network objects a match may spawn.
@@ -48,23 +47,38 @@ public static class BattleSide
         StandIn.Root("BotUnetManager", typeof(BotUnetManager), typeof(NetworkIdentity));
     }
 
+    static GameObject Managers(int sfsPort, params Type[] types)
+    {
+        var managers = StandIn.Root("Managers", new[] { typeof(OverloadSFS), typeof(SGConfigManager) }.Concat(types).ToArray());
+        managers.GetComponent<OverloadSFS>().host = "localhost";
+        managers.GetComponent<OverloadSFS>().port = sfsPort;
+        return managers;
+    }
+
+    static void LogIn(string uid)
+    {
+        var sfs = OverloadSFS.Instance;
+        sfs.Connect();
+        StandIn.RunFrames(3);
+        sfs.SFS.Send(new LoginRequest(uid, string.Empty, sfs.zone));
+        StandIn.RunFrames(3);
+    }
+
     public static void Step() => StandIn.Step();
 
     public static void Stop() => StandIn.Reset();
 
     #region Server
-    /// <summary>The launcher's part: the game room exists with its map and mode, and the battle server starts for it.</summary>
-    public static void StartServer(int port, int map, int mode, int gameTime, string group)
+    /// <summary>The battle server starts for the game room that the launcher made on the game server.</summary>
+    public static void StartServer(int port, int sfsPort)
     {
         Begin(scene =>
         {
-            StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager)).GetComponent<OverloadSFS>().host = "localhost";
+            Managers(sfsPort);
             NetworkRoots();
             // Its Start would read the launcher's command line, which a test cannot give; the values are set below.
             StandIn.Root("SFSUnetConnector", typeof(SFSUnetConnector)).GetComponent<SFSUnetConnector>().enabled = false;
         });
-        GameServer.Instance.CreateRoom(Room, group, true, 20, 0, Pass);
-        GameServer.Instance.SetRoomVariables(Room, new Dictionary<string, object> { { "mapId", map }, { "gameMode", mode }, { "gameTime", gameTime } });
         StandIn.LoadFirstScene(SceneName.ServerUnet);
 
         var connector = UnityEngine.Object.FindObjectOfType<SFSUnetConnector>();
@@ -83,29 +97,18 @@ public static class BattleSide
         UnityEngine.Object.FindObjectOfType<CaptureThePoint>().SendMessage(enter ? "OnTriggerEnter" : "OnTriggerExit", collider);
     }
 
-    /// <summary>What the server sent to the game server: "$SG" messages as "TYPE body...", other requests by command.</summary>
-    public static string[] Reports() => GameServer.Instance.Received.Select(r => r.Command != GameServer.COMMAND_SG ? r.Command
-        : Enum.GetName(typeof(SGSFMessageToServerType), r.RequestType) + " " + Dump(r.Body)).ToArray();
-
-    static string Dump(object value)
-    {
-        if (value is ISFSArray a) return "[" + string.Join(",", Enumerable.Range(0, a.Size()).Select(i => Dump(a.GetElementAt(i)))) + "]";
-        return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-    }
     #endregion
 
     #region Client
-    /// <summary>A logged-in player whom the game server's matchmaking put in the game room (with the battle server's
-    /// host and port), then the map's online scene, as PrepareBattleUI loads it.</summary>
-    public static void JoinBattle(int port, string uid, int unetId, int team, int map, int mode)
+    /// <summary>A logged-in player who joins the game room (it holds the battle server's host and port), then the map's
+    /// online scene, as PrepareBattleUI loads it.</summary>
+    public static void JoinBattle(int sfsPort, string uid, int unetId, int team, int map)
     {
         Begin(scene =>
         {
             if (scene == SceneName.Login)
             {
-                var managers = StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(GlobalTimer), typeof(UIManager));
-                managers.GetComponent<OverloadSFS>().host = "localhost";
-                UnityEngine.Object.DontDestroyOnLoad(managers);
+                UnityEngine.Object.DontDestroyOnLoad(Managers(sfsPort, typeof(GlobalTimer), typeof(UIManager)));
                 return;
             }
             NetworkRoots();
@@ -127,24 +130,35 @@ public static class BattleSide
         StandIn.LoadFirstScene(SceneName.Login);
         SGConfigManager.Instance.LoadAllConfigLocal();
 
-        var sfs = OverloadSFS.Instance;
-        sfs.Connect();
-        StandIn.RunFrames(3);
-        sfs.SFS.Send(new LoginRequest(uid, string.Empty, sfs.zone));
-        StandIn.RunFrames(3);
-        Singleton<SGPlayersManager>.Instance.CreatePlayerMe(sfs.SFS.MySelf, uid, uid, string.Empty, string.Empty, 0);
+        LogIn(uid);
+        Singleton<SGPlayersManager>.Instance.CreatePlayerMe(OverloadSFS.Instance.SFS.MySelf, uid, uid, string.Empty, string.Empty, 0);
         var data = new SFSObject();
         data.PutInt("UnetID", unetId);
         Singleton<SGPlayersManager>.Instance.PlayerMe.SetUserDataFromLogin(data);
         Singleton<SGPlayersManager>.Instance.PlayerMe.Team = (byte)team;
         CarListComp.selectedIdxCar = 0;   // the car chosen in the garage
 
-        GameServer.Instance.CreateRoom(Room, "quicksolo", true, 20, 0, Pass);
-        GameServer.Instance.SetRoomVariables(Room, new Dictionary<string, object>
-            { { "mapId", map }, { "gameMode", mode }, { "host", "127.0.0.1" }, { "port", port } });
-        GameServer.Instance.JoinRoom(uid, Room);
+        OverloadSFS.Instance.SFS.Send(new JoinRoomRequest(Room, Pass));
         StandIn.RunFrames(3);
         SceneManager.LoadScene(SGConfigManager.configMaps.Records[map].sceneNameOnline);
+    }
+
+    /// <summary>Another program, with its own reply file: a player logs in and buys car 1 that many times; the gem, coin
+    /// and owned cars of each reply.</summary>
+    public static string[] BuyCar(int sfsPort, string replies, int times)
+    {
+        Begin(scene => Managers(sfsPort));
+        GameServer.ProgramReplies = replies;
+        StandIn.LoadFirstScene(SceneName.Login);
+        LogIn("buyer");
+        var bought = new List<string>();
+        for (int i = 0; i < times; i++)
+        {
+            OverloadSFS.Instance.Request<PurchaseCarResponse>(new PurchaseCarRequest(1, 0, "0"),
+                (res, state, unit) => bought.Add(res.userGem + " " + res.userCoin + " " + res.strCarID));
+            StandIn.RunFrames(2);
+        }
+        return bought.ToArray();
     }
 
     /// <summary>A hit the local player's car takes (as a projectile's does): the damage and who dealt it.</summary>

@@ -1,27 +1,36 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using RALNEREX.SFS2X.Network;
+using Sfs2X.Entities.Data;
+using SmartFoxStandIn;
 using Xunit;
 
 // The battle jobs over UNet, each world a program of its own (see BattleWorld): the headless battle server and two
-// players' clients, player A (unetId 11, team 0) and player B (unetId 12, team 1), both driving car 0 (a Tanker).
+// players' clients, player A (unetId 11, team 0) and player B (unetId 12, team 1), both driving car 0 (a Tanker). The
+// test hosts the game server they all reach; the battle server takes a free port.
 [Collection("StandIn engine")]
 public class BattleTests
 {
     const int A = 11, B = 12;
-    static int nextPort = 7811;
 
     sealed class Match : IDisposable
     {
+        public readonly GameServer Game = GameServer.Reset();
         public readonly BattleWorld Server = new BattleWorld(), ClientA = new BattleWorld(), ClientB = new BattleWorld();
 
         public Match(int mode = 0, int gameTime = 300, string group = "quicksolo")
         {
-            int port = nextPort++;
-            Server.Call(nameof(BattleSide.StartServer), port, 0, mode, gameTime, group);
+            int port = AssetDownloadTests.FreePort();
+            // The launcher's part: the game room on map 0 with its mode and time, and the battle server's host and port.
+            Game.CreateRoom(BattleSide.Room, group, true, 20, 0, BattleSide.Pass);
+            Game.SetRoomVariables(BattleSide.Room, new Dictionary<string, object>
+                { { "mapId", 0 }, { "gameMode", mode }, { "gameTime", gameTime }, { "host", "127.0.0.1" }, { "port", port } });
+            Server.Call(nameof(BattleSide.StartServer), port, Game.Port);
             // The server reads its game-server events once a (one-second) fixed step: login, join, then StartServer.
             BattleWorld.Run(4, Server);
-            ClientA.Call(nameof(BattleSide.JoinBattle), port, "uid-a", A, 0, 0, mode);
-            ClientB.Call(nameof(BattleSide.JoinBattle), port, "uid-b", B, 1, 0, mode);
+            ClientA.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-a", A, 0, 0);
+            ClientB.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-b", B, 1, 0);
             // Spawned, and past the spawn shield (3 s) during which a car takes no damage.
             Run(4);
         }
@@ -30,6 +39,16 @@ public class BattleTests
         public void Run(float seconds) => BattleWorld.Run(seconds, Server, ClientA, ClientB);
         public object Hp(BattleWorld world, int unetId) => world.Call(nameof(BattleSide.Player), unetId, "currentHP");
         public object Player(BattleWorld world, int unetId, string member) => world.Call(nameof(BattleSide.Player), unetId, member);
+
+        /// <summary>What the battle server sent to the game server: "$SG" messages as "TYPE body...", other requests by command.</summary>
+        public string[] Reports() => Game.Received.Select(r => r.Command != GameServer.COMMAND_SG ? r.Command
+            : Enum.GetName(typeof(SGSFMessageToServerType), r.RequestType) + " " + Dump(r.Body)).ToArray();
+
+        static string Dump(object value)
+        {
+            if (value is ISFSArray a) return "[" + string.Join(",", Enumerable.Range(0, a.Size()).Select(i => Dump(a.GetElementAt(i)))) + "]";
+            return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
 
         public void Dispose()
         {
@@ -201,7 +220,7 @@ public class BattleTests
             m.Run(12);
 
             Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "isEndGame")));
-            var report = Assert.Single(m.Server.Call<string[]>(nameof(BattleSide.Reports)).Where(r => r.StartsWith("REWARD_MATCH")));
+            var report = Assert.Single(m.Reports().Where(r => r.StartsWith("REWARD_MATCH")));
             // Not enough players for a team result (solo deathmatch ranks instead), not custom; then per player, ranked
             // by kills: user id, kills, deaths, best kill streak, assists, minutes played, result (none in solo: the winner
             // gets RpcWinPlayer), car id, damage dealt, cars destroyed.
@@ -219,7 +238,7 @@ public class BattleTests
 
             Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "isEndGame")));
             Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "gotCheckMatchResponse")));
-            Assert.DoesNotContain(m.Server.Call<string[]>(nameof(BattleSide.Reports)), r => r.StartsWith("REWARD_MATCH"));
+            Assert.DoesNotContain(m.Reports(), r => r.StartsWith("REWARD_MATCH"));
         }
     }
     #endregion

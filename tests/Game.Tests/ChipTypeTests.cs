@@ -65,6 +65,7 @@ public class ChipTypeTests : IDisposable
         StandIn.LoadFirstScene(SceneName.Login);
         OverloadSFS sfs = OverloadSFS.Instance;
         sfs.host = "localhost";
+        sfs.port = server.Port;
         sfs.OnConnectionListener = ok => SFSUtils.Login("player1", string.Empty, sfs.zone);
         sfs.Connect();
         StandIn.RunFrames(3);

@@ -25,6 +25,7 @@ public class LoginTests : IDisposable
             {
                 var managers = StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(GlobalTimer));
                 managers.GetComponent<OverloadSFS>().host = "localhost";
+                managers.GetComponent<OverloadSFS>().port = GameServer.Instance.Port;
                 UnityEngine.Object.DontDestroyOnLoad(managers);
                 StandIn.Root("UIRoot", typeof(UIManager));
                 // Nothing answers there, so the download fails.

@@ -28,6 +28,7 @@ public class SmartFoxLayerTests : IDisposable
         StandIn.LoadFirstScene(SceneName.Login);
         sfs = OverloadSFS.Instance;
         sfs.host = "localhost";
+        sfs.port = server.Port;
     }
 
     public void Dispose()
@@ -87,6 +88,16 @@ public class SmartFoxLayerTests : IDisposable
         Assert.Equal(SGSFRequestUnit.State.Completed, got.Single().Key);
         Assert.Equal((SGSFErrorCode)server.ErrorCode, got.Single().Value.ErrorCode);
         Assert.Equal(40, property.Gem);
+    }
+
+    [Fact]
+    public void AnotherProgramIsAnsweredFromItsOwnReplyFileItsRepliesInTurn()
+    {
+        // Another program (a world of its own) hands the server its reply file: two replies to PURCHASE_CAR, the last repeating.
+        string replies = "{ \"$SG\": { \"" + (int)SGSFRequestType.PURCHASE_CAR + "\": [ { \"body\": [ 40, 900, \"0,1\" ] }, { \"body\": [ 10, 300, \"0,1,2\" ] } ] } }";
+        using (var other = new BattleWorld())
+            Assert.Equal(new[] { "40 900 0,1", "10 300 0,1,2", "10 300 0,1,2" }, other.Call<string[]>(nameof(BattleSide.BuyCar), server.Port, replies, 3));
+        Assert.Equal(3, server.Received.Count(r => r.RequestType == (int)SGSFRequestType.PURCHASE_CAR));
     }
 
     [Fact]
