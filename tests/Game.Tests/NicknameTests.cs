@@ -59,7 +59,6 @@ public class NicknameTests : IDisposable
         Assert.Equal("Turbo", Play.Shown(Profile + "Text_Username"));
         Assert.Equal("30", Play.Shown("PlayerPropComp/lbGem"));
 
-        GameServer.Instance.SetReply((int)SGSFRequestType.CHANGE_NAME, new SFSArray(), (int)SGSFErrorCode.NOT_ENOUGH_GEM);
         Play.Input("type " + Profile + "inputNickname \"Nitro\"", "PlayerProfileUI.OnClickedChangeName", "wait 1");
         Assert.Equal("Not Enough Gem", Play.Shown("UIRoot/uiMessageBox/lbMessage"));
         Assert.Equal("Turbo", Play.Shown("GarageUI/lbPlayerName"));
