@@ -1,6 +1,11 @@
-// A plain stand-in of the asset-bundle host, not the real one: a static HTTP file host in the same process
-// (System.Net.HttpListener, on 127.0.0.1 only) that serves, under <path of its url>/<version>/<platform>/ (any
-// version and platform; the code asks <hostAsset>/1.05/Android/):
+// A plain stand-in of the asset-bundle host and of the server-list endpoint beside it, not the real ones: a static HTTP
+// host in the same process (System.Net.HttpListener, on 127.0.0.1 only, at the port and path of its url, the start's
+// --http). The server list: the POST at its url (HttpRequestManager.host + "/", where HttpRequestServerList goes) gets
+// the JSON that HttpResponseServerList reads, error 0 and data.listServers, the list of a file (a JSON array of
+// ServerInfoData: id, name, continentCode, host, port, zone, status, isMatchContinent; // comments allowed) read once
+// at the start; without a file, error 2 (maintenance), as a server with no list would. It picks no server and checks
+// no version. The assets: under <url>/AssetBundles/<version>/<platform>/ (any version and platform; the code asks
+// <hostAsset>/1.05/Android/):
 //   <platform>                 the manifest: a plain text list of the bundle names
 //   skin-bundle-names.txt      the skin bundle's name,   config-bundle-names.txt   the configs bundle's name
 //   configs-bundle             the config tables of Resources/Configs/** next to the running assembly, each entry named
@@ -14,6 +19,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 
 namespace AssetHostStandIn
@@ -22,15 +29,21 @@ namespace AssetHostStandIn
     {
         const string ConfigsBundle = "configs-bundle", SkinsBundle = "skins-bundle";
         readonly HttpListener listener = new HttpListener();
-        readonly string configs, prefix;
+        readonly string configs, root, prefix;
+        readonly byte[] serverList;
 
-        // Listens on 127.0.0.1 at the port and path of url (e.g. http://127.0.0.1:7070/AssetBundles).
-        public AssetHost(string url)
+        // Listens on 127.0.0.1 at the port and path of url (e.g. http://127.0.0.1:7070); servers: the list's file, or null.
+        public AssetHost(string url, string servers = null)
         {
             var uri = new Uri(url);
+            var list = servers == null ? null : JsonNode.Parse(System.IO.File.ReadAllText(servers), null,
+                new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).AsArray();
+            serverList = Text(list == null ? "{\"error\":2}"
+                : new JsonObject { ["error"] = 0, ["data"] = new JsonObject { ["listServers"] = list } }.ToJsonString());
             configs = Path.Combine(AppContext.BaseDirectory, "Resources", "Configs");
-            prefix = uri.AbsolutePath.TrimEnd('/') + "/";
-            listener.Prefixes.Add("http://127.0.0.1:" + uri.Port + prefix);
+            root = uri.AbsolutePath.TrimEnd('/') + "/";
+            prefix = root + "AssetBundles/";
+            listener.Prefixes.Add("http://127.0.0.1:" + uri.Port + root);
             listener.Start();
             Task.Run(Serve);
         }
@@ -46,7 +59,8 @@ namespace AssetHostStandIn
                 catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
                 try
                 {
-                    var file = File(context.Request.Url.AbsolutePath);
+                    var file = context.Request.HttpMethod == "POST" ? (context.Request.Url.AbsolutePath == root ? serverList : null)
+                        : File(context.Request.Url.AbsolutePath);
                     context.Response.StatusCode = file == null ? 404 : 200;
                     if (file != null) await context.Response.OutputStream.WriteAsync(file, 0, file.Length);
                 }

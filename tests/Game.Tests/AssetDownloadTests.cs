@@ -54,10 +54,10 @@ public class AssetDownloadTests : IDisposable
     [Fact]
     public void TheTablesLoadFromTheDownloadedBundleOrTheDownloadFails()
     {
-        string url = "http://127.0.0.1:" + FreePort() + "/AssetBundles";
+        string url = "http://127.0.0.1:" + FreePort();
         using (new AssetHost(url))
         {
-            var login = OpenLogin(url);
+            var login = OpenLogin(url + "/AssetBundles");
             Assert.True(SGConfigManager.configLoaded);
             Assert.True(SpriteRepository.skinBundleLoaded);
             Assert.NotNull(SGConfigManager.configGun.GetGunByName("Rocket"));
@@ -85,7 +85,7 @@ public class AssetDownloadTests : IDisposable
         Play.Start(null, "--http", http);
         Play.Input("wait 2");
         Assert.Equal("RETRY", Play.Shown("UIRoot/uiMessageBox/lbButton1"));
-        using (new AssetHost(http + "/AssetBundles"))
+        using (new AssetHost(http))
             Play.Input("UIMessageBox.OnClickedButton1", "wait 3");
         Assert.True(SGConfigManager.configLoaded);
         Assert.True(UnityEngine.Object.FindObjectOfType<LoginUIController>().loginPanel.activeSelf);
