@@ -137,7 +137,7 @@ public class GarageTests : IDisposable
         Play.Garage("""{ "BUY_LOOTBOX": { "body": [1400, 40, 1, 0, 0, 1, true, 1700003600000, 1700000000000] }, "OPEN_LOOTBOX": { "body": [1400, 25, 1, 0, [], 2, 10] } }""",
             """{ "tb_property": [{ "RESET_TIME_FREE_LOOT_BOX:long": 0 }] }"""); // the free Kubik is ready
         Play.Input("UserInfoController.OnClickedActionButton ToggleKubik", "ShopCubeUI.BuyClassicCube false", "wait 1", "ShopCubeUI.OnClickedFreeLootBox", "wait 2");
-        Func<SGSFRequestType, int[]> sent = type => GameServer.Instance.Received.Where(r => r.RequestType == (int)type).Select(r => r.Body.GetInt(0)).ToArray();
+        Func<SGSFRequestType, int[]> sent = type => Play.Sent(type).Select(b => b.GetInt(0)).ToArray();
         Assert.Equal(new[] { (int)LootBoxType.COMMON, (int)LootBoxType.FREE }, sent(SGSFRequestType.BUY_LOOTBOX));
         Assert.Equal(new[] { (int)LootBoxType.COMMON, (int)LootBoxType.COMMON }, sent(SGSFRequestType.OPEN_LOOTBOX));
         Assert.StartsWith("NEXT FREE IN 00 : 59", Play.Shown("Shop/Kubik/lbCountDownNextFree"));

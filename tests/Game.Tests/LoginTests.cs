@@ -1,98 +1,65 @@
 using System;
 using RALNEREX.SFS2X.Network;
-using Sfs2X.Entities.Data;
 using SmartFoxStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The login scene's job: a guest login through LoginUIController, OverloadSFS and the stand-in game server,
-// on to the garage through the loading scene.
+// The login scene's jobs (LoginUIController, OverloadSFS, the stand-in game server): a guest's login and a username's,
+// each on to the garage under the account's uid, and the offline garage and the way back to the login.
 [Collection("StandIn engine")]
 public class LoginTests : IDisposable
 {
     const string AccountUid = "00000000-0000-4000-8000-000000000001";
+    static PlayerMeModel Me => Singleton<SGPlayersManager>.Instance.PlayerMe;
 
-    public LoginTests()
-    {
-        StandIn.Reset();
-        GameServer.Reset();
-        Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
-        // The roots of each scene this job passes through; the managers persist as the scene's would.
-        StandIn.SceneBuilder = scene =>
-        {
-            if (scene == SceneName.Login)
-            {
-                var managers = StandIn.Root("Managers", typeof(OverloadSFS), typeof(SGConfigManager), typeof(GlobalTimer));
-                managers.GetComponent<OverloadSFS>().host = "localhost";
-                managers.GetComponent<OverloadSFS>().port = GameServer.Instance.Port;
-                UnityEngine.Object.DontDestroyOnLoad(managers);
-                StandIn.Root("UIRoot", typeof(UIManager));
-                // Nothing answers there, so the download fails.
-                StandIn.Root("AssetBundleManager", typeof(OverloadAssetBundle)).GetComponent<OverloadAssetBundle>().hostAsset = "http://127.0.0.1:9";
-                StandIn.Root("LoginUI", typeof(LoginUIController), typeof(ProcessDownloadAsset));
-            }
-            else if (scene == SceneName.Loading) StandIn.Root("LoadingUI", typeof(LoadingSceneController));
-            else if (scene == SceneName.Garage) StandIn.Root("GarageUI", typeof(GarageSceneController), typeof(InvitationController));
-        };
-    }
-
-    public void Dispose()
-    {
-        StandIn.Reset();
-    }
-
-    static SFSObject UserData(string uid)
-    {
-        var property = new SFSObject();
-        property.PutUtfString("UID", uid);
-        foreach (string key in new[] { "COIN", "GEM", "EXP", "LEVEL", "SCRAP", "CRAFTSKIN", "BOOST_EXP_MATCH", "BOOST_COIN_MATCH",
-            "LOOT_LEVEL_UP", "LOOT_COMMON", "LOOT_RARE", "REMAIN_STACK_EPIC", "LIMIT_MATCHES", "LIMIT_VIDEO" })
-            property.PutInt(key, 0);
-        foreach (string key in new[] { "EXPIRED_BOOST_EXP", "EXPIRED_BOOST_COIN", "RESET_TIME_FREE_LOOT_BOX", "MEMBERSHIP_EXPIRED", "CAR_RENTAL_TIME" })
-            property.PutLong(key, 0);
-        property.PutInt("COIN", 1500);
-        property.PutInt("GEM", 40);
-        property.PutInt("LEVEL", 3);
-        property.PutInt("STEP_TUTORIAL", 4);
-        property.PutBool("IS_LIKED_FB", false);
-        var properties = new SFSArray();
-        properties.AddSFSObject(property);
-
-        var data = new SFSObject();
-        data.PutInt("UnetID", 7);
-        data.PutSFSArray("tb_property", properties);
-        return data;
-    }
+    public void Dispose() { StandIn.Reset(); }
 
     [Fact]
     public void AGuestLogsInAndTheGarageLoadsWithThePlayer()
     {
-        var body = new SFSArray();
-        body.AddUtfString("Guest_1");
-        body.AddSFSObject(UserData(AccountUid));
-        GameServer.Instance.SetReply((int)SGSFRequestType.LOGIN_VIA_GUESS, body);
+        Play.Garage();
 
-        StandIn.LoadFirstScene(SceneName.Login);
-        StandIn.RunSeconds(1);
-        // The tables the Offline choice would load; no asset host holds the downloaded ones here.
-        SGConfigManager.Instance.LoadAllConfigLocal();
-        UnityEngine.Object.FindObjectOfType<LoginUIController>().OnClickedLoginGuest();
-        StandIn.RunSeconds(3);
-
-        PlayerMeModel me = Singleton<SGPlayersManager>.Instance.PlayerMe;
-        Assert.NotNull(me);
-        Assert.Equal("Guest_1", me.Nickname);
-        Assert.Equal(1500, me.Property.Coin);
-        Assert.Equal(40, me.Property.Gem);
-        Assert.Equal(3, me.Property.Level);
+        Assert.Equal("Guest_1", Me.Nickname);
+        Assert.Equal(1500, Me.Property.Coin);
+        Assert.Equal(40, Me.Property.Gem);
+        Assert.Equal(3, Me.Property.Level);
         // The new device's uid was not the account's: the account's uid is kept and the login ran again under it.
         Assert.Equal(AccountUid, PlayerPrefs.GetString("uid"));
-        Assert.Equal(AccountUid, me.UserId);
+        Assert.Equal(AccountUid, Me.UserId);
         Assert.Equal(new[] { AccountUid }, GameServer.Instance.UserNames);
+        Assert.Equal(2, Play.Sent(SGSFRequestType.LOGIN_VIA_GUESS).Length);
 
         Assert.Equal(SceneName.Garage, SceneManager.GetActiveScene().name);
-        Assert.Equal("Guest_1", GarageSceneController.Instance.lbPlayerName.text);
+        Assert.Equal("Guest_1", Play.Shown("GarageUI/lbPlayerName"));
         Assert.Contains(AccountUid, GameServer.Instance.UsersInRoom(GameServer.LOBBY_NAME));
+    }
+
+    [Fact]
+    public void AUsernameLogsInAsItsAccountsGuest()
+    {
+        Play.Guest($$"""{ "LOGIN_VIA_USERNAME": { "body": ["{{AccountUid}}"] } }""");
+        Play.Input("type LoginUI/inputUsername \"driver\"", "LoginUIController.OnClickedLoginUsername", "wait 5");
+
+        Assert.Equal("driver", Assert.Single(Play.Sent(SGSFRequestType.LOGIN_VIA_USERNAME)).GetUtfString(0));
+        Assert.Single(Play.Sent(SGSFRequestType.LOGIN_VIA_GUESS));
+        Assert.Equal(AccountUid, PlayerPrefs.GetString("uid"));
+        Assert.Equal(new[] { AccountUid }, GameServer.Instance.UserNames);
+        Assert.Equal("Guest_1", Play.Shown("GarageUI/lbPlayerName"));
+    }
+
+    [Fact]
+    public void TheOfflineGarageOffersPracticeOnlyAndLeadsBackToTheLogin()
+    {
+        Play.Start(null, "--http", Play.Http());
+        Play.Input("wait 2", "UIMessageBox.OnClickedButton2", "wait 3");
+        Assert.Equal(SceneName.Garage, SceneManager.GetActiveScene().name);
+        Assert.Null(Me);
+        Assert.True(StandIn.AtPath("GarageUI/lbOffline").activeSelf);
+        Assert.False(StandIn.AtPath("Menus").activeSelf);
+
+        Play.Input("GarageSceneController.OnClickedExitOffline", "wait 3");
+        Assert.Equal(SceneName.Login, SceneManager.GetActiveScene().name);
+        Assert.Equal("OFFLINE", Play.Shown("UIRoot/uiMessageBox/lbButton2"));
     }
 }

@@ -7,6 +7,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using RALNEREX.SFS2X.Network;
+using Sfs2X.Entities.Data;
 using SmartFoxStandIn;
 using UnityEngine;
 
@@ -25,6 +27,7 @@ static class Play
         foreach (var cache in new[] { (typeof(GlobalData), "cache"), (typeof(SpriteRepository), "dict") })
             ((IDictionary)cache.Item1.GetField(cache.Item2, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SGConfigManager.configLoaded = SpriteRepository.skinBundleLoaded = false;
+        typeof(GarageSceneController).GetField("firstTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true); // the news not shown yet
         Tutorial_Routine_Garage.PlayTutorial = true;
         // A new app has neither the store listener nor an open store yet.
         Purchaser.instance = null;
@@ -56,21 +59,38 @@ static class Play
     /// <summary>The guest reply file of the start's example (example/replies-guest.json).</summary>
     public static string GuestReplies => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies-guest.json"));
 
-    /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives) and logs in to the garage.
+    /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives), at the login's choices.
     /// "replies" adds to or replaces the guest's "$SG" replies (by request type name), and "user" is merged into its login's
     /// user data: objects member by member, arrays item by item (a null item keeps the guest's).</summary>
-    public static void Garage(string replies = null, string user = null)
+    public static void Guest(string replies = null, string user = null)
     {
         JsonNode guest = JsonNode.Parse(GuestReplies, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         if (user != null) Merge(guest["$SG"]["LOGIN_VIA_GUESS"]["body"][1], JsonNode.Parse(user));
         if (replies != null) foreach (var reply in JsonNode.Parse(replies).AsObject().ToList()) guest["$SG"][reply.Key] = reply.Value.DeepClone();
+        Start(guest.ToJsonString(), "--assets", "--http", Http());
+        Input("wait 3");
+    }
+
+    /// <summary>The guest (see Guest) logged in to the garage.</summary>
+    public static void Garage(string replies = null, string user = null)
+    {
+        Guest(replies, user);
+        Input("LoginUIController.OnClickedLoginGuest", "wait 5");
+    }
+
+    /// <summary>An address for the start's --http: this machine, at a port the OS gives.</summary>
+    public static string Http()
+    {
         var port = new TcpListener(IPAddress.Loopback, 0);
         port.Start();
         string http = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
         port.Stop();
-        Start(guest.ToJsonString(), "--assets", "--http", http);
-        Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 5");
+        return http;
     }
+
+    /// <summary>The bodies of the requests of this type that the game server received, in order.</summary>
+    public static ISFSArray[] Sent(SGSFRequestType type) =>
+        GameServer.Instance.Received.Where(r => r.RequestType == (int)type).Select(r => r.Body).ToArray();
 
     // "from" merged into "into": objects member by member, arrays item by item (a null item keeps into's), else "from".
     static JsonNode Merge(JsonNode into, JsonNode from)

@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // Offline practice: SpawnManager puts the player's car and each wave of bots (ConfigWave) on the map, a wave ends
-// when its bots are dead and PracticeUI announces the next, and the player's death shows the kills and the best.
+// when its bots are dead and PracticeUI announces the next, and the player's death shows the kills and the best; the
+// best is kept by a worse game and shown before the next practice.
 [Collection("StandIn engine")]
 public class PracticeWaveTests : IDisposable
 {
@@ -92,5 +93,18 @@ public class PracticeWaveTests : IDisposable
         Assert.Equal("1", practiceUI.resultMatchUI.lbNumKill.text);
         Assert.Equal("1", practiceUI.resultMatchUI.lbNumBest.text);
         Assert.Equal(1, SGLocalDataManager.LoadData<int>(LocalDataType.BestKill));
+    }
+
+    [Fact]
+    public void APracticeResultKeepsTheBestKillsForTheNextGames()
+    {
+        Play.Start(null, "--http", Play.Http());
+        Play.Input("wait 2", "UIMessageBox.OnClickedButton2", "wait 3", "GarageSceneController.OnClickedButtonPlay", "wait 1",
+            "PrepareBattleUI.OnClickedPlayPractice", "wait 10", "AIController.set_CurrentHP 0", "wait 10", "PlayerController.set_CurrentHP 0", "wait 6",
+            "ResultMatchUI.OnClickedNextGame", "wait 10", "PlayerController.set_CurrentHP 0", "wait 6");
+        Assert.Equal("0", Play.Shown("ResultMatchUI/lbNumKill"));
+        Assert.Equal("1", Play.Shown("ResultMatchUI/lbNumBest"));
+        Play.Input("ResultMatchUI.OnClickedGarage", "wait 5", "GarageSceneController.OnClickedButtonPlay", "wait 1");
+        Assert.Equal("1", Play.Shown("PrepareBattleUI/lbNumBest"));
     }
 }
