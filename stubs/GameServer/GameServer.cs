@@ -6,7 +6,8 @@
 // leaves, relays public and private messages, room and user variable changes and invitations, and
 // answers every extension request: with the reply handed to it for that request (from the reply file of the
 // user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
-// (matchmaking, prices, rewards): a test or the reply file plays that part through the methods below.
+// (prices, rewards, who wins): a test or the reply file plays that part through the methods below. Its plain part of a
+// match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace SmartFoxStandIn
         public ISFSArray Body { get; internal set; }
     }
 
-    public sealed class GameServer
+    public sealed partial class GameServer
     {
         public const string COMMAND_SG = "$SG";
         public const string LOBBY_NAME = "The Lobby";
@@ -120,7 +121,7 @@ namespace SmartFoxStandIn
         internal sealed class SUser
         {
             public int Id;
-            public string Name;
+            public string Name, Password;
             public Session Session;
             public readonly Dictionary<string, object> Vars = new Dictionary<string, object>();
         }
@@ -130,6 +131,13 @@ namespace SmartFoxStandIn
             public int Id, MaxUsers, MaxSpectators;
             public string Name, GroupId, Password;
             public bool IsGame, IsHidden;
+            /// <summary>Once started (Matches.cs): the battle server's port and secret, the countdown's seconds left, the
+            /// battle server's user once it has joined and whether its client has taken the join in, the countdown's timer.</summary>
+            public int BattlePort, Countdown;
+            public string Secret;
+            public SUser BattleServer;
+            public bool BattleServerIn;
+            public Timer Timer;
             public readonly Dictionary<string, object> Vars = new Dictionary<string, object>();
             public readonly List<SUser> Users = new List<SUser>();
             public readonly Dictionary<SUser, int> PlayerIds = new Dictionary<SUser, int>();
@@ -416,6 +424,7 @@ namespace SmartFoxStandIn
                 switch (kind)
                 {
                     case "sync":
+                        if (s.User != null) Synced(s.User);
                         return;
                     case "hello":
                         s.Zone = req.GetUtfString("zone");
@@ -434,7 +443,8 @@ namespace SmartFoxStandIn
                     case "PrepareRoom":
                         string name = req.GetUtfString("name");
                         if (RoomByName(name) == null) CreateRoom(name, req.GetUtfString("groupId"), true, 20, 0, req.GetUtfString("password"));
-                        SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
+                        // A room this server started has had its battle server launched, with its variables set.
+                        if (RoomByName(name).Secret == null) SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
                         return;
                     case "LoginRequest":
                         Login(s, req);
@@ -514,7 +524,7 @@ namespace SmartFoxStandIn
                 Post(s, Evt(SFSEvent.LOGIN_ERROR, "errorMessage", error));
                 return;
             }
-            var u = new SUser { Id = ++lastUserId, Name = name, Session = s };
+            var u = new SUser { Id = ++lastUserId, Name = name, Password = req.GetUtfString("password"), Session = s };
             IDictionary<string, object> vars = LoginVariables == null ? null : LoginVariables(name);
             if (vars != null) foreach (KeyValuePair<string, object> v in vars) if (v.Value != null) u.Vars[v.Key] = v.Value;
             foreach (string key in s.Replies.UserVariables.GetKeys()) u.Vars[key] = s.Replies.UserVariables.GetValue(key);
@@ -558,9 +568,10 @@ namespace SmartFoxStandIn
                 else
                 {
                     reply = new SFSObject();
-                    reply.PutInt("code", ErrorCode);
+                    reply.PutInt("code", cmd == "quickPlay" ? 0 : ErrorCode);
                 }
                 SendExtension(u, cmd, reply, roomId);
+                if (cmd == "quickPlay" && reply.GetInt("code") == 0) QuickPlay(u);
                 return;
             }
             string requestId;
@@ -577,7 +588,11 @@ namespace SmartFoxStandIn
                 Warn("$SG request with a bad header ignored: " + e.Message);
                 return;
             }
-            if (record.IsMessage) return;
+            if (record.IsMessage)
+            {
+                Report(u, record);
+                return;
+            }
             SgReply handed = FindReply(u, record.RequestType);
             var replyHeader = new SFSArray();
             replyHeader.AddBool(true);
@@ -644,6 +659,7 @@ namespace SmartFoxStandIn
             r.PlayerIds[u] = playerId;
             Post(u, Evt(SFSEvent.ROOM_JOIN, "room", Info(r, true)));
             CountChanged(r);
+            if (r.Secret != null && u.Password == r.Secret) r.BattleServer = u;
             return true;
         }
 

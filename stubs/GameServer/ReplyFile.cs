@@ -11,6 +11,9 @@
 //     },
 //     "commands": {                               // named commands: the params of the reply (or a list of them)
 //       "quickPlay": { "code": 0 }
+//     },
+//     "messages": {                               // pushed messages by SGSFMessageFromServerType name, as "$SG" replies:
+//       "REWARD_MATCH": { "body": [ 100, 50 ] }   // the answer to a match report of the battle server (Matches.cs)
 //     }
 //   }
 //
@@ -51,8 +54,9 @@ namespace SmartFoxStandIn
                     switch (section.Name)
                     {
                         case "$SG":
+                        case "messages":
                             foreach (JsonProperty e in section.Value.EnumerateObject())
-                                target.Sg[e.Name] = new Turns<SgReply>(Each(e.Value).Select(r =>
+                                (section.Name == "$SG" ? target.Sg : target.Messages)[e.Name] = new Turns<SgReply>(Each(e.Value).Select(r =>
                                 {
                                     JsonElement error, body;
                                     int code = r.TryGetProperty("error", out error) ? error.GetInt32() : 0;
@@ -245,10 +249,11 @@ namespace SmartFoxStandIn
     }
 
     /// <summary>What a reply file (or a test) hands the server: "$SG" replies by request type (its number in text, or its
-    /// name), named commands' replies, and the user variables a user gets at login.</summary>
+    /// name), named commands' replies, pushed messages by name, and the user variables a user gets at login.</summary>
     internal sealed class Replies
     {
         public readonly Dictionary<string, Turns<SgReply>> Sg = new Dictionary<string, Turns<SgReply>>();
+        public readonly Dictionary<string, Turns<SgReply>> Messages = new Dictionary<string, Turns<SgReply>>();
         public readonly Dictionary<string, Turns<ISFSObject>> Commands = new Dictionary<string, Turns<ISFSObject>>();
         public readonly SFSObject UserVariables = new SFSObject();
     }

@@ -8,16 +8,16 @@ using System.Runtime.Loader;
 // game, the stand-ins and this test assembly in its own collectible AssemblyLoadContext, so that its statics (engine,
 // singletons, NetworkServer, the stand-in game server) are its own, as a separate process's would be. The worlds
 // reach each other over the UNet stand-in's loopback transport. A test drives a world only through BattleSide's
-// static methods, run inside it, with plain values in and out.
+// static methods (or another side class's), run inside it, with plain values in and out.
 sealed class BattleWorld : IDisposable
 {
-    static readonly string[] Own = { "Game", "Stubs", "Game.Tests" };
+    static readonly string[] Own = { "Game", "Stubs", "Game.Tests", "Example" };
     readonly Context context = new Context();
     readonly Type side;
 
-    public BattleWorld()
+    public BattleWorld(Type side = null)
     {
-        side = context.LoadFromAssemblyName(new AssemblyName("Game.Tests")).GetType(typeof(BattleSide).FullName);
+        this.side = context.LoadFromAssemblyName(new AssemblyName("Game.Tests")).GetType((side ?? typeof(BattleSide)).FullName);
     }
 
     public object Call(string method, params object[] args)

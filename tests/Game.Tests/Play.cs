@@ -15,11 +15,12 @@ using UnityEngine;
 // shown texts or the player's model.
 static class Play
 {
-    /// <summary>Starts the client in scene_login as the start does, with a reply file holding this JSON (if any).</summary>
+    /// <summary>Starts the client in scene_login as the start does, with a reply file holding this JSON (if any); with
+    /// --sfs-port, as a second program that reaches the test's game server there (in a BattleWorld).</summary>
     public static void Start(string replies = null, params string[] args)
     {
         StandIn.Reset();
-        GameServer.Reset();
+        if (!args.Contains("--sfs-port")) GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
         // What a new program starts without: the kept objects' names, the sprites and bundles loaded, the tutorial ended.
         foreach (var cache in new[] { (typeof(GlobalData), "cache"), (typeof(SpriteRepository), "dict") })
@@ -58,8 +59,8 @@ static class Play
 
     /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives) and logs in to the garage.
     /// "replies" adds to or replaces the guest's "$SG" replies (by request type name), and "user" is merged into its login's
-    /// user data: objects member by member, arrays item by item (a null item keeps the guest's).</summary>
-    public static void Garage(string replies = null, string user = null)
+    /// user data: objects member by member, arrays item by item (a null item keeps the guest's); args: more start options.</summary>
+    public static void Garage(string replies = null, string user = null, params string[] args)
     {
         JsonNode guest = JsonNode.Parse(GuestReplies, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         if (user != null) Merge(guest["$SG"]["LOGIN_VIA_GUESS"]["body"][1], JsonNode.Parse(user));
@@ -68,7 +69,7 @@ static class Play
         port.Start();
         string http = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
         port.Stop();
-        Start(guest.ToJsonString(), "--assets", "--http", http);
+        Start(guest.ToJsonString(), new[] { "--assets", "--http", http }.Concat(args).ToArray());
         Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 5");
     }
 
