@@ -11,7 +11,7 @@ public class MailTests
         const string gift = "\"tb_giftbox_private\": [ { \"ID\": 1, \"TITLE\": \"Boosters\", \"MESSAGE\": \"\", \"COIN_REWARD\": 0, "
             + "\"GEM_REWARD\": 0, \"SCRAP_REWARD\": 0, \"CRAFT_SKIN\": 0, \"LOOT_COMMON\": 0, \"LOOT_RARE\": 0, \"BOOST_EXP_BY_HOUR\": 0, "
             + "\"BOOST_COIN_BY_HOUR\": 0, \"BOOST_EXP_BY_MATCH\": 2, \"BOOST_COIN_BY_MATCH\": 3 } ], \"daily_quest\"";
-        Play.Start(Play.GuestReplies.Replace("\"daily_quest\"", gift), "--assets", "--http", "http://127.0.0.1:" + AssetDownloadTests.FreePort());
+        Play.Start(Play.GuestReplies.Replace("\"daily_quest\"", gift), "--assets", "--http", Play.Http());
         Play.Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 6", "GarageSceneController.OnButtonMailBoxClicked",
             "on UIRoot/rectView/MailboxUI(Clone)/contentReward/itemPrefab(Clone) MailItem.OnClickedOpen");
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using RALNEREX.SFS2X.Network;
 using Sfs2X.Entities.Data;
 using SmartFoxStandIn;
@@ -21,11 +19,7 @@ public class NicknameTests : IDisposable
     // A guest whose login answers no nickname, at the nickname field (the asset host on a port the OS gives).
     static void NewGuest()
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        Play.Start(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies-new-guest.json")), "--assets", "--http", "http://127.0.0.1:" + port);
+        Play.Start(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies-new-guest.json")), "--assets", "--http", Play.Http());
         Play.Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 5");
     }
 

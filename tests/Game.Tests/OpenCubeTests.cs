@@ -34,7 +34,7 @@ public class OpenCubeTests
     {
         string replies = Play.GuestReplies.Replace("\"STEP_TUTORIAL\": 4", "\"STEP_TUTORIAL\": 1")
             .Replace("\"$SG\": {", "\"$SG\": { \"SAVE_STEP_TUTORIAL\": { \"body\": [ 2 ] },");
-        Play.Start(replies, "--assets", "--http", "http://127.0.0.1:" + AssetDownloadTests.FreePort());
+        Play.Start(replies, "--assets", "--http", Play.Http());
         Play.Input("wait 3", "LoginUIController.OnClickedLoginGuest", "wait 6");
         Assert.Equal("You got 1 Gift Kubik. Open now!", Play.Shown("UIRoot/uiMessageBox/lbMessage"));
 

@@ -17,11 +17,12 @@ using UnityEngine;
 // shown texts or the player's model.
 static class Play
 {
-    /// <summary>Starts the client in scene_login as the start does, with a reply file holding this JSON (if any).</summary>
+    /// <summary>Starts the client in scene_login as the start does, with a reply file holding this JSON (if any); with
+    /// --sfs-port, as a second program that reaches the test's game server there (in a BattleWorld).</summary>
     public static void Start(string replies = null, params string[] args)
     {
         StandIn.Reset();
-        GameServer.Reset();
+        if (!args.Contains("--sfs-port")) GameServer.Reset();
         Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
         // What a new program starts without: the kept objects' names, the sprites and bundles loaded, the tutorial ended.
         foreach (var cache in new[] { (typeof(GlobalData), "cache"), (typeof(SpriteRepository), "dict") })
@@ -61,31 +62,34 @@ static class Play
 
     /// <summary>Starts the game as the example's guest (its asset host on a port the OS gives), at the login's choices.
     /// "replies" adds to or replaces the guest's "$SG" replies (by request type name), and "user" is merged into its login's
-    /// user data: objects member by member, arrays item by item (a null item keeps the guest's).</summary>
-    public static void Guest(string replies = null, string user = null)
+    /// user data: objects member by member, arrays item by item (a null item keeps the guest's); args: more start options.</summary>
+    public static void Guest(string replies = null, string user = null, params string[] args)
     {
         JsonNode guest = JsonNode.Parse(GuestReplies, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         if (user != null) Merge(guest["$SG"]["LOGIN_VIA_GUESS"]["body"][1], JsonNode.Parse(user));
         if (replies != null) foreach (var reply in JsonNode.Parse(replies).AsObject().ToList()) guest["$SG"][reply.Key] = reply.Value.DeepClone();
-        Start(guest.ToJsonString(), "--assets", "--http", Http());
+        Start(guest.ToJsonString(), new[] { "--assets", "--http", Http() }.Concat(args).ToArray());
         Input("wait 3");
     }
 
     /// <summary>The guest (see Guest) logged in to the garage.</summary>
-    public static void Garage(string replies = null, string user = null)
+    public static void Garage(string replies = null, string user = null, params string[] args)
     {
-        Guest(replies, user);
+        Guest(replies, user, args);
         Input("LoginUIController.OnClickedLoginGuest", "wait 5");
     }
 
     /// <summary>An address for the start's --http: this machine, at a port the OS gives.</summary>
-    public static string Http()
+    public static string Http() => "http://127.0.0.1:" + FreePort();
+
+    /// <summary>A port of this machine that the OS gives.</summary>
+    public static int FreePort()
     {
         var port = new TcpListener(IPAddress.Loopback, 0);
         port.Start();
-        string http = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+        int free = ((IPEndPoint)port.LocalEndpoint).Port;
         port.Stop();
-        return http;
+        return free;
     }
 
     /// <summary>The bodies of the requests of this type that the game server received, in order.</summary>

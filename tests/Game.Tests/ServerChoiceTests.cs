@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 // The login's choice of server region: the stand-in server-list endpoint answers with the regions of a --servers file;
@@ -9,23 +7,14 @@ using Xunit;
 [Collection("StandIn engine")]
 public class ServerChoiceTests
 {
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     [Fact]
     public void TheChosenRegionIsShownAndTheLoginConnectsToItsHostAndPort()
     {
-        int http = FreePort(), port = FreePort();
+        int port = Play.FreePort();
         string file = Path.Combine(Path.GetTempPath(), "servers-" + Environment.ProcessId + ".json");
         File.WriteAllText(file, "[{ \"id\": 1, \"name\": \"Asia\", \"host\": \"127.0.0.1\", \"port\": 9933 },"
             + " { \"id\": 2, \"name\": \"Europe\", \"host\": \"127.0.0.1\", \"port\": " + port + " }]");
-        Play.Start(null, "--assets", "--http", "http://127.0.0.1:" + http, "--servers", file);
+        Play.Start(null, "--assets", "--http", Play.Http(), "--servers", file);
         Play.Input("wait 3", "LoginUIController.OnClickedChooseServer", "wait 1",
             "on UIRoot/rectView/ListServerDialog(Clone)/content/serverPrefab(Clone)[2] ServerComp.OnClickedChooseServer",
             "ListServerDialog.OnClickedOk", "LoginUIController.OnClickedLoginGuest");
