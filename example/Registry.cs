@@ -207,11 +207,19 @@ static class Registry
     // The parts of every car (its prefab's root and a scene's car).
     static readonly string[] Car = { "CarProperties", "CarEventHandler", "RCCCarControllerV2", "UnityEngine.Rigidbody", "UnityEngine.AudioSource" };
 
-    // What every battle scene shows; the objects the code finds by tag carry it. MainUI finds each slot's "disable"
-    // beside the slot (the special skill's) or beside the slot's parent (the weapons' cooldown images), so it sits in a Canvas.
+    // What every battle scene shows; the objects the code finds by tag carry it. The player's car finds the special
+    // skill's and the items' slots by name and tag. MainUI finds each slot's "disable" beside the slot (the special
+    // skill's) or beside the slot's parent (the weapons' cooldown images), so it sits in a Canvas (whose canvas the local
+    // car turns on); its capture bar takes a colour per side (own team, other). A kill's notice shows two assists' icons.
     static readonly string[] BattleHud =
     {
-        "Canvas:", "Canvas/MainUI: MainUI", "Canvas/MainUI/disable:", "PlayerInfo: PlayerInfoUI", "MainGameNotification", "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
+        "SlotSpecialSkill: UnityEngine.UI.Image",
+        "SlotItem0#SlotItem: UnityEngine.UI.Image", "SlotItem1#SlotItem: UnityEngine.UI.Image", "SlotItem2#SlotItem: UnityEngine.UI.Image",
+        "Canvas:", "Canvas/MainUI: MainUI UnityEngine.Canvas", "Canvas/MainUI/disable:",
+        "Canvas/MainUI/Slider_Capture: CustomAutoSlide colorTeam=#FFFFFF,#FFFFFF", "PlayerInfo: PlayerInfoUI",
+        "MainGameNotification: MainGameNotification listImgKillAssists=" + Paths("MainGameNotification/assist", 2),
+        "MainGameNotification/assist1: UnityEngine.UI.Image", "MainGameNotification/assist2: UnityEngine.UI.Image",
+        "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
         "CamTarget#CamTarget: UnityEngine.Camera SmoothFollow",
         "CameraCanvas#CameraCanvas: UnityEngine.Canvas", Music,
     };
@@ -225,20 +233,22 @@ static class Registry
 
     static readonly string[] Online = Network.Concat(BattleHud).Concat(new[]
     {
-        "TeammateInfoUI", "RankingInGame", "RankingUI", "EmoticonUI", "CaptureFlagUI",
+        // RankingInGame shows RankingUI's ranking at the match's end, and sides MainUI's capture bar; the capture flag takes
+        // a colour for no side, own team and other.
+        "TeammateInfoUI", "RankingInGame: RankingInGame rankingObj=RankingUI captureBarObj=Canvas/MainUI/Slider_Capture",
+        "RankingUI: RankingUI active=false", "EmoticonUI", "CaptureFlagUI: CaptureFlagUI TeamColors=#FFFFFF,#FFFFFF,#FFFFFF",
     }).ToArray();
 
     // An offline map: the bots' track (the children of the object tagged WayPoint), the spawn points SpawnManager
     // takes by child index (three bots at most in a wave; each item point holds the item it spawns), the player's
-    // start (tag Respawn) and the HUD slots the player's car finds by name and tag.
+    // start (tag Respawn).
     static readonly string[] OfflineMap =
     {
         "WayPoint#WayPoint:", "WayPoint/0:", "WayPoint/1:", "WayPoint/2:", "WayPoint/3:",
         "EnemySpawnPos:", "EnemySpawnPos/0:", "EnemySpawnPos/1:", "EnemySpawnPos/2:",
         "ItemSpawnPos:", "ItemSpawnPos/0: BaseItem isRandom=false itemType=Weapon itemNamePrefab=RocketItem",
         "ItemSpawnPos/1: BaseItem isRandom=false itemType=Support itemNamePrefab=MedkitItem",
-        "PlayerStart#Respawn:", "Cameras:", "SlotSpecialSkill: UnityEngine.UI.Image",
-        "SlotItem0#SlotItem: UnityEngine.UI.Image", "SlotItem1#SlotItem: UnityEngine.UI.Image", "SlotItem2#SlotItem: UnityEngine.UI.Image",
+        "PlayerStart#Respawn:", "Cameras:",
     };
 
     static readonly string[] Practice = BattleHud.Concat(OfflineMap).Concat(new[]
@@ -267,11 +277,12 @@ static class Registry
         name + "/Gunner: GunnerController", name + "/Gunner/BigfootSpecialSkill: BigFootSpecialSkill",
     };
 
-    // OverloadSFS first: its Awake decides isServerHeadless, which SGConfigManager's Awake reads.
+    // OverloadSFS first: its Awake decides isServerHeadless, which SGConfigManager's Awake reads. The connector points at
+    // the scene's NetworkManager (the one that becomes NetworkManager.singleton).
     static readonly string[] ServerOnly = new[]
     {
         "Managers: OverloadSFS SGConfigManager",
-        "SFSUnetConnector",
+        "SFSUnetConnector: SFSUnetConnector manager=NetworkManager",
     }.Concat(Network).ToArray();
 
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
@@ -299,11 +310,15 @@ static class Registry
         { "Ability/StatusEffect/Frost", new[] { "FrostEffect" } },
         // The icons a gift's boosters show (SpriteRepository.GetUISprite): blank sprites of those names.
         { "Sprites/shopicons/exp_booster_icon", new string[0] }, { "Sprites/shopicons/coin_booster_icon", new string[0] },
+        // A battle's action notice (from the HUD texts' pool), with its two assists' icons.
+        { "ActionNotificationPrefab", new[] { "ActionNotifyItem", "listIconAssist=assist1,assist2" } },
+        { "ActionNotificationPrefab#assist1", new[] { "UnityEngine.UI.Image" } }, { "ActionNotificationPrefab#assist2", new[] { "UnityEngine.UI.Image" } },
     };
 
     // Per car (ConfigStats name): its special skill, passive skill and the AI that drives it offline. The special skill
     // sits in the car's Gunner on an object named as its ConfigSpecialSkill record (TotalBonusUI names them too): the
-    // car's name + "SpecialSkill", or the fourth name here.
+    // car's name + "SpecialSkill", or the fourth name here. Its icon is ConfigCharacter's; what it spawns from the projectiles'
+    // pool is the car's name + "SpecialFx".
     static readonly Dictionary<string, string[]> CarClasses = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
     {
         { "Bigfoot", new[] { "BigFootSpecialSkill", "BigfootPassiveSkill", "BigFootAI" } },
@@ -340,6 +355,9 @@ static class Registry
         {
             Prefabs["Prefabs/Online/PlayerSpawnPos/" + map + "_SpawnPos"] = new[] { "UnityEngine.Networking.NetworkStartPosition" };
             Prefabs["Prefabs/Online/CapturePoints/" + map + "_CapturePoint"] = new[] { "CaptureThePoint", Identity };
+            // Its item points (solo modes), as the offline map's: a rocket and a medkit (by the items' itemNamePrefab).
+            Prefabs["Prefabs/ItemSpawnPos/" + map + "_ItemSpawnPos#0"] = new[] { "BaseItem", "isRandom=false", "itemType=Weapon", "itemNamePrefab=Rocket" };
+            Prefabs["Prefabs/ItemSpawnPos/" + map + "_ItemSpawnPos#1"] = new[] { "BaseItem", "isRandom=false", "itemType=Support", "itemNamePrefab=MedkitItem" };
         }
         foreach (var dialog in Dialogs)
         {
@@ -361,24 +379,35 @@ static class Registry
             foreach (var path in new[] { "Prefabs/Offline/Player/" + prefab, "Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online"),
                                          "Prefabs/Offline/AI/" + prefab.Replace("Offline", "AI") })
             {
-                Prefabs[path + skill] = new[] { own[0] };
+                Prefabs[path + skill] = new[] { own[0], "iconName=" + car["specialSkillIcon"], "projectileName=" + carName + "SpecialFx" };
                 if (SkillBullets.TryGetValue(own[0] ?? "", out var bullet)) Prefabs[path + skill + "/" + bullet] = new[] { bullet };
             }
             Prefabs["Prefabs/Offline/Player/" + prefab] = Car.Concat(new[] { "PlayerController", "CarUserControl" }).ToArray();
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online")] =
                 Car.Concat(new[] { "PlayerControllerNetwork", "CarUserControlNetwork", Identity }).ToArray();
+            // Its main gun in its Gunner (the ranking reads the first one's).
+            Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online") + "#Gunner"] = new[] { "GunnerController", "mainGuns=Gunner/MainGun" };
+            Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online") + "#Gunner/MainGun"] = new[] { "MachineGun" };
             Prefabs["Prefabs/Offline/AI/" + prefab.Replace("Offline", "AI")] = Car.Concat(new[] { "AIController", own[2] }).ToArray();
             Prefabs["Prefabs/CarsGarage/" + car["carGaragePrefab"]] = new string[0];
             if (own[1] != null) Prefabs["Ability/PassiveSkill/" + own[1]] = new[] { own[1] };
         }
 
+        // A weapon item's gun holds its name and its projectile's.
         foreach (var gun in Table("Configs/ConfigGun"))
         {
-            Prefabs["Prefabs/WeaponItem/" + gun["gunPrefab"]] = new[] { WeaponClass(gun["gunPrefab"], "Gun") };
+            Prefabs["Prefabs/WeaponItem/" + gun["gunPrefab"]] = new[] { WeaponClass(gun["gunPrefab"], "Gun"), "gunPrefab=" + gun["gunPrefab"],
+                "projectileName=" + gun["bulletPrefab"] };
             Prefabs["Prefabs/Projectiles/" + gun["bulletPrefab"]] = new[] { WeaponClass(gun["bulletPrefab"], "Projectile") };
         }
+        // An item holds its ConfigItem id, its kind (a weapon's a gun, or a bomb by its ConfigGun's isGrenadeType, as it
+        // respawns) and its name (a weapon's: its gun's, which a pickup adds); a car's trigger knows it by its tag.
+        var bombs = Table("Configs/ConfigGun").Where(g => g["isGrenadeType"] == "True").Select(g => g["name"]).ToList();
         foreach (var item in Table("Configs/ConfigItem"))
-            Prefabs["Prefabs/Items/" + item["itemPrefab"]] = new[] { "BaseItem", Identity, "UnityEngine.SpriteRenderer" };
+            Prefabs["Prefabs/Items/" + item["itemPrefab"]] = new[] { "BaseItem", Identity, "UnityEngine.SpriteRenderer", "id=" + item["id"],
+                "itemType=" + (item["isSupportItem"] == "True" ? "Support" : "Weapon"),
+                "weaponType=" + (item["gunPrefab"].Length == 0 ? "Null" : bombs.Contains(item["gunPrefab"]) ? "Bomb" : "Gun"),
+                "itemNamePrefab=" + (item["gunPrefab"].Length > 0 ? item["gunPrefab"] : item["itemPrefab"]), "tag=Item" };
         // A support skill's asset holds its config row's id, icon, effect and cooldown.
         foreach (var skill in Table("Configs/ConfigSupportSkill"))
             Prefabs["Ability/SupportSkill/" + skill["classNameActive"]] = new[] { skill["classNameActive"], "id=" + skill["id"],

@@ -561,8 +561,8 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 				if (_user != null)
 				{					
 					OverloadSFS.Instance.SendMessageToServer(new MessageRequestConsumeStamina(_user.Id, carId));
-					var maxMatch = Singleton<SGPlayersManager>.Instance.PlayerMe.Property.LimitMatches;
-					OverloadSFS.Instance.SendMessageToServer(new MessageRequestLimitMatch(Singleton<SGPlayersManager>.Instance.PlayerMe.UserId, maxMatch));
+					var maxMatch = Singleton<SGPlayersManager>.Instance.unetPlayers[unetId].Property.LimitMatches;
+					OverloadSFS.Instance.SendMessageToServer(new MessageRequestLimitMatch(Singleton<SGPlayersManager>.Instance.unetPlayers[unetId].UserId, maxMatch));
 				}
 			}
 		}

@@ -7,44 +7,21 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using SmartFoxStandIn;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
-// What runs inside one BattleWorld: the roots of the scenes a battle passes through and the prefabs it loads (as the
-// start's Registry names them), the battle server's start, a player's way into the battle, a hit taken, and what the
-// tests read back. Only plain values cross between worlds; every world reaches the test's game server at its port.
+// What runs inside one BattleWorld: the game as the start runs it (example/Program.cs: the scenes and prefabs of its
+// Registry), the battle server's start, a player's way into the battle, the user's input lines, and what the tests read
+// back. Only plain values cross between worlds; every world reaches the test's game server at its port.
 public static class BattleSide
 {
     public const string Room = "R", Pass = "X";
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-    static void Begin(Action<string> build)
+    static void Start(int sfsPort, params string[] args)
     {
         StandIn.Reset();
-        Singleton<SGPlayersManager>.Instance.ClearPlayerMe();
-        Singleton<SGPlayersManager>.Instance.unetPlayers.Clear();
-        // The one car both players drive (car 0), and the network objects a match may spawn.
-        StandIn.Assets["Prefabs/Online/Vehicles/Bigfoot_Online"] = new[] { typeof(PlayerControllerNetwork), typeof(CarUserControlNetwork),
-            typeof(BigFootSpecialSkill), typeof(NetworkIdentity), typeof(CarProperties), typeof(CarEventHandler), typeof(RCCCarControllerV2),
-            typeof(Rigidbody), typeof(AudioSource) };
-        // It holds those components and no others: a GetComponent of another kind (CarEventHandler asks for a
-        // PlayerController, the skills for an AIController) finds none, as on the real prefab.
-        foreach (var map in Enum.GetNames(typeof(MapName)))
-            StandIn.Assets["Prefabs/Online/CapturePoints/" + map + "_CapturePoint"] = new[] { typeof(CaptureThePoint), typeof(NetworkIdentity) };
-        StandIn.Assets["Prefabs/Online/ColosseumTrap"] = new[] { typeof(ColosseumTrapHandler), typeof(NetworkIdentity) };
-        // A map's spawn positions (one, on the prefab's root) where a deathmatch car respawns.
-        foreach (var map in Enum.GetNames(typeof(MapName)))
-            StandIn.Assets["Prefabs/Online/PlayerSpawnPos/" + map + "_SpawnPos"] = new[] { typeof(NetworkStartPosition) };
-        StandIn.SceneBuilder = build;
-    }
-
-    static void NetworkRoots()
-    {
-        var manager = StandIn.Root("NetworkManager", typeof(OverloadUnet), typeof(CustomNetworkHUD));
-        manager.tag = "Unet";
-        manager.GetComponent<CustomNetworkHUD>().showGUI = false;
-        StandIn.Root("MainGameObserver", typeof(MainGameObserver), typeof(NetworkIdentity));
-        StandIn.Root("BotUnetManager", typeof(BotUnetManager), typeof(NetworkIdentity));
+        Program.GameServerPort = sfsPort;
+        Program.Start(args);
     }
 
     static GameObject Managers(int sfsPort, params Type[] types)
@@ -69,19 +46,15 @@ public static class BattleSide
     public static void Stop() => StandIn.Reset();
 
     #region Server
-    /// <summary>The battle server starts for the game room that the launcher made on the game server.</summary>
-    public static void StartServer(int port, int sfsPort)
+    /// <summary>The battle server starts for the game room on the test's game server, as the start does with the
+    /// launcher's arguments (map 0, the mode and the match's seconds).</summary>
+    public static void StartServer(int port, int sfsPort, int mode, int gameTime)
     {
-        Begin(scene =>
-        {
-            Managers(sfsPort);
-            NetworkRoots();
-            // Its Start would read the launcher's command line, which a test cannot give; the values are set below.
-            StandIn.Root("SFSUnetConnector", typeof(SFSUnetConnector)).GetComponent<SFSUnetConnector>().enabled = false;
-        });
-        StandIn.LoadFirstScene(SceneName.ServerUnet);
+        Start(sfsPort, "-port", port.ToString(), "-room", Room, "-pass", Pass, "-sec", "S", "--mode", mode.ToString(), "--time", gameTime.ToString());
 
+        // Its Start would read the launcher's command line, which a test cannot give; the values are set below.
         var connector = UnityEngine.Object.FindObjectOfType<SFSUnetConnector>();
+        connector.enabled = false;
         foreach (var arg in new (string, object)[] { ("port", port), ("room", Room), ("passRoom", Pass), ("secretKey", "S"), ("zone", OverloadSFS.Instance.zone) })
             typeof(SFSUnetConnector).GetField(arg.Item1, All).SetValue(connector, arg.Item2);
         typeof(SFSUnetConnector).GetMethod("LoadMainGameConfig", All).Invoke(connector, null);
@@ -100,34 +73,13 @@ public static class BattleSide
     #endregion
 
     #region Client
-    /// <summary>A logged-in player who joins the game room (it holds the battle server's host and port), then the map's
-    /// online scene, as PrepareBattleUI loads it.</summary>
+    /// <summary>A player who logs in (the login scene's own panel left aside), joins the game room (it holds the battle
+    /// server's host and port), then the map's online scene, as PrepareBattleUI loads it.</summary>
     public static void JoinBattle(int sfsPort, string uid, int unetId, int team, int map)
     {
-        Begin(scene =>
-        {
-            if (scene == SceneName.Login)
-            {
-                UnityEngine.Object.DontDestroyOnLoad(Managers(sfsPort, typeof(GlobalTimer), typeof(UIManager)));
-                return;
-            }
-            NetworkRoots();
-            foreach (var root in new[] { typeof(MainUI), typeof(PlayerInfoUI), typeof(MainGameNotification), typeof(EffectIcon), typeof(SGHUDTextManager),
-                typeof(GameOptionUI), typeof(MapContainer), typeof(TeammateInfoUI), typeof(RankingInGame), typeof(RankingUI), typeof(EmoticonUI), typeof(CaptureFlagUI), typeof(CustomMusicController) })
-                StandIn.Root(root.Name, root);
-            // The three weapon slots' cooldown images (slot/frame/image) that the scene puts in MainUI's fixed-size array.
-            var ui = UnityEngine.Object.FindObjectOfType<MainUI>();
-            for (int i = 0; i < ui.coolDownItems.Length; i++)
-            {
-                var chain = new[] { "Slot" + i, "Frame", "CoolDown" }.Select(n => StandIn.Root(n).transform).ToArray();
-                chain[1].SetParent(chain[0]);
-                chain[2].SetParent(chain[1]);
-                ui.coolDownItems[i] = chain[2].gameObject.AddComponent<UnityEngine.UI.Image>();
-            }
-            StandIn.Root("CamTarget", typeof(Camera), typeof(SmoothFollow)).tag = "CamTarget";
-            StandIn.Root("CameraCanvas", typeof(Canvas)).tag = "CameraCanvas";
-        });
-        StandIn.LoadFirstScene(SceneName.Login);
+        // No asset host answers at this address: the download's failure leaves the login scene as it is.
+        Start(sfsPort, "--http", "http://127.0.0.1:1");
+        StandIn.AtPath("LoginUI").SetActive(false);
         SGConfigManager.Instance.LoadAllConfigLocal();
 
         LogIn(uid);
@@ -136,6 +88,7 @@ public static class BattleSide
         data.PutInt("UnetID", unetId);
         Singleton<SGPlayersManager>.Instance.PlayerMe.SetUserDataFromLogin(data);
         Singleton<SGPlayersManager>.Instance.PlayerMe.Team = (byte)team;
+        Singleton<SGPlayersManager>.Instance.PlayerMe.Property.Gem = 40;
         CarListComp.selectedIdxCar = 0;   // the car chosen in the garage
 
         OverloadSFS.Instance.SFS.Send(new JoinRoomRequest(Room, Pass));
@@ -147,7 +100,8 @@ public static class BattleSide
     /// and owned cars of each reply.</summary>
     public static string[] BuyCar(int sfsPort, string replies, int times)
     {
-        Begin(scene => Managers(sfsPort));
+        StandIn.Reset();
+        StandIn.SceneBuilder = scene => Managers(sfsPort);
         GameServer.ProgramReplies = replies;
         StandIn.LoadFirstScene(SceneName.Login);
         LogIn("buyer");
@@ -161,21 +115,14 @@ public static class BattleSide
         return bought.ToArray();
     }
 
-    /// <summary>A hit the local player's car takes (as a projectile's does): the damage and who dealt it.</summary>
-    public static void Hit(int damage, int attackerUnetId)
-    {
-        var me = Singleton<SGPlayersManager>.Instance.PlayerMe.pNet;
-        me.TotalDamage += (short)damage;
-        me.LastHitNetId = (uint)attackerUnetId;
-    }
+    /// <summary>The user's input line, as typed into this program's start.</summary>
+    public static void Input(string line) => Program.Input(line);
 
-    /// <summary>The engine's physics part: the local player's car is moved to (x, 0, z).</summary>
-    public static void MoveCar(float x, float z)
-    {
-        var car = Singleton<SGPlayersManager>.Instance.PlayerMe.pNet;
-        car.transform.position = new Vector3(x, 0, z);
-        car.GetComponent<Rigidbody>().position = car.transform.position;
-    }
+    /// <summary>The text shown at a path as the output prints it, or null.</summary>
+    public static string Shown(string path) => Play.Shown(path);
+
+    /// <summary>The active scene's name.</summary>
+    public static string Scene() => SceneManager.GetActiveScene().name;
     #endregion
 
     /// <summary>A member of this world's copy of the player with that unetId (null when there is none).</summary>

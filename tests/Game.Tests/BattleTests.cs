@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using RALNEREX.SFS2X.Network;
 using Sfs2X.Entities.Data;
@@ -22,11 +21,9 @@ public class BattleTests
         public Match(int mode = 0, int gameTime = 300, string group = "quicksolo")
         {
             int port = AssetDownloadTests.FreePort();
-            // The launcher's part: the game room on map 0 with its mode and time, and the battle server's host and port.
+            // The game room of that group; the server's start gives it map 0, the mode and time, and its host and port.
             Game.CreateRoom(BattleSide.Room, group, true, 20, 0, BattleSide.Pass);
-            Game.SetRoomVariables(BattleSide.Room, new Dictionary<string, object>
-                { { "mapId", 0 }, { "gameMode", mode }, { "gameTime", gameTime }, { "host", "127.0.0.1" }, { "port", port } });
-            Server.Call(nameof(BattleSide.StartServer), port, Game.Port);
+            Server.Call(nameof(BattleSide.StartServer), port, Game.Port, mode, gameTime);
             // The server reads its game-server events once a (one-second) fixed step: login, join, then StartServer.
             BattleWorld.Run(4, Server);
             ClientA.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-a", A, 0, 0);
@@ -39,6 +36,16 @@ public class BattleTests
         public void Run(float seconds) => BattleWorld.Run(seconds, Server, ClientA, ClientB);
         public object Hp(BattleWorld world, int unetId) => world.Call(nameof(BattleSide.Player), unetId, "currentHP");
         public object Player(BattleWorld world, int unetId, string member) => world.Call(nameof(BattleSide.Player), unetId, member);
+        public void Input(BattleWorld world, params string[] lines)
+        {
+            foreach (var line in lines) world.Call(nameof(BattleSide.Input), line);
+        }
+
+        /// <summary>A hit that player's own client takes (its car is named after the player), as the README's lines stand
+        /// in for a projectile's: who dealt it, then the damage, which the client sends to the server.</summary>
+        public void Hit(int unetId, int damage, int by) => Input(unetId == A ? ClientA : ClientB,
+            "on " + (unetId == A ? "uid-a" : "uid-b") + " PlayerControllerNetwork.set_LastHitNetId " + by,
+            "on " + (unetId == A ? "uid-a" : "uid-b") + " PlayerControllerNetwork.set_TotalDamage " + damage);
 
         /// <summary>What the battle server sent to the game server: "$SG" messages as "TYPE body...", other requests by command.</summary>
         public string[] Reports() => Game.Received.Select(r => r.Command != GameServer.COMMAND_SG ? r.Command
@@ -59,22 +66,24 @@ public class BattleTests
     }
 
     [Fact]
-    public void WhereAClientDrivesItsCarReachesTheServerAndTheOtherClient()
+    public void ACarTurnedByMainUIsHandlersTurnsOnTheServerAndTheOtherClient()
     {
         using (var m = new Match())
         {
-            // A's car runs 1 unit a frame along x for a second; its client sends where it is (CmdSendSyncResult).
-            for (int x = 1; x <= 30; x++)
-            {
-                m.ClientA.Call(nameof(BattleSide.MoveCar), (float)x, 0f);
-                m.Run(1 / 30f);
-            }
+            // Once "Battle Starts" MainUI takes the controls: A steers right for a second (standing, the car turns in place)
+            // and its client sends its heading (CmdSendSyncResult).
+            m.Run(2);
+            m.Input(m.ClientA, "MainUI.OnMoveHorizontal 1");
+            m.Run(1);
+            m.Input(m.ClientA, "MainUI.OnStopHorizontal");
             m.Run(2);
 
-            float onServer = Convert.ToSingle(m.Player(m.Server, A, "transform.position.x"));
-            Assert.InRange(onServer, 27, 30);
-            // B's copy of A's car gets them by the synced result and eases towards them (a tenth of the gap a step).
-            Assert.InRange(Convert.ToSingle(m.Player(m.ClientB, A, "transform.position.x")), 15, onServer);
+            // The server has the heading A last sent while turning; B's copy of A's car gets it by the synced result and
+            // eases towards it (a tenth of the gap a step).
+            float turned = Convert.ToSingle(m.Player(m.ClientA, A, "transform.eulerAngles.y"));
+            float onServer = Convert.ToSingle(m.Player(m.Server, A, "transform.eulerAngles.y"));
+            Assert.InRange(onServer, 30, turned);
+            Assert.InRange(Convert.ToSingle(m.Player(m.ClientB, A, "transform.eulerAngles.y")), onServer / 2, onServer + 0.1f);
         }
     }
 
@@ -87,7 +96,7 @@ public class BattleTests
             Assert.All(m.All, w => Assert.Equal((short)1200, m.Hp(w, A)));
 
             // A's car is hit by B for 200: A's client sends it (CmdSendDamage) on its next send.
-            m.ClientA.Call(nameof(BattleSide.Hit), 200, B);
+            m.Hit(A, 200, B);
             m.Run(0.5f);
 
             Assert.All(m.All, w => Assert.Equal((short)1000, m.Hp(w, A)));
@@ -100,9 +109,9 @@ public class BattleTests
     {
         using (var m = new Match())
         {
-            m.ClientB.Call(nameof(BattleSide.Hit), 300, A);
+            m.Hit(B, 300, A);
             m.Run(0.5f);
-            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Hit(A, 5000, B);
             m.Run(0.5f);
 
             foreach (var w in m.All)
@@ -124,7 +133,7 @@ public class BattleTests
         using (var m = new Match())
         {
             float respawn = Convert.ToSingle(m.Server.Call(nameof(BattleSide.Config), "configGameLogic.record.TimeRespawn"));
-            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Hit(A, 5000, B);
             m.Run(respawn - 1);
             Assert.All(new[] { m.Server, m.ClientA }, w => Assert.Equal(true, m.Player(w, A, "carProps.IsDie")));
 
@@ -137,7 +146,59 @@ public class BattleTests
             }
         }
     }
+
+    [Fact]
+    public void ARespawnForGemsTheGameServerGrantsRespawnsTheCarAtOnce()
+    {
+        using (var m = new Match())
+        {
+            var gems = new SFSArray();
+            gems.AddInt(39);
+            m.Game.SetReply((int)SGSFRequestType.RESPAWN, gems);
+            m.Hit(A, 5000, B);
+            m.Run(1);
+            m.Input(m.ClientA, "MainGameNotification.OnClickedRespawnNow");
+            m.Run(1);
+
+            Assert.All(m.All, w => Assert.Equal(false, m.Player(w, A, "carProps.IsDie")));
+            // The next respawn costs the config's second price.
+            Assert.Equal("2", m.ClientA.Call(nameof(BattleSide.Shown), "MainGameNotification/lbRespawnGemCost"));
+        }
+    }
     #endregion
+
+    [Fact]
+    public void AMedkitTheCarsTriggerMeetsHealsItOnEveryClient()
+    {
+        using (var m = new Match())
+        {
+            m.Hit(A, 500, B);
+            m.Run(0.5f);
+            // The map's medkit (its item point's), handed to A's car's trigger as the README's line does: the server heals.
+            m.Input(m.ClientA, "on uid-a CarEventHandler.OnTriggerEnter ItemPool/MedkitItem");
+            m.Run(0.5f);
+
+            short healed = (short)m.Hp(m.Server, A);
+            Assert.InRange(healed, 701, 1200);
+            Assert.All(m.All, w => Assert.Equal(healed, m.Hp(w, A)));
+        }
+    }
+
+    [Fact]
+    public void APlayerWhoQuitsGoesToTheGarageAndTheMatchGoesOnForTheOther()
+    {
+        using (var m = new Match())
+        {
+            m.Input(m.ClientB, "GameOptionUI.OnClickedQuit");
+            m.Run(3);
+
+            Assert.Equal("scene_garage", m.ClientB.Call(nameof(BattleSide.Scene)));
+            Assert.All(new[] { m.Server, m.ClientA }, w => Assert.Null(m.Player(w, B, "unetId")));
+            m.Hit(A, 200, B);
+            m.Run(0.5f);
+            Assert.All(new[] { m.Server, m.ClientA }, w => Assert.Equal((short)1000, m.Hp(w, A)));
+        }
+    }
 
     #region Capture the point
     static float CaptureTime(Match m, string field) =>
@@ -216,7 +277,7 @@ public class BattleTests
     {
         using (var m = new Match(gameTime: 4))
         {
-            m.ClientA.Call(nameof(BattleSide.Hit), 5000, B);
+            m.Hit(A, 5000, B);
             m.Run(12);
 
             Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(true, w.Call(nameof(BattleSide.Observer), "isEndGame")));
@@ -226,6 +287,10 @@ public class BattleTests
             // gets RpcWinPlayer), car id, damage dealt, cars destroyed.
             Assert.Equal("REWARD_MATCH [False,False,[uid-b,uid-a],[1,0],[0,1],[1,0],[0,0],[0,0],[],[0,0],[5000,0],[1,0]]", report);
             Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(0, w.Call(nameof(BattleSide.Observer), "currentTimeInGame")));
+            // Each client shows the ranking, the winner first.
+            const string Row = "RankingUI/rankingSoloContent/rankSlotSoloPrefab(Clone)";
+            Assert.All(new[] { m.ClientA, m.ClientB }, w => Assert.Equal(new[] { "uid-b", "1", "uid-a", "0" },
+                new[] { Row + "/lbPlayername", Row + "/lbKill", Row + "[2]/lbPlayername", Row + "[2]/lbKill" }.Select(p => w.Call(nameof(BattleSide.Shown), p))));
         }
     }
 

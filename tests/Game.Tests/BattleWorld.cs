@@ -5,13 +5,13 @@ using System.Reflection;
 using System.Runtime.Loader;
 
 // One program of a battle (the headless battle server, or one player's client) for the battle tests: a copy of the
-// game, the stand-ins and this test assembly in its own collectible AssemblyLoadContext, so that its statics (engine,
-// singletons, NetworkServer, the stand-in game server) are its own, as a separate process's would be. The worlds
-// reach each other over the UNet stand-in's loopback transport. A test drives a world only through BattleSide's
+// game, the stand-ins, the start and this test assembly in its own collectible AssemblyLoadContext, so that its statics
+// (engine, singletons, NetworkServer, the stand-in game server) are its own, as a separate process's would be. The
+// worlds reach each other over the UNet stand-in's loopback transport. A test drives a world only through BattleSide's
 // static methods, run inside it, with plain values in and out.
 sealed class BattleWorld : IDisposable
 {
-    static readonly string[] Own = { "Game", "Stubs", "Game.Tests" };
+    static readonly string[] Own = { "Game", "Stubs", "Example", "Game.Tests" };
     readonly Context context = new Context();
     readonly Type side;
 
