@@ -42,19 +42,10 @@ public class AssetDownloadTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<LoginUIController>();
     }
 
-    internal static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     [Fact]
     public void TheTablesLoadFromTheDownloadedBundleOrTheDownloadFails()
     {
-        string url = "http://127.0.0.1:" + FreePort();
+        string url = "http://127.0.0.1:" + Play.FreePort();
         using (new AssetHost(url))
         {
             var login = OpenLogin(url + "/AssetBundles");
@@ -81,7 +72,7 @@ public class AssetDownloadTests : IDisposable
     [Fact]
     public void RetryDownloadsOnceAnAssetHostAnswers()
     {
-        string http = "http://127.0.0.1:" + FreePort();
+        string http = "http://127.0.0.1:" + Play.FreePort();
         Play.Start(null, "--http", http);
         Play.Input("wait 2");
         Assert.Equal("RETRY", Play.Shown("UIRoot/uiMessageBox/lbButton1"));
