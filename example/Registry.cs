@@ -41,14 +41,16 @@ static class Registry
     const string Music = "Music: CustomMusicController AudioClips_Normal=intro,loop AudioClips_Battle=intro,loop";
 
     // The dialogs (UIDialogName -> the UIDialog on the root of DialogPrefabs/<name>). UIDialogManager shows only the
-    // dialogs that have a UIDialogController among its children. A profile shows the three most-played cars.
+    // dialogs that have a UIDialogController among its children. A profile shows the three most-played cars. A player's
+    // actions end with the invite permission's and the kick's buttons, each in its group.
     const string MostPlayed = " ListMostPlay=MostPlay1,MostPlay2,MostPlay3";
     static readonly Dictionary<string, string> Dialogs = new Dictionary<string, string>
     {
         { "Sample", "UISampleDialog" }, { "SampleFade", "UISampleDialogAlt" }, { "ExpUI", "ExpUI" }, { "ChatLobbyUI", "ChatLobbyUI" },
         { "DailyQuestUI", "DailyQuestUI" }, { "MailboxUI", "MailUI" }, { "PopupMailContent", "MailContentPopup" },
         { "InviteUI", "InviteListUI" }, { "PopupGiftContent", "GiftContentPopup" }, { "PlayerProfile", "PlayerProfileUI" + MostPlayed },
-        { "OtherPlayerProfile", "OtherPlayeProfileUI" + MostPlayed }, { "PopupUserActions", "UserActionPopup" }, { "NewsUIDialog", "NewsUIDialog" },
+        { "OtherPlayerProfile", "OtherPlayeProfileUI" + MostPlayed }, { "NewsUIDialog", "NewsUIDialog" },
+        { "PopupUserActions", "UserActionPopup ButtonActions=Invite/button,Kick/button" },
         { "StaminaDialog", "StaminaUIDialog" }, { "ListServerDialog", "ListServerDialog" }, { "BuySkillUI", "BuySkillPopup" },
     };
 
@@ -104,7 +106,8 @@ static class Registry
         // A custom room's player slots: MaxUserCustomRoom (ConfigGameLogic) alone, or half of them in each team.
         "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false listSoloPlayers="
             + Paths("CustomLobbyHandler/solo", 6) + " teamA=" + Paths("CustomLobbyHandler/teamA", 3) + " teamB=" + Paths("CustomLobbyHandler/teamB", 3),
-        "BuddyController",
+        // The UI's camera: a player's slot places its action popup (UserActionPopup) by the second camera.
+        "BuddyController", "UICamera: UnityEngine.Camera",
         // The chip screen, shown by the inventory's chip buttons (EquipChip): its tabs (one on, each filters the chips),
         // a slot bar per chip type, indexed by the type (1 to 3; see SlotBar), the bonus and the car's chips.
         "ChipListUI: ChipListUI active=false" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")

@@ -7,7 +7,8 @@
 // answers every extension request: with the reply handed to it for that request (from the reply file of the
 // user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
 // (prices, rewards, who wins): a test or the reply file plays that part through the methods below. Its plain part of a
-// match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs.
+// match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs, custom rooms
+// in CustomRooms.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -565,6 +566,7 @@ namespace SmartFoxStandIn
                 ISFSObject reply;
                 if (u.Session.Replies.Commands.TryGetValue(cmd, out handedCommand) || shared.Commands.TryGetValue(cmd, out handedCommand))
                     reply = handedCommand.Take();
+                else if (CustomRoom(u, cmd, p)) return;
                 else
                 {
                     reply = new SFSObject();
@@ -673,6 +675,7 @@ namespace SmartFoxStandIn
             r.Users.Remove(u);
             r.PlayerIds.Remove(u);
             CountChanged(r);
+            Unseat(u, r);
         }
 
         /// <summary>Users not in the room learn its new counts (USER_COUNT_CHANGE).</summary>

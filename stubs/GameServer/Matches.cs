@@ -50,7 +50,7 @@ namespace SmartFoxStandIn
                 r = RoomByName(name);
                 SetRoomVars(r, Pairs(Data("gameStarted", false, "mapId", QuickMap, "gameMode", QuickMode, "gameTime", QuickTime)));
             }
-            if (Join(u, r, null, false, null, false) && r.Players >= QuickPlayers) StartRoom(r, QuickCountdown);
+            if (Sit(u, r) && r.Players >= QuickPlayers) StartRoom(r, QuickCountdown);
         }
 
         /// <summary>The room's match starts: its countdown (one update a second) and its battle server program, launched now.</summary>
@@ -62,7 +62,7 @@ namespace SmartFoxStandIn
             free.Stop();
             r.Secret = Guid.NewGuid().ToString("N");
             r.Countdown = countdown;
-            SetRoomVars(r, Pairs(Data("gameStarted", true, "prepareBattle", true, "timeCountdown", countdown)));
+            SetRoomVars(r, Pairs(Data("gameStarted", true, "roomInstanced", true, "prepareBattle", true, "timeCountdown", countdown)));
             if (countdown > 0) r.Timer = new Timer(_ => CountDown(r), null, 1000, 1000);
             string[] args = { "-port", r.BattlePort.ToString(), "-room", r.Name, "-pass", r.Password ?? "", "-sec", r.Secret };
             Action<string[]> launch = LaunchBattleServer;

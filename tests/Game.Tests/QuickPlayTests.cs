@@ -45,7 +45,7 @@ public class QuickPlayTests
     }
 
     // Both clients' frames at the pace of the clock until the condition holds (a minute at most).
-    static void Live(BattleWorld second, Func<bool> until)
+    internal static void Live(BattleWorld second, Func<bool> until)
     {
         var clock = Stopwatch.StartNew();
         for (int frame = 1; !until(); frame++)
