@@ -361,6 +361,9 @@ static class Registry
             // Its item points (solo modes), as the offline map's: a rocket and a medkit (by the items' itemNamePrefab).
             Prefabs["Prefabs/ItemSpawnPos/" + map + "_ItemSpawnPos#0"] = new[] { "BaseItem", "isRandom=false", "itemType=Weapon", "itemNamePrefab=Rocket" };
             Prefabs["Prefabs/ItemSpawnPos/" + map + "_ItemSpawnPos#1"] = new[] { "BaseItem", "isRandom=false", "itemType=Support", "itemNamePrefab=MedkitItem" };
+            // A team match's spawn points: a child per side, three points each (MainGameObserver reads them on the server).
+            foreach (var point in new[] { "0/0", "0/1", "0/2", "1/0", "1/1", "1/2" })
+                Prefabs["Prefabs/Online/PlayerTeamSpawnPos/" + map + "_TeamSpawnPos#" + point] = new string[0];
         }
         foreach (var dialog in Dialogs)
         {

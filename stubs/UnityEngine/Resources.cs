@@ -120,7 +120,10 @@ namespace UnityEngine
                         foreach (var t in types) made.AddComponent(t);
                         // An object inside the prefab: StandIn.Assets names its components under "<path>#<child path>".
                         foreach (var part in StandIn.Assets.Where(a => a.Key.StartsWith(path + "#", StringComparison.OrdinalIgnoreCase)).ToList())
-                            foreach (var t in part.Value) Engine.PlaceholderPath(made.tr, part.Key.Substring(path.Length + 1)).go.AddComponent(t);
+                        {
+                            var inner = Engine.PlaceholderPath(made.tr, part.Key.Substring(path.Length + 1)).go;
+                            foreach (var t in part.Value) inner.AddComponent(t);
+                        }
                         StandIn.AssetBuilder?.Invoke(path, made);
                     });
                     loaded[path + "|" + typeof(GameObject).FullName] = prefab;
