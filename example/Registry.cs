@@ -85,10 +85,10 @@ static class Registry
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
     static readonly string[] Garage = new[]
     {
-        // Before a battle: the support skill and the skill page choosers, and the page chosen (shown online). It goes
+        // Before a battle: the support skill and the skill page choosers, the page chosen (shown online), the team's slots. It goes
         // before GarageUI, as its OnDisable at the scene's unload still reads GarageSceneController.Instance.
         "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF chooseSkillUI=SkillListComp"
-            + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage",
+            + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage teamSlots=" + Paths("PrepareBattleUI/teamSlot", 3),
         "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
         "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
@@ -171,7 +171,7 @@ static class Registry
      .Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
      .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11))
      .Concat(Objects("CustomLobbyHandler/solo", 6, "SlotActivePlayer")).Concat(Objects("CustomLobbyHandler/teamA", 3, "SlotActivePlayer"))
-     .Concat(Objects("CustomLobbyHandler/teamB", 3, "SlotActivePlayer")).ToArray();
+     .Concat(Objects("CustomLobbyHandler/teamB", 3, "SlotActivePlayer")).Concat(Objects("PrepareBattleUI/teamSlot", 3, "TeamSlotPrepareUI active=false")).ToArray();
 
     const string Bar = "CharacterListComp/bar/", ChipTab = " onValueChanged=ChipListUI.OnClickedToggleEquipment";
     static string ChipButton(string tab) => "UnityEngine.UI.Button onClick=ChipListUI.SetActive(true),ChipListUI/tabs/" + tab + ".set_isOn(true)";

@@ -1,6 +1,7 @@
 // The stand-in game server's plain part of custom rooms, NOT the real zone extension's. A player of a quick or custom room
 // holds a slot of the room variable listPlayerInRoom (uid, slot, nickname, level; the team is the slot's parity), the
-// lowest free one when joining. createCustomRoom makes a room of the group its TypeRoom names (0 customsolo, 1 customteam,
+// lowest free one when joining, and the user variables team (its slot's), car_chosen and support_skill (its request's); so
+// does a player who joins the start's room of a battle server started by hand (PrepareRoom). createCustomRoom makes a room of the group its TypeRoom names (0 customsolo, 1 customteam,
 // 2 customteamcapture) with the map (MapId, else --map), the host ("creator") and the password (Pass), joins the creator
 // and tells the users in the lobby (customRoomAdded); getCustomRooms lists the rooms (arrRooms); joinCustomRoom joins a
 // player, or answers the client's codes: 98 in it already, 100 full, 102 started, 103 no password, 104 a wrong one, 105 no
@@ -34,7 +35,7 @@ namespace SmartFoxStandIn
                     to = RoomByName(name);
                     SetRoomVars(to, Pairs(Data("gameStarted", false, "mapId", p.ContainsKey("MapId") ? p.GetInt("MapId") : QuickMap,
                         "gameMode", p.GetInt("TypeRoom"), "gameTime", QuickTime, "creator", u.Name)));
-                    Sit(u, to);
+                    Sit(u, to, p);
                     foreach (SUser x in RoomByName(LOBBY_NAME).Users) SendExtension(x, "customRoomAdded", Listed(to), -1);
                     break;
                 case "getCustomRooms":
@@ -47,7 +48,7 @@ namespace SmartFoxStandIn
                     code = to == null ? 105 : to.Users.Contains(u) ? 98 : (bool)to.Vars["gameStarted"] ? 102
                         : to.Password != null && !p.ContainsKey("Pass") ? 103
                         : to.Password != null && p.GetUtfString("Pass") != to.Password ? 104 : Seats(to).Size() >= to.MaxUsers ? 100 : 0;
-                    if (code == 0) Sit(u, to);
+                    if (code == 0) Sit(u, to, p);
                     SendExtension(u, cmd, Data("code", code, "roomId", p.GetInt("RoomID")), -1);
                     return true;
                 case "changeMap":
@@ -73,17 +74,26 @@ namespace SmartFoxStandIn
             return true;
         }
 
-        /// <summary>A player joins a quick or custom room and takes its lowest free slot.</summary>
-        bool Sit(SUser u, SRoom r)
+        /// <summary>A player joins a quick or custom room and takes its lowest free slot, with the car and support skill
+        /// of its request (p, when it names them).</summary>
+        bool Sit(SUser u, SRoom r, ISFSObject p)
         {
             if (!Join(u, r, null, false, null, false)) return false;
-            byte slot = 0;
-            while (Each(Seats(r)).Any(s => s.GetByte("slot") == slot)) slot++;
-            Seat(r, u, slot);
+            SitDown(u, r, p);
             return true;
         }
 
-        /// <summary>The user's slot in listPlayerInRoom (this one, or none when slot is null).</summary>
+        void SitDown(SUser u, SRoom r, ISFSObject p)
+        {
+            byte slot = 0;
+            while (Each(Seats(r)).Any(s => s.GetByte("slot") == slot)) slot++;
+            Seat(r, u, slot);
+            if (p != null && p.ContainsKey("car_chosen"))
+                SetUserVars(u, Pairs(Data("car_chosen", p.GetInt("car_chosen"), "support_skill", p.GetInt("support_skill"))));
+        }
+
+        /// <summary>The user's slot in listPlayerInRoom (this one, or none when slot is null), and its team (user variable
+        /// team: 0 team A, 1 team B).</summary>
         void Seat(SRoom r, SUser u, byte? slot)
         {
             var seats = new SFSArray();
@@ -92,6 +102,7 @@ namespace SmartFoxStandIn
             u.Vars.TryGetValue("LEVEL", out level);
             if (slot.HasValue) seats.AddSFSObject(Data("uid", u.Name, "slot", slot.Value, "nickname", u.Vars["NICK_NAME"], "level", level));
             SetRoomVars(r, Pairs(Data(Slots, seats)));
+            if (slot.HasValue) SetUserVars(u, Pairs(Data("team", slot.Value % 2)));
         }
 
         ISFSArray Seats(SRoom r)

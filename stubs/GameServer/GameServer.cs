@@ -8,7 +8,8 @@
 // user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
 // (prices, rewards, who wins): a test or the reply file plays that part through the methods below. Its plain part of a
 // match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs, custom rooms
-// in CustomRooms.cs.
+// in CustomRooms.cs. A battle server's program says so when it connects: its user is its game room's spectator, in no
+// seat and no player count.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +47,7 @@ namespace SmartFoxStandIn
         static GameServer instance;
         static readonly object instanceGate = new object();
         static string programReplies;
+        static bool programBattleServer;
 
         /// <summary>The server this program hosts, or null (another program hosts it).</summary>
         public static GameServer Instance
@@ -100,6 +102,14 @@ namespace SmartFoxStandIn
             }
         }
 
+        /// <summary>Whether this program is a battle server (the start in battle-server mode): its connections tell the server
+        /// so, and the server holds its user in a game room as a spectator, in no seat.</summary>
+        public static bool ProgramBattleServer
+        {
+            get { return programBattleServer; }
+            set { programBattleServer = value; }
+        }
+
         /// <summary>The launcher's part, from any program: on the server at host:port, makes the game room (when there is
         /// none of that name) and sets its variables, as the real server does before it launches a battle server.</summary>
         public static void PrepareRoom(string host, int port, string name, string groupId, string password, IDictionary<string, object> variables)
@@ -116,6 +126,7 @@ namespace SmartFoxStandIn
             public Link Link;
             public SUser User;
             public string Zone;
+            public bool BattleServer;
             public Replies Replies = new Replies();
         }
 
@@ -132,6 +143,8 @@ namespace SmartFoxStandIn
             public int Id, MaxUsers, MaxSpectators;
             public string Name, GroupId, Password;
             public bool IsGame, IsHidden;
+            /// <summary>The start's room for a battle server started by hand (PrepareRoom): a player who joins takes a seat.</summary>
+            public bool SeatsOnJoin;
             /// <summary>Once started (Matches.cs): the battle server's port and secret, the countdown's seconds left, the
             /// battle server's user once it has joined and whether its client has taken the join in, the countdown's timer.</summary>
             public int BattlePort, Countdown;
@@ -429,6 +442,7 @@ namespace SmartFoxStandIn
                         return;
                     case "hello":
                         s.Zone = req.GetUtfString("zone");
+                        s.BattleServer = req.GetBool("battle");
                         if (req.GetUtfString("replies") != null) ReplyFile.Load(s.Replies, req.GetUtfString("replies"));
                         if (Accepting) Post(s, Evt(SFSEvent.CONNECTION, "success", true));
                         else
@@ -445,7 +459,9 @@ namespace SmartFoxStandIn
                         string name = req.GetUtfString("name");
                         if (RoomByName(name) == null) CreateRoom(name, req.GetUtfString("groupId"), true, 20, 0, req.GetUtfString("password"));
                         // A room this server started has had its battle server launched, with its variables set.
-                        if (RoomByName(name).Secret == null) SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
+                        if (RoomByName(name).Secret != null) return;
+                        SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
+                        RoomByName(name).SeatsOnJoin = true;
                         return;
                     case "LoginRequest":
                         Login(s, req);
@@ -573,7 +589,7 @@ namespace SmartFoxStandIn
                     reply.PutInt("code", cmd == "quickPlay" ? 0 : ErrorCode);
                 }
                 SendExtension(u, cmd, reply, roomId);
-                if (cmd == "quickPlay" && reply.GetInt("code") == 0) QuickPlay(u);
+                if (cmd == "quickPlay" && reply.GetInt("code") == 0) QuickPlay(u, p);
                 return;
             }
             string requestId;
@@ -623,7 +639,8 @@ namespace SmartFoxStandIn
         {
             object id = req.GetValue("id");
             SRoom r = id is int ? rooms.Find(x => x.Id == (int)id) : RoomByName(id as string);
-            Join(u, r, req.GetUtfString("pass"), req.GetBool("asSpectator"), req.ContainsKey("roomIdToLeave") ? req.GetInt("roomIdToLeave") : (int?)null, true);
+            if (Join(u, r, req.GetUtfString("pass"), req.GetBool("asSpectator"), req.ContainsKey("roomIdToLeave") ? req.GetInt("roomIdToLeave") : (int?)null, true)
+                && r.SeatsOnJoin && r.PlayerIds[u] > 0) SitDown(u, r, null);
         }
 
         bool Join(SUser u, SRoom r, string pass, bool asSpectator, int? leaveId, bool checkPassword)
@@ -637,6 +654,7 @@ namespace SmartFoxStandIn
             {
                 if (r.Users.Count >= r.MaxUsers) error = "Room " + r.Name + " is full";
             }
+            else if (u.Session.BattleServer) playerId = -1;   // a battle server watches its match
             else if (asSpectator)
             {
                 if (r.Spectators >= r.MaxSpectators) error = "No spectator slot free in room " + r.Name;

@@ -14,6 +14,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using Sfs2X.Entities.Data;
 
 namespace SmartFoxStandIn
 {
@@ -38,9 +39,9 @@ namespace SmartFoxStandIn
         /// pushes; the game side sets it (from its SGSFMessageToServerType and SGSFMessageFromServerType).</summary>
         public Func<string, bool, int> MessageTypeResolver { get; set; }
 
-        /// <summary>quickPlay: the user joins a waiting quick room (made when none waits), which starts once it holds the
-        /// players a match needs.</summary>
-        void QuickPlay(SUser u)
+        /// <summary>quickPlay (its params p): the user joins a waiting quick room (made when none waits), which starts once it
+        /// holds the players a match needs.</summary>
+        void QuickPlay(SUser u, ISFSObject p)
         {
             SRoom r = rooms.Find(x => x.GroupId == QuickGroup && x.Vars.ContainsKey("gameStarted") && !(bool)x.Vars["gameStarted"]);
             if (r == null)
@@ -50,7 +51,7 @@ namespace SmartFoxStandIn
                 r = RoomByName(name);
                 SetRoomVars(r, Pairs(Data("gameStarted", false, "mapId", QuickMap, "gameMode", QuickMode, "gameTime", QuickTime)));
             }
-            if (Sit(u, r) && r.Players >= QuickPlayers) StartRoom(r, QuickCountdown);
+            if (Sit(u, r, p) && r.Players >= QuickPlayers) StartRoom(r, QuickCountdown);
         }
 
         /// <summary>The room's match starts: its countdown (one update a second) and its battle server program, launched now.</summary>

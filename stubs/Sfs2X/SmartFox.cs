@@ -161,6 +161,7 @@ namespace Sfs2X
             SFSObject hello = Link.Message("r", "hello");
             hello.PutUtfString("zone", Config.Zone);
             hello.PutUtfString("replies", GameServer.ProgramReplies);
+            hello.PutBool("battle", GameServer.ProgramBattleServer);
             l.Call(hello);
         }
 

@@ -127,6 +127,9 @@ public static class BattleSide
     /// <summary>A member of this world's copy of the player with that unetId (null when there is none).</summary>
     public static object Player(int unetId, string member) => Car(unetId) == null ? null : Get(Car(unetId), member);
 
+    /// <summary>How many cars of the player with that unetId this world holds.</summary>
+    public static int Cars(int unetId) => UnityEngine.Object.FindObjectsOfType<PlayerControllerNetwork>().Count(x => x.unetId == (uint)unetId);
+
     static PlayerControllerNetwork Car(int unetId) =>
         UnityEngine.Object.FindObjectsOfType<PlayerControllerNetwork>().FirstOrDefault(x => x.unetId == (uint)unetId);
 

@@ -11,14 +11,16 @@ using Xunit;
 [Collection("StandIn engine")]
 public class BattleTests
 {
-    const int A = 11, B = 12;
+    const int A = 11, B = 12, C = 13;
+    const string Box = "UIRoot/uiMessageBox/lbMessage";
 
     sealed class Match : IDisposable
     {
         public readonly GameServer Game = GameServer.Reset();
         public readonly BattleWorld Server = new BattleWorld(), ClientA = new BattleWorld(), ClientB = new BattleWorld();
+        public readonly BattleWorld ClientC;
 
-        public Match(int mode = 0, int gameTime = 300, string group = "quicksolo")
+        public Match(int mode = 0, int gameTime = 300, string group = "quicksolo", bool third = false)
         {
             int port = Play.FreePort();
             // The game room of that group; the server's start gives it map 0, the mode and time, and its host and port.
@@ -28,12 +30,14 @@ public class BattleTests
             BattleWorld.Run(4, Server);
             ClientA.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-a", A, 0, 0);
             ClientB.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-b", B, 1, 0);
+            // A third player takes the room's next seat, on team A.
+            if (third) (ClientC = new BattleWorld()).Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-c", C, 0, 0);
             // Spawned, and past the spawn shield (3 s) during which a car takes no damage.
             Run(4);
         }
 
-        public BattleWorld[] All => new[] { Server, ClientA, ClientB };
-        public void Run(float seconds) => BattleWorld.Run(seconds, Server, ClientA, ClientB);
+        public BattleWorld[] All => new[] { Server, ClientA, ClientB, ClientC }.Where(w => w != null).ToArray();
+        public void Run(float seconds) => BattleWorld.Run(seconds, All);
         public object Hp(BattleWorld world, int unetId) => world.Call(nameof(BattleSide.Player), unetId, "currentHP");
         public object Player(BattleWorld world, int unetId, string member) => world.Call(nameof(BattleSide.Player), unetId, member);
         public void Input(BattleWorld world, params string[] lines)
@@ -59,6 +63,7 @@ public class BattleTests
 
         public void Dispose()
         {
+            ClientC?.Dispose();
             ClientB.Dispose();
             ClientA.Dispose();
             Server.Dispose();
@@ -197,6 +202,53 @@ public class BattleTests
             m.Hit(A, 200, B);
             m.Run(0.5f);
             Assert.All(new[] { m.Server, m.ClientA }, w => Assert.Equal((short)1000, m.Hp(w, A)));
+        }
+    }
+
+    [Fact]
+    public void RetryAfterAPauseTakesThePlayerBackWithItsKillsAndOnceTheServerHasGoneTellsTheGameHadFinished()
+    {
+        using (var m = new Match())
+        {
+            m.Hit(B, 5000, A);
+            m.Run(1);
+            m.Input(m.ClientA, "OverloadUnet.OnApplicationPause true");
+            m.Run(1);
+            Assert.All(new[] { m.Server, m.ClientB }, w => Assert.Equal(0, w.Call(nameof(BattleSide.Cars), A)));
+            m.Input(m.ClientA, "OverloadUnet.OnApplicationPause false");
+            m.Run(1);
+            Assert.Equal("Could not connect to server!", m.ClientA.Call(nameof(BattleSide.Shown), Box));
+
+            // Retry: the battle server, still in the room (its spectator), takes the car back with the saved kills.
+            m.Input(m.ClientA, "UIMessageBox.OnClickedButton1");
+            m.Run(2);
+            Assert.All(m.All, w => Assert.Equal(1, w.Call(nameof(BattleSide.Cars), A)));
+            Assert.All(m.All, w => Assert.Equal((ushort)1, m.Player(w, A, "countKilled")));
+
+            // The battle server goes: the connection drops, and Retry finds the match over.
+            m.Server.Call(nameof(BattleSide.Stop));
+            m.Run(1);
+            Assert.Equal("Could not connect to server!", m.ClientA.Call(nameof(BattleSide.Shown), Box));
+            m.Input(m.ClientA, "UIMessageBox.OnClickedButton1");
+            m.Run(1);
+            Assert.Equal("Game had finished already!", m.ClientA.Call(nameof(BattleSide.Shown), Box));
+        }
+    }
+
+    [Fact]
+    public void InATeamMatchAQuitterIsCountedByItsSideAndTheMatchEndsOnASideLeftEmpty()
+    {
+        using (var m = new Match(mode: 1, group: "customteam", third: true))
+        {
+            // A leaves team A with C (the game server's team variables): the match goes on.
+            m.Input(m.ClientA, "GameOptionUI.OnClickedQuit");
+            m.Run(2);
+            Assert.Equal(false, m.Server.Call(nameof(BattleSide.Observer), "isEndGame"));
+
+            // B leaves team B empty: team A wins.
+            m.Input(m.ClientB, "GameOptionUI.OnClickedQuit");
+            m.Run(2);
+            Assert.Equal(true, m.Server.Call(nameof(BattleSide.Observer), "isEndGame"));
         }
     }
 
