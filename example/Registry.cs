@@ -90,7 +90,9 @@ static class Registry
         "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF chooseSkillUI=SkillListComp"
             + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage",
         "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
-        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus",
+        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus btnExitOffline=GarageUI/btnExitOffline",
+        // The offline garage's way back to the login, shown only there.
+        "GarageUI/btnExitOffline: UnityEngine.UI.Button active=false onClick=GarageUI.OnClickedExitOffline",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
         // The skin view's buttons, in a bar that offline hides: Skin shows the selected car's skins, Back the cars again.
         "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI ButtonSkin=" + Bar + "ButtonSkin ButtonBack=" + Bar + "ButtonBack",
@@ -107,7 +109,7 @@ static class Registry
         "ListCustomRoomUI: ListCustomRoomUI active=false", "CreateRoomUI", "CustomLobbyHandler: CustomLobbyHandler active=false listSoloPlayers="
             + Paths("CustomLobbyHandler/solo", 6) + " teamA=" + Paths("CustomLobbyHandler/teamA", 3) + " teamB=" + Paths("CustomLobbyHandler/teamB", 3),
         // The UI's camera: a player's slot places its action popup (UserActionPopup) by the second camera.
-        "BuddyController", "UICamera: UnityEngine.Camera",
+        "BuddyController: BuddyController refCustomLobby=CustomLobbyHandler", "UICamera: UnityEngine.Camera",
         // The chip screen, shown by the inventory's chip buttons (EquipChip): its tabs (one on, each filters the chips),
         // a slot bar per chip type, indexed by the type (1 to 3; see SlotBar), the bonus and the car's chips.
         "ChipListUI: ChipListUI active=false" + PerRarity("ChipNameRarityColors BorderChipColor", "#FFFFFF")

@@ -41,6 +41,11 @@ public class BuddyController : MonoBehaviour {
         sfs.AddEventListener(SFSBuddyEvent.BUDDY_BLOCK, OnBuddyListUpdate);
         sfs.AddEventListener(SFSBuddyEvent.BUDDY_MESSAGE, OnBuddyMessage);
         sfs.AddEventListener(SFSBuddyEvent.BUDDY_VARIABLES_UPDATE, OnBuddyVarUpdate);
+        // The list is asked for once a login, now that BUDDY_LIST_INIT has its listener.
+        if (!sfs.BuddyManager.Inited)
+        {
+            sfs.Send(new InitBuddyListRequest());
+        }
     }
 
     void OnBuddyError(BaseEvent evt)

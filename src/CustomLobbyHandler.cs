@@ -609,7 +609,7 @@ public class CustomLobbyHandler : MonoBehaviour
         }
         // Only the host can start. The server may still refuse with NOT_ENOUGH_PLAYER or
         // PLZ_WAIT_FOR_USER.
-        if (currentRoom.UserCount < 1)
+        if (currentRoom.UserCount < 2)
         {
             UIManager.ShowMessage("Require at least 2 users to start game", "Error");
             return;

@@ -220,7 +220,7 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 				toggleGiftCode.gameObject.SetActive(false);
 			
 				btnMenu.SetActive(true);
-				btnExitOffline.SetActive(false);
+				btnExitOffline.SetActive(true);
 				lbOffline.gameObject.SetActive(true);
 				menus.SetActive(false);
 				SetActiveTopToggle(false);

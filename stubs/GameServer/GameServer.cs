@@ -8,7 +8,7 @@
 // user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
 // (prices, rewards, who wins): a test or the reply file plays that part through the methods below. Its plain part of a
 // match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs, custom rooms
-// in CustomRooms.cs.
+// in CustomRooms.cs, the buddy list in Buddies.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -503,9 +503,10 @@ namespace SmartFoxStandIn
                     case "InvitationReplyRequest":
                         ReplyToInvitation(u, req);
                         break;
+                    case "InitBuddyListRequest":
                     case "AddBuddyRequest":
                     case "GoOnlineRequest":
-                        Post(u, Evt(SFSBuddyEvent.BUDDY_ERROR, "errorMessage", "The buddy list is not initialized"));
+                        BuddyRequest(u, kind, req);
                         break;
                     default:
                         Warn(kind + " not handled");

@@ -81,7 +81,7 @@ namespace Sfs2X.Entities
         public override string ToString() { return "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]"; }
     }
 
-    /// <summary>A buddy of the buddy list; the stand-in server keeps no buddy list, so none is ever made.</summary>
+    /// <summary>A buddy of the buddy list, as the server sends it (BUDDY_LIST_INIT, BUDDY_ADD, BUDDY_ONLINE_STATE_UPDATE).</summary>
     public class Buddy
     {
         internal readonly Dictionary<string, BuddyVariable> vars = new Dictionary<string, BuddyVariable>();
@@ -149,12 +149,16 @@ namespace Sfs2X.Entities.Managers
         public List<User> GetUserList() { return new List<User>(users); }
     }
 
+    /// <summary>The buddy list once BUDDY_LIST_INIT has come (empty and offline before); no nickname is ever set.</summary>
     public class SFSBuddyManager : IBuddyManager
     {
-        public bool Inited { get { return false; } }
+        internal bool inited, myOnlineState;
+        internal readonly List<Buddy> buddies = new List<Buddy>();
+
+        public bool Inited { get { return inited; } }
         public string MyNickName { get { return null; } }
-        public bool MyOnlineState { get { return false; } }
-        public Buddy GetBuddyByName(string name) { return null; }
-        public List<Buddy> BuddyList { get { return new List<Buddy>(); } }
+        public bool MyOnlineState { get { return inited && myOnlineState; } }
+        public Buddy GetBuddyByName(string name) { return buddies.Find(b => b.Name == name); }
+        public List<Buddy> BuddyList { get { return new List<Buddy>(buddies); } }
     }
 }

@@ -126,7 +126,7 @@ namespace Sfs2X.Requests.Game
         internal readonly int secondsForAnswer;
         internal readonly ISFSObject parameters;
 
-        /// <param name="invitedUsers">User objects (a Buddy is not invited: the stand-in keeps no buddy list)</param>
+        /// <param name="invitedUsers">User objects (the code invites no Buddy)</param>
         public InviteUsersRequest(List<object> invitedUsers, int secondsForAnswer, ISFSObject parameters)
         {
             this.invitedUsers = new List<object>(invitedUsers); this.secondsForAnswer = secondsForAnswer; this.parameters = parameters;
@@ -148,6 +148,8 @@ namespace Sfs2X.Requests.Game
 
 namespace Sfs2X.Requests.Buddylist
 {
+    public class InitBuddyListRequest : IRequest { }
+
     public class AddBuddyRequest : IRequest
     {
         internal readonly string buddyName;

@@ -19,6 +19,7 @@ using Sfs2X.Entities.Invitation;
 using Sfs2X.Entities.Managers;
 using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
+using Sfs2X.Requests.Buddylist;
 using Sfs2X.Util;
 using SmartFoxStandIn;
 
@@ -224,6 +225,8 @@ namespace Sfs2X
                 if (v != null) data.PutValue(f.Name, v);
             }
             l.Call(data);
+            // As the real client does, its own online state is set once the request is sent (the server tells the others).
+            if (request is GoOnlineRequest) buddyManager.myOnlineState = ((GoOnlineRequest)request).online;
         }
 
         static void Warn(string message)
@@ -255,6 +258,7 @@ namespace Sfs2X
             }
             foreach (string key in new[] { "user", "sender", "inviter", "invitee" })
                 if (args.TryGetValue(key, out v) && v is ISFSObject) args[key] = ApplyUser((ISFSObject)v);
+            if (args.TryGetValue("buddy", out v)) args["buddy"] = ApplyBuddy((ISFSObject)v);
             ISFSObject changed = args.TryGetValue("changedVars", out v) ? (ISFSObject)v : null;
             if (changed != null) args["changedVars"] = new ArrayList(changed.GetKeys());
             switch (type)
@@ -295,6 +299,13 @@ namespace Sfs2X
                 case SFSEvent.INVITATION_REPLY:
                     args["reply"] = (InvitationReply)(int)args["reply"];
                     break;
+                case SFSBuddyEvent.BUDDY_LIST_INIT:
+                    var list = (ISFSArray)args["buddyList"];
+                    buddyManager.buddies.Clear();
+                    args["buddyList"] = Enumerable.Range(0, list.Size()).Select(i => ApplyBuddy(list.GetSFSObject(i))).ToList();
+                    buddyManager.myOnlineState = (bool)args["online"];
+                    buddyManager.inited = true;
+                    break;
             }
             return Evt(type, args);
         }
@@ -307,6 +318,8 @@ namespace Sfs2X
             roomManager.rooms.Clear();
             roomManager.joined.Clear();
             userManager.users.Clear();
+            buddyManager.inited = buddyManager.myOnlineState = false;
+            buddyManager.buddies.Clear();
         }
 
         /// <summary>A user as the server sends it: id, name, vars.</summary>
@@ -323,6 +336,19 @@ namespace Sfs2X
             ISFSObject vars = info.GetSFSObject("vars");
             foreach (string key in vars.GetKeys()) u.vars[key] = new SFSUserVariable(key, vars.GetValue(key));
             return u;
+        }
+
+        /// <summary>A buddy as the server sends it: id, name, online; kept in the buddy list.</summary>
+        internal Buddy ApplyBuddy(ISFSObject info)
+        {
+            Buddy b = buddyManager.GetBuddyByName(info.GetUtfString("name"));
+            if (b == null)
+            {
+                b = new Buddy(info.GetInt("id"), info.GetUtfString("name"));
+                buddyManager.buddies.Add(b);
+            }
+            b.IsOnline = info.GetBool("online");
+            return b;
         }
 
         /// <summary>A room as the server sends it; "members" (user and playerId each) only for a room the client joins.</summary>

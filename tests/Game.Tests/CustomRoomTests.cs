@@ -4,7 +4,8 @@ using SmartFoxStandIn;
 using Xunit;
 
 // Custom rooms between two players: the example's guest (this test's program, whose start sets up the game server) and
-// the second guest (a program in a BattleWorld), each in its garage, create, list, join and invite as a user would.
+// the second guest (a program in a BattleWorld), each in its garage, create, list, join and invite as a user would; a host
+// alone in its room is refused the start.
 [Collection("StandIn engine")]
 public class CustomRoomTests
 {
@@ -56,6 +57,16 @@ public class CustomRoomTests
             QuickPlayTests.Live(second, () => (first |= Play.Shown(notice)?.StartsWith("Battle Starts in") == true)
                                             & (other |= second.Call<string>(nameof(Other.Shown), notice)?.StartsWith("Battle Starts in") == true));
         }
+    }
+
+    [Fact]
+    public void ALoneHostsStartIsRefused()
+    {
+        Play.Garage();
+        Create(1);
+        Play.Input("wait 1", "CustomLobbyHandler.OnClickStartGame", "wait 1");
+        Assert.Equal("Require at least 2 users to start game", Play.Shown(Box));
+        Assert.DoesNotContain(GameServer.Instance.Received, r => r.Command == "startGameCustomRoom");
     }
 
     [Fact]

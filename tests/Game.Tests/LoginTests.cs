@@ -6,7 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The login scene's jobs (LoginUIController, OverloadSFS, the stand-in game server): a guest's login and a username's,
-// each on to the garage under the account's uid, and the offline garage and the way back to the login.
+// each on to the garage under the account's uid, the player online in the buddy list, and the offline garage and its
+// button back to the login.
 [Collection("StandIn engine")]
 public class LoginTests : IDisposable
 {
@@ -36,6 +37,13 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void ALoggedInPlayerIsOnlineInTheBuddyList()
+    {
+        Play.Garage();
+        Assert.True(OverloadSFS.Instance.SFS.BuddyManager.MyOnlineState);
+    }
+
+    [Fact]
     public void AUsernameLogsInAsItsAccountsGuest()
     {
         Play.Guest($$"""{ "LOGIN_VIA_USERNAME": { "body": ["{{AccountUid}}"] } }""");
@@ -58,7 +66,7 @@ public class LoginTests : IDisposable
         Assert.True(StandIn.AtPath("GarageUI/lbOffline").activeSelf);
         Assert.False(StandIn.AtPath("Menus").activeSelf);
 
-        Play.Input("GarageSceneController.OnClickedExitOffline", "wait 3");
+        Play.Input("tap GarageUI/btnExitOffline", "wait 3");
         Assert.Equal(SceneName.Login, SceneManager.GetActiveScene().name);
         Assert.Equal("OFFLINE", Play.Shown("UIRoot/uiMessageBox/lbButton2"));
     }
