@@ -8,8 +8,8 @@
 // user's program, see ReplyFile.cs, else by a test), else with an error reply, so no request hangs. It runs no game rules
 // (prices, rewards, who wins): a test or the reply file plays that part through the methods below. Its plain part of a
 // match (quick play's rooms, a started room's battle server, the match report's answer) is in Matches.cs, custom rooms
-// in CustomRooms.cs. A battle server's program says so when it connects: its user is its game room's spectator, in no
-// seat and no player count.
+// in CustomRooms.cs, the buddy list in Buddies.cs. A battle server's program says so when it connects: its user is its
+// game room's spectator, in no seat and no player count.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -519,9 +519,10 @@ namespace SmartFoxStandIn
                     case "InvitationReplyRequest":
                         ReplyToInvitation(u, req);
                         break;
+                    case "InitBuddyListRequest":
                     case "AddBuddyRequest":
                     case "GoOnlineRequest":
-                        Post(u, Evt(SFSBuddyEvent.BUDDY_ERROR, "errorMessage", "The buddy list is not initialized"));
+                        BuddyRequest(u, kind, req);
                         break;
                     default:
                         Warn(kind + " not handled");
