@@ -6,8 +6,9 @@ using SmartFoxStandIn;
 using Xunit;
 
 // The battle jobs over UNet, each world a program of its own (see BattleWorld): the headless battle server and two
-// players' clients, player A (unetId 11, team 0) and player B (unetId 12, team 1), both driving car 0 (a Tanker). The
-// test hosts the game server they all reach; the battle server takes a free port.
+// players' clients, player A (unetId 11, team 0) and player B (unetId 12, team 1), both driving car 0 (a Tanker), and for
+// a team match a third, C (unetId 13, team 0). The test hosts the game server they all reach; the battle server takes a
+// free port.
 [Collection("StandIn engine")]
 public class BattleTests
 {
@@ -245,7 +246,7 @@ public class BattleTests
             m.Run(2);
             Assert.Equal(false, m.Server.Call(nameof(BattleSide.Observer), "isEndGame"));
 
-            // B leaves team B empty: team A wins.
+            // B leaves team B empty: the match ends.
             m.Input(m.ClientB, "GameOptionUI.OnClickedQuit");
             m.Run(2);
             Assert.Equal(true, m.Server.Call(nameof(BattleSide.Observer), "isEndGame"));
