@@ -81,6 +81,9 @@ static class Registry
     // The shop tabs in the order UserInfoController.OnClickedActionButton numbers them.
     static readonly string[] ShopTabs = { "Kubik", "Gem", "Coin", "BoostExp", "BoostCoin", "Package", "Membership" };
     const string PackageColours = " packageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF namePackageColor=#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF,#FFFFFF";
+    // The menu's tabs (MenuUIController.tab...), one on; each change shows the panel of the tab that is on.
+    static readonly string[] MenuTabs = { "News", "Mail", "Help", "Setting", "Support", "Credit", "GiftCode" };
+    const string MenuTab = "MenuUIController/tab";
 
     // The panels that the code shows with SetActive(true) start inactive; the colours and slots the code indexes are given.
     static readonly string[] Garage = new[]
@@ -90,7 +93,10 @@ static class Registry
         "PrepareBattleUI: PrepareBattleUI active=false carSkinNameColor=#FFFFFF,#FFFFFF chooseSkillUI=SkillListComp"
             + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage",
         "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
-        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus",
+        "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus boostExpIcon=GarageUI/boostExpIcon"
+            + " boostCoinIcon=GarageUI/boostCoinIcon",
+        // The boosters' icons, shown while a booster lasts.
+        "GarageUI/boostExpIcon: active=false", "GarageUI/boostCoinIcon: active=false",
         "Main Camera#MainCamera: UnityEngine.Camera CameraOrbit",
         // The skin view's buttons, in a bar that offline hides: Skin shows the selected car's skins, Back the cars again.
         "CarListComp", "CharacterListComp: CharacterListComp unlockMenu=UnlockSkinUI ButtonSkin=" + Bar + "ButtonSkin ButtonBack=" + Bar + "ButtonBack",
@@ -116,8 +122,11 @@ static class Registry
         "ChipListUI/tabs: UnityEngine.UI.ToggleGroup", "ChipListUI/tabs/Body: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs isOn=true" + ChipTab,
         "ChipListUI/tabs/Weapon: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs" + ChipTab,
         "ChipListUI/tabs/Special: UnityEngine.UI.Toggle m_Group=ChipListUI/tabs" + ChipTab,
+        // The car's chips: an icon image per slot (two per chip type), shown for the chips it holds, and the icons by rarity.
         // The chip card it copies is a template, not a card of its own.
-        "ChipListUI/TotalBonusUI: TotalBonusUI", "ChipListUI/CharacterInforUI: CharacterInforUI chipUI=ChipListUI/CharacterInforUI/chipUI",
+        "ChipListUI/TotalBonusUI: TotalBonusUI", "ChipListUI/CharacterInforUI: CharacterInforUI chipUI=ChipListUI/CharacterInforUI/chipUI"
+            + PerRarity("BodyChipIcons WeaponChipIcons SpecialChipIcons", "chip") + " weaponSlotInfor=" + Paths(CarChips + "weapon", 2)
+            + " bodySlotInfor=" + Paths(CarChips + "body", 2) + " specialSlotInfor=" + Paths(CarChips + "special", 2),
         "ChipListUI/CharacterInforUI/chipUI: ChipUI active=false",
         "ChipMenuUI",
         // The inventory: its filter toggle, and a button per chip type that opens the chip screen on that type's tab.
@@ -158,7 +167,9 @@ static class Registry
         "Shop/BoostCoin: PurchaseUI typeBuy=BoostCoin active=false", "Shop/Membership: PurchaseUI typeBuy=Membership active=false",
         "Shop/Package: PurchaseUI typeBuy=Package active=false itemPrefab=Shop/Package/item skinPackagePrefab=Shop/Package/skins",
         "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
-        "UserInfoController: UserInfoController shopToggleUI=Shop", "MenuUIController: MenuUIController giftCodeUI=GiftCodeUI", "SettingUI",
+        "UserInfoController: UserInfoController shopToggleUI=Shop",
+        "MenuUIController: MenuUIController giftCodeUI=GiftCodeUI newsUI=NewsUI settingsUI=SettingUI"
+            + string.Concat(MenuTabs.Select(t => " tab" + t + "=" + MenuTab + t)), "MenuUIController/tabs: UnityEngine.UI.ToggleGroup", "SettingUI",
         "GiftCodeUI: GiftCodeUI active=false", "NewsUI",
         "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
@@ -171,9 +182,13 @@ static class Registry
      .Concat(Objects("BreakChipUI/star", 10)).Concat(SlotBar("Body")).Concat(SlotBar("Weapon")).Concat(SlotBar("Specific"))
      .Concat(SkillTree("Offense", 1)).Concat(SkillTree("Defense", 6)).Concat(SkillTree("Ability", 11))
      .Concat(Objects("CustomLobbyHandler/solo", 6, "SlotActivePlayer")).Concat(Objects("CustomLobbyHandler/teamA", 3, "SlotActivePlayer"))
-     .Concat(Objects("CustomLobbyHandler/teamB", 3, "SlotActivePlayer")).ToArray();
+     .Concat(Objects("CustomLobbyHandler/teamB", 3, "SlotActivePlayer")).Concat(Objects(CarChips + "weapon", 2, CarChipIcon))
+     .Concat(Objects(CarChips + "body", 2, CarChipIcon)).Concat(Objects(CarChips + "special", 2, CarChipIcon))
+     .Concat(MenuTabs.Select(t => MenuTab + t + ": UnityEngine.UI.Toggle m_Group=MenuUIController/tabs" + (t == "News" ? " isOn=true" : "")
+         + " onValueChanged=MenuUIController.ActiveTab")).ToArray();
 
     const string Bar = "CharacterListComp/bar/", ChipTab = " onValueChanged=ChipListUI.OnClickedToggleEquipment";
+    const string CarChips = "ChipListUI/CharacterInforUI/", CarChipIcon = "UnityEngine.UI.Image active=false";
     static string ChipButton(string tab) => "UnityEngine.UI.Button onClick=ChipListUI.SetActive(true),ChipListUI/tabs/" + tab + ".set_isOn(true)";
 
     static string Paths(string path, int count) => string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
@@ -222,7 +237,7 @@ static class Registry
         "Canvas/MainUI/Slider_Capture: CustomAutoSlide colorTeam=#FFFFFF,#FFFFFF", "PlayerInfo: PlayerInfoUI",
         "MainGameNotification: MainGameNotification listImgKillAssists=" + Paths("MainGameNotification/assist", 2),
         "MainGameNotification/assist1: UnityEngine.UI.Image", "MainGameNotification/assist2: UnityEngine.UI.Image",
-        "EffectIcon", "SGHUDTextManager", "GameOptionUI", "MapContainer",
+        "EffectIcon", "SGHUDTextManager", "GameOptionUI: GameOptionUI menuObject=GameOptionUI/menu", "GameOptionUI/menu: active=false", "MapContainer",
         "CamTarget#CamTarget: UnityEngine.Camera SmoothFollow",
         "CameraCanvas#CameraCanvas: UnityEngine.Canvas", Music,
     };
@@ -311,8 +326,10 @@ static class Registry
         { "Ability/StatusEffect/SlowIceCream", new[] { "SlowEffect" } },
         { "Ability/StatusEffect/Virus", new[] { "VirusEffect" } },
         { "Ability/StatusEffect/Frost", new[] { "FrostEffect" } },
-        // The icons a gift's boosters show (SpriteRepository.GetUISprite): blank sprites of those names.
+        // The icons a gift's coin, gem, box and boosters show (SpriteRepository.GetUISprite): blank sprites of those names.
         { "Sprites/shopicons/exp_booster_icon", new string[0] }, { "Sprites/shopicons/coin_booster_icon", new string[0] },
+        { "Sprites/shopicons/coin_icon", new string[0] }, { "Sprites/shopicons/diamond_icon", new string[0] },
+        { "Sprites/shopicons/cube_blue", new string[0] },
         // A battle's action notice (from the HUD texts' pool), with its two assists' icons.
         { "ActionNotificationPrefab", new[] { "ActionNotifyItem", "listIconAssist=assist1,assist2" } },
         { "ActionNotificationPrefab#assist1", new[] { "UnityEngine.UI.Image" } }, { "ActionNotificationPrefab#assist2", new[] { "UnityEngine.UI.Image" } },
@@ -389,8 +406,9 @@ static class Registry
                 if (SkillBullets.TryGetValue(own[0] ?? "", out var bullet)) Prefabs[path + skill + "/" + bullet] = new[] { bullet };
             }
             Prefabs["Prefabs/Offline/Player/" + prefab] = Car.Concat(new[] { "PlayerController", "CarUserControl" }).ToArray();
+            // Online, the skills' commands and RPCs (PlayerSkillCommands) ride on the car too.
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online")] =
-                Car.Concat(new[] { "PlayerControllerNetwork", "CarUserControlNetwork", Identity }).ToArray();
+                Car.Concat(new[] { "PlayerControllerNetwork", "CarUserControlNetwork", "PlayerSkillCommands", Identity }).ToArray();
             // Its main gun in its Gunner (the ranking reads the first one's).
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online") + "#Gunner"] = new[] { "GunnerController", "mainGuns=Gunner/MainGun" };
             Prefabs["Prefabs/Online/Vehicles/" + prefab.Replace("Offline", "Online") + "#Gunner/MainGun"] = new[] { "MachineGun" };

@@ -73,8 +73,8 @@ public static class BattleSide
 
     #region Client
     /// <summary>A player who logs in (the login scene's own panel left aside), joins the game room (it holds the battle
-    /// server's host and port), then the map's online scene, as PrepareBattleUI loads it.</summary>
-    public static void JoinBattle(int sfsPort, string uid, int unetId, int team, int map)
+    /// server's host and port), then the map's online scene, as PrepareBattleUI loads it, with that support skill.</summary>
+    public static void JoinBattle(int sfsPort, string uid, int unetId, int team, int map, int skill)
     {
         // No asset host answers at this address: the download's failure leaves the login scene as it is.
         Start(sfsPort, "--http", "http://127.0.0.1:1");
@@ -89,6 +89,7 @@ public static class BattleSide
         Singleton<SGPlayersManager>.Instance.PlayerMe.Team = (byte)team;
         Singleton<SGPlayersManager>.Instance.PlayerMe.Property.Gem = 40;
         CarListComp.selectedIdxCar = 0;   // the car chosen in the garage
+        SkillListComp.idSkillChosen = skill;
 
         OverloadSFS.Instance.SFS.Send(new JoinRoomRequest(Room, Pass));
         StandIn.RunFrames(3);

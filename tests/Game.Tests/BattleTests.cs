@@ -18,7 +18,7 @@ public class BattleTests
         public readonly GameServer Game = GameServer.Reset();
         public readonly BattleWorld Server = new BattleWorld(), ClientA = new BattleWorld(), ClientB = new BattleWorld();
 
-        public Match(int mode = 0, int gameTime = 300, string group = "quicksolo")
+        public Match(int mode = 0, int gameTime = 300, string group = "quicksolo", int skill = 0)
         {
             int port = Play.FreePort();
             // The game room of that group; the server's start gives it map 0, the mode and time, and its host and port.
@@ -26,8 +26,8 @@ public class BattleTests
             Server.Call(nameof(BattleSide.StartServer), port, Game.Port, mode, gameTime);
             // The server reads its game-server events once a (one-second) fixed step: login, join, then StartServer.
             BattleWorld.Run(4, Server);
-            ClientA.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-a", A, 0, 0);
-            ClientB.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-b", B, 1, 0);
+            ClientA.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-a", A, 0, 0, skill);
+            ClientB.Call(nameof(BattleSide.JoinBattle), Game.Port, "uid-b", B, 1, 0, skill);
             // Spawned, and past the spawn shield (3 s) during which a car takes no damage.
             Run(4);
         }
@@ -181,6 +181,26 @@ public class BattleTests
             short healed = (short)m.Hp(m.Server, A);
             Assert.InRange(healed, 701, 1200);
             Assert.All(m.All, w => Assert.Equal(healed, m.Hp(w, A)));
+        }
+    }
+
+    [Fact]
+    public void RepairUsedInAMatchRaisesTheCarsHpOnTheServerAndTheOtherClient()
+    {
+        // Both players chose the support skill Repair (ConfigSupportSkill id 2) before the battle.
+        using (var m = new Match(skill: 2))
+        {
+            m.Hit(A, 300, B);
+            m.Run(2);
+            Assert.All(m.All, w => Assert.Equal((short)900, m.Hp(w, A)));
+
+            // A's client asks the server to heal (CmdRepairSkill), which heals a step an interval and sends the HP on.
+            m.Input(m.ClientA, "MainUI.UseSupportSkill");
+            m.Run(3);
+
+            short healed = (short)m.Hp(m.Server, A);
+            Assert.InRange(healed, 901, 1200);
+            Assert.Equal(healed, m.Hp(m.ClientB, A));
         }
     }
 

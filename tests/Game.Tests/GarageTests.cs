@@ -180,7 +180,7 @@ public class GarageTests : IDisposable
         // The first code is good; any other error is an invalid code.
         Play.Garage("""{ "GIFT_CODE": [{ "body": [0, 2000, 40, 25, 2, 1, 0, 0, 0, 0, 0, 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, "Launch gift", "Thanks!", 0] }, { "error": 99 }],"""
             + """ "BAN_GIFT_CODE": { "body": [1800] } }""");
-        Play.Input("on MenuUIController/tabGiftCode Toggle.set_isOn true", "MenuUIController.ActiveTab", "type GiftCodeUI/giftCodeInputField \"launch\"", "GiftCodeUI.OnClickedClaimGiftCode", "wait 1");
+        Play.Input("on MenuUIController/tabGiftCode Toggle.set_isOn true", "type GiftCodeUI/giftCodeInputField \"launch\"", "GiftCodeUI.OnClickedClaimGiftCode", "wait 1");
         Assert.Equal("Launch gift", Play.Shown(Popup + "lbTitle"));
         Assert.Equal(2000, Me.Property.Coin);
 
