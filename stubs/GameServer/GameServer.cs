@@ -47,7 +47,6 @@ namespace SmartFoxStandIn
         static GameServer instance;
         static readonly object instanceGate = new object();
         static string programReplies;
-        static bool programBattleServer;
 
         /// <summary>The server this program hosts, or null (another program hosts it).</summary>
         public static GameServer Instance
@@ -104,11 +103,7 @@ namespace SmartFoxStandIn
 
         /// <summary>Whether this program is a battle server (the start in battle-server mode): its connections tell the server
         /// so, and the server holds its user in a game room as a spectator, in no seat.</summary>
-        public static bool ProgramBattleServer
-        {
-            get { return programBattleServer; }
-            set { programBattleServer = value; }
-        }
+        public static bool ProgramBattleServer { get; set; }
 
         /// <summary>The launcher's part, from any program: on the server at host:port, makes the game room (when there is
         /// none of that name) and sets its variables, as the real server does before it launches a battle server.</summary>
@@ -458,10 +453,11 @@ namespace SmartFoxStandIn
                     case "PrepareRoom":
                         string name = req.GetUtfString("name");
                         if (RoomByName(name) == null) CreateRoom(name, req.GetUtfString("groupId"), true, 20, 0, req.GetUtfString("password"));
+                        SRoom prepared = RoomByName(name);
                         // A room this server started has had its battle server launched, with its variables set.
-                        if (RoomByName(name).Secret != null) return;
-                        SetRoomVars(RoomByName(name), Pairs(req.GetSFSObject("variables")));
-                        RoomByName(name).SeatsOnJoin = true;
+                        if (prepared.Secret != null) return;
+                        SetRoomVars(prepared, Pairs(req.GetSFSObject("variables")));
+                        prepared.SeatsOnJoin = true;
                         return;
                     case "LoginRequest":
                         Login(s, req);
