@@ -3,8 +3,9 @@
 // lowest free one when joining, and the user variables team (its slot's), car_chosen and support_skill (its request's); so
 // does a player who joins the start's room of a battle server started by hand (PrepareRoom). createCustomRoom makes a
 // room of the group its TypeRoom names (0 customsolo, 1 customteam, 2 customteamcapture) with the map (MapId, else
-// --map), the host ("creator") and the password (Pass), joins the creator and tells the users in the lobby (customRoomAdded); getCustomRooms lists the rooms (arrRooms); joinCustomRoom joins a
-// player, or answers the client's codes: 98 in it already, 100 full, 102 started, 103 no password, 104 a wrong one, 105 no
+// --map), the host ("creator") and the password (Pass), joins the creator and tells the users in the lobby
+// (customRoomAdded); getCustomRooms lists the rooms (arrRooms); joinCustomRoom joins a player, or answers the client's
+// codes: 98 in it already, 100 full, 102 started, 103 no password, 104 a wrong one, 105 no
 // such room; changeMap sets mapId; changeTeam moves the player to a free slot (4 when taken); kickUserCustomRoom takes a
 // player out, who gets the host's reasonKick; startGameCustomRoom starts the room's match as a quick room's (StartRoom),
 // its battle server giving no reward (a custom group). A room left empty is removed (customRoomRemoved). A reply handed
