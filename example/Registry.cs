@@ -94,6 +94,7 @@ static class Registry
             + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage teamSlots=" + Paths("PrepareBattleUI/teamSlot", 3),
         "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
         "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus btnExitOffline=GarageUI/btnExitOffline"
+            + " chipMenuUI=ChipListUI skillUI=SkillTreeUI"
             + " boostExpIcon=GarageUI/boostExpIcon boostCoinIcon=GarageUI/boostCoinIcon",
         // The offline garage's way back to the login, shown only there.
         "GarageUI/btnExitOffline: UnityEngine.UI.Button active=false onClick=GarageUI.OnClickedExitOffline",
@@ -139,8 +140,10 @@ static class Registry
         "InventoryUI/Body: " + ChipButton("Body"), "InventoryUI/Weapon: " + ChipButton("Weapon"), "InventoryUI/Special: " + ChipButton("Special"),
         "UpgradeUI: UpgradeUI active=false", "BreakChipUI: BreakChipUI Stars=" + Paths("BreakChipUI/star", 10),
         // The skill screen: three trees of five skills (see SkillTree), and the skill pages, those not owned inactive.
+        // Its Apply is off until a skill is learned (an unsaved change).
         "SkillTreeUI: SkillTreeUI PageList=SkillPageList OffenseTree=SkillTreeUI/Offense DefendTree=SkillTreeUI/Defense"
-            + " AbilityTree=SkillTreeUI/Ability SkillTypeColors=#FFFFFF,#FFFFFF,#FFFFFF",
+            + " AbilityTree=SkillTreeUI/Ability SkillTypeColors=#FFFFFF,#FFFFFF,#FFFFFF ButtonApply=SkillTreeUI/ButtonApply",
+        "SkillTreeUI/ButtonApply: UnityEngine.UI.Button interactable=false",
         "SkillPageList: SkillPageList stateColors=#FFFFFF,#FFFFFF skillPageList=" + Paths("SkillPageList/", 3),
         "SkillPageList/1: SkillPage pageID=1 active=false", "SkillPageList/2: SkillPage pageID=2 active=false",
         "SkillPageList/3: SkillPage pageID=3 active=false",
@@ -161,8 +164,9 @@ static class Registry
         // The menu panels slide in and out (menu 0 is the shop, 1 the ranking); offline hides the menus (and the garage
         // tutorial in them). The shop's tabs, in the order of UserInfoController.OnClickedActionButton, show one panel
         // each (the car rentals sit in the package panel, whose rows take a colour by package type; the kubik tab
-        // holds the player's own kubiks too).
-        "Menus: CustomButtonToggleUI ListUI=Shop,RankingSystemComp",
+        // holds the player's own kubiks too). A button per panel opens it, through TopMenuUI.
+        "Menus: CustomButtonToggleUI ListUI=Shop,RankingSystemComp ListButton=Menus/ButtonShop,Menus/ButtonRanking",
+        "Menus/ButtonShop: UnityEngine.UI.Button", "Menus/ButtonRanking: UnityEngine.UI.Button",
         "Shop: CustomToggleUI active=false UI=" + string.Join(",", ShopTabs.Select(t => "Shop/" + t)) + " toggleTabs=" + Paths("Shop/tab", 7),
         "Shop/Kubik: ShopCubeUI active=false", "Shop/Kubik/ShopInventoryUI: ShopInventoryUI", "Shop/Gem: PurchaseUI typeBuy=Gem active=false",
         "Shop/Coin: PurchaseUI typeBuy=Coin active=false", "Shop/BoostExp: PurchaseUI typeBuy=BoostExp active=false",
@@ -171,11 +175,17 @@ static class Registry
         "Shop/Package/item: PurchaseItem active=false" + PackageColours, "Shop/Package/skins: PurchaseItem active=false" + PackageColours,
         "UserInfoController: UserInfoController shopToggleUI=Shop",
         "MenuUIController: MenuUIController giftCodeUI=GiftCodeUI newsUI=NewsUI settingsUI=SettingUI"
-            + string.Concat(MenuTabs.Select(t => " tab" + t + "=" + MenuTab + t)), "MenuUIController/tabs: UnityEngine.UI.ToggleGroup", "SettingUI",
+            + " mailUI=MenuUIController/mail helpUI=MenuUIController/help supportUI=MenuUIController/support creditUI=MenuUIController/credit"
+            + string.Concat(MenuTabs.Select(t => " tab" + t + "=" + MenuTab + t)), "MenuUIController/tabs: UnityEngine.UI.ToggleGroup",
+        // The panels of the tabs that are off (all but News) start hidden.
+        "MenuUIController/mail: active=false", "MenuUIController/help: active=false", "MenuUIController/support: active=false",
+        "MenuUIController/credit: active=false", "SettingUI: SettingUI active=false",
         "GiftCodeUI: GiftCodeUI active=false", "NewsUI",
         "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
-        "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
+        "CountDownExpiredItemUI", "RightSideUI", "AskReviewPopup", "ButtonInviteFriend",
+        // The top menu asks to save the chip screen's or the skill screen's changes before a menu opens.
+        "TopMenuUI: TopMenuUI chipMenuUI=ChipListUI skillUI=SkillTreeUI",
         "Menus/Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage active=false NPCDialogKeyID=" + string.Join(",", GarageTutorial),
         "Purchaser", Music,
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))

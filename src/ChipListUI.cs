@@ -437,10 +437,12 @@ public class ChipListUI : MonoBehaviour
             case "Equip":
                 EquipChip();
                 ShowBonusBeforeApply();
+                ButtonApply.interactable = true;
                 break;
             case "Remove":
                 RemoveChip();
                 ShowBonusBeforeApply();
+                ButtonApply.interactable = true;
                 break;
             case "Upgrade":
                 OnShowInforUpgradeChip(selectedChipUI);

@@ -18,7 +18,7 @@ public class GarageMenuTests : IDisposable
     public void TheRankingShowsTheLoginsTopPlayersAndARowsProfile()
     {
         Play.Garage();
-        Play.Input("CustomButtonToggleUI.OnMenuChanged 1", "on RankingSystemComp/content/prefabItem(Clone) RankingLobbyItem.OnClickedItem");
+        Play.Input("tap Menus/ButtonRanking", "on RankingSystemComp/content/prefabItem(Clone) RankingLobbyItem.OnClickedItem");
         Assert.Equal("Ace_Driver", Play.Shown("RankingSystemComp/content/prefabItem(Clone)/lbNickname"));
         Assert.Equal("3.9", Play.Shown("RankingSystemComp/content/prefabItem(Clone)/lbKDA"));
         Assert.Equal("2", Play.Shown("RankingSystemComp/rankingMe/lbRank"));
@@ -68,7 +68,8 @@ public class GarageMenuTests : IDisposable
     public void TheSettingsTurnMusicSoundAndCrosshairOffAndKeepIt()
     {
         Play.Garage();
-        Play.Input("SettingUI.OnButtonMusicClicked", "SettingUI.OnButtonSoundClicked", "SettingUI.OnButtonShowCrosshairClicked");
+        Play.Input("on MenuUIController/tabSetting Toggle.set_isOn true", "SettingUI.OnButtonMusicClicked", "SettingUI.OnButtonSoundClicked",
+            "SettingUI.OnButtonShowCrosshairClicked");
         Assert.Equal(new[] { "OFF", "OFF", "OFF" }, new[] { "Music", "Sound", "Crosshair" }.Select(b => Play.Shown("SettingUI/TextButton" + b)));
         Assert.Equal(new[] { 1, 1, 0 }, new[] { "MuteMusic", "MuteSFX", "Crosshair" }.Select(k => PlayerPrefs.GetInt(k, -1)));
         Assert.True(CustomMusicController.instance.audioSourceMusic1.mute);

@@ -72,6 +72,21 @@ public class GarageTests : IDisposable
     }
 
     [Fact]
+    public void AChipEquippedOnTheChipScreenIsSavedAtItsBackOnYes()
+    {
+        Play.Garage(); // the guest's chip and the EQUIP_CHIP reply
+        Play.Input("tap InventoryUI/Body", "GarageSceneController.OnButtonBackChipMenuClicked", "wait 1");
+        Assert.Equal("", Play.Shown(Box) ?? ""); // nothing changed: no question
+        Play.Input("tap InventoryUI/Body", "on ChipListUI/contentChipsParent/prefabObj(Clone) ChipUI.OnChipSelected",
+            "ChipListUI.OnClickedActionButton Equip", "GarageSceneController.OnButtonBackChipMenuClicked");
+        Assert.Equal("Do you want to save your changes?", Play.Shown(Box));
+        Play.Input("UIMessageBox.OnClickedButton1", "wait 1");
+        Assert.Equal(100001, Play.Sent(SGSFRequestType.EQUIP_CHIP).Single().GetSFSArray(1).GetInt(0));
+        Assert.True(Me.CarChip.listCarChip[2].GetEquippedChips().ContainsKey(100001));
+        Assert.False(StandIn.AtPath("ChipListUI").activeSelf);
+    }
+
+    [Fact]
     public void LearnedSkillsAreAppliedAndAResetEmptiesThePage()
     {
         Play.Garage("""{ "LEARN_SKILL": { "body": [1, "1:2"] }, "RESET_SKILL": { "body": [1] } }""");
