@@ -94,7 +94,6 @@ static class Registry
             + " chooseSkillPageUI=SkillPageListComp selectedSkillPage=PrepareBattleUI/selectedSkillPage teamSlots=" + Paths("PrepareBattleUI/teamSlot", 3),
         "PrepareBattleUI/selectedSkillPage: SkillPageItemComp active=false",
         "GarageUI: GarageSceneController InvitationController gameModeUI=PlayModeUI menus=Menus btnExitOffline=GarageUI/btnExitOffline"
-            + " chipMenuUI=ChipListUI skillUI=SkillTreeUI"
             + " boostExpIcon=GarageUI/boostExpIcon boostCoinIcon=GarageUI/boostCoinIcon",
         // The offline garage's way back to the login, shown only there.
         "GarageUI/btnExitOffline: UnityEngine.UI.Button active=false onClick=GarageUI.OnClickedExitOffline",
@@ -183,9 +182,7 @@ static class Registry
         "GiftCodeUI: GiftCodeUI active=false", "NewsUI",
         "RankingSystemComp: RankingSystemComp TopRankIcons=first,second,third rewardInfoPopup=InfoRewardRankingPopup",
         "InfoRewardRankingPopup: InfoRewardRankingPopup active=false",
-        "CountDownExpiredItemUI", "RightSideUI", "AskReviewPopup", "ButtonInviteFriend",
-        // The top menu asks to save the chip screen's or the skill screen's changes before a menu opens.
-        "TopMenuUI: TopMenuUI chipMenuUI=ChipListUI skillUI=SkillTreeUI",
+        "CountDownExpiredItemUI", "RightSideUI", "TopMenuUI", "AskReviewPopup", "ButtonInviteFriend",
         "Menus/Tutorial: Tutorial_Routine_Garage CustomTutorialUI_Garage active=false NPCDialogKeyID=" + string.Join(",", GarageTutorial),
         "Purchaser", Music,
     }.Concat(Images("InfoUIController/body", 2)).Concat(Images("InfoUIController/weapon", 2)).Concat(Images("InfoUIController/special", 2))
