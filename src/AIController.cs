@@ -213,10 +213,9 @@ public class AIController : BaseController
             // distance test.
             Vector3 posNearest = new Vector3(1000000f, 0, 0);
 
-            // This is already true whenever the list is non-empty, so the else branch that clears
-            // carTargeted is never reached from here. A carTargeted left over from an earlier
-            // frame stays in use when no target beats the starting distance.
-            bool isLocked = carProps.listRadarTarget.Count > 0;
+            // This becomes true only when a valid target is chosen this frame; otherwise the else
+            // branch clears carTargeted.
+            bool isLocked = false;
             for (int i = carProps.listRadarTarget.Count - 1; i >= 0; i--)
 			{
 				if(carProps.listRadarTarget[i] == null)
