@@ -208,7 +208,7 @@ public class BaseSpecialSkill : MonoBehaviour
 
 		// On respawn the charge count and recharge timer carry over from the last life instead of
 		// refilling.
-		if (ManualSingletonMono<MainUI>.Instance.isFirstPlayerSpawn) {
+		if (!isPlayer || ManualSingletonMono<MainUI>.Instance.isFirstPlayerSpawn) {
 			RefillFullAmount ();
 		} else {
 			m_timeStackCoolDown = ManualSingletonMono<MainUI>.Instance.playerCurTimeCooldown;
@@ -295,8 +295,8 @@ public class BaseSpecialSkill : MonoBehaviour
 		if (m_timeUseCoolDown <= 0 && currentStack < maxStack) {
 			m_timeStackCoolDown -= Time.deltaTime;
 			if (m_timeStackCoolDown <= 0) {
-				// The reset uses the raw base time, not the bonus-reduced TimeStackCoolDown.
-				m_timeStackCoolDown = timeStackCoolDown;
+				// The reset uses the bonus-reduced TimeStackCoolDown.
+				m_timeStackCoolDown = TimeStackCoolDown;
 				currentStack++;
 
 				if (isPlayer && !OverloadSFS.isServerHeadless) {
@@ -319,7 +319,7 @@ public class BaseSpecialSkill : MonoBehaviour
 
 			// Starts a new recharge cycle when none was running, e.g. spending from a full stack.
 			if (m_timeStackCoolDown <= 0) {
-				m_timeStackCoolDown = timeStackCoolDown;
+				m_timeStackCoolDown = TimeStackCoolDown;
 			}
 
 			// With the last charge spent, the use cooldown is folded into the recharge timer,
@@ -327,7 +327,7 @@ public class BaseSpecialSkill : MonoBehaviour
 			if (currentStack <= 0) {
 				m_timeStackCoolDown += TimeUseCoolDown;
 
-				m_timeStackCoolDown = Mathf.Clamp (m_timeStackCoolDown, 0f, timeStackCoolDown);
+				m_timeStackCoolDown = Mathf.Clamp (m_timeStackCoolDown, 0f, TimeStackCoolDown);
 			} else {
 				m_timeUseCoolDown = TimeUseCoolDown;
 			}
