@@ -178,11 +178,11 @@ public class BigFootSpecialSkill : BaseSpecialSkill
                 if (BotUnetManager.Instance != null)
                 {
                     var botControl = hitInfo.transform.GetComponent<AIController>();
-                    // Setting damage to 0 here also zeroes it for every later hit in the loop,
-                    // since damage is shared.
+                    short botDamage = damage;
+                    // Setting the damage to 0 here applies to this hit only.
                     if (botControl.CompareTag("Ally") && !CompareTag("Enemy"))
                     {
-                        damage = 0;
+                        botDamage = 0;
                     }
                     else
                     {
@@ -192,7 +192,7 @@ public class BigFootSpecialSkill : BaseSpecialSkill
                     // Direction runs from a point upwardsModifier below our centre of mass to the
                     // victim's, so targets are thrown up and away.
                     Vector3 calculateForceDirection = (hitInfo.transform.GetComponent<CarProperties>().com.transform.position - (rootCarProps.com.transform.position + Vector3.down * upwardsModifier)).normalized;
-                    hitInfo.transform.GetComponent<AIController>().OnTakeForceImpact(damage,
+                    hitInfo.transform.GetComponent<AIController>().OnTakeForceImpact(botDamage,
                         calculateForceDirection, forceImpact, radiusImpact, upwardsModifier, ownerId);
                 }
                 else
@@ -224,9 +224,10 @@ public class BigFootSpecialSkill : BaseSpecialSkill
                 // networked victim is damaged once.
                 if (pcNet != null && pcNet.isLocalPlayer && ownerId != pcNet.unetId)
                 {
+                    short playerDamage = damage;
                     if (isAllySpecialSkill())
                     {
-                        damage = 0;
+                        playerDamage = 0;
                     }
                     else
                     {
@@ -234,7 +235,7 @@ public class BigFootSpecialSkill : BaseSpecialSkill
                     }
 
                     Vector3 calculateForceDirection = (hitInfo.transform.GetComponent<CarProperties>().com.transform.position - (rootCarProps.com.transform.position + Vector3.down * upwardsModifier)).normalized;
-                    pcNet.CallCmdTakeForceImpact(damage, calculateForceDirection, forceImpact, radiusImpact, ownerId);
+                    pcNet.CallCmdTakeForceImpact(playerDamage, calculateForceDirection, forceImpact, radiusImpact, ownerId);
                 }
             }
         }
