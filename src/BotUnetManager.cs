@@ -234,8 +234,8 @@ public class BotUnetManager : NetworkBehaviour
 					}
 				}
 
-				// Index i is captured now and used after 3 seconds; a despawn in between shifts
-				// the lists so the coroutine would reset a different bot or go out of range.
+				// Index i is valid now; the coroutine keeps the bot's id and looks its index up
+				// again after each wait, since a despawn in between shifts the lists.
 				StartCoroutine(RespawnBot_Coroutine(i, 3));
 			}
 		}
@@ -327,7 +327,13 @@ public class BotUnetManager : NetworkBehaviour
 	
 	IEnumerator RespawnBot_Coroutine(int idxBot, float timeDelay)
 	{
+		uint botUnetId = listBotInfo[idxBot].unetID;
 		yield return new WaitForSeconds(timeDelay);
+		idxBot = GetBotIndexByUnetID(botUnetId);
+		if(idxBot == -1)
+		{
+			yield break;
+		}
 		
 		// The struct is copied, edited and written back; assigning the element is what marks the
 		// synced list dirty.
@@ -363,6 +369,12 @@ public class BotUnetManager : NetworkBehaviour
 
 		yield return new WaitForSeconds(0.1f);
 
+		idxBot = GetBotIndexByUnetID(botUnetId);
+		if(idxBot == -1)
+		{
+			yield break;
+		}
+		botProp = listBotProperty[idxBot];
 		botProp.isRespawn = false;
 		listBotProperty[idxBot] = botProp;
 	}
@@ -560,6 +572,11 @@ public class BotUnetManager : NetworkBehaviour
 		while(listBotInfo.Count != listBotTransform.Count || listBotInfo.Count != listBotProperty.Count)
 		{
 			yield return null;
+		}
+
+		if(index >= listBotInfo.Count)
+		{
+			yield break;
 		}
 		
 		AIController bot = listBotCarController.Find(r => r.id == listBotInfo[index].unetID);
