@@ -13,11 +13,14 @@ public class BuySkillPageResponse : SGSFBaseResponse {
 	}
 
 	/// <summary>
-	/// The reply is read without checking ErrorCode, so an error reply is still parsed as table ID
-	/// and gem.
+	/// The reply is parsed as table ID and gem only when ErrorCode reports success.
 	/// </summary>
 	public override void Read (ISFSArray body) 
 	{
+        if (ErrorCode != SGSFErrorCode.SUCCESS)
+        {
+            return;
+        }
         tableID = body.GetInt(0);
         newGem = body.GetInt(1);
         if (Singleton<SGPlayersManager>.Instance.PlayerMe != null)
