@@ -14,10 +14,14 @@ public class BuySkillPointResponse : SGSFBaseResponse {
 	}
 
 	/// <summary>
-	/// There is no ErrorCode check; the fields are read and applied whatever the result.
+	/// The fields are read and applied only when the ErrorCode reports success.
 	/// </summary>
 	public override void Read (ISFSArray body) 
 	{
+        if (ErrorCode != SGSFErrorCode.SUCCESS)
+        {
+            return;
+        }
         buyTimes = body.GetInt(0);
         userSkillPoint = body.GetInt(1);
         userGem = body.GetInt(2);
