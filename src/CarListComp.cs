@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using RALNEREX.SFS2X.Network;
 using RALNEREX.UI;
 using UnityEngine;
@@ -164,9 +165,9 @@ public class CarListComp : MonoBehaviour
                     var pos = allCars[i].carPosition.Split(';');
                     if (pos.Length == 3)
                     {
-                        // float.Parse uses the current culture, so a locale with comma decimals
-                        // reads these values differently.
-                        car.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), float.Parse(pos[2]));
+                        // float.Parse uses the invariant culture, so the values read the same in
+                        // every locale.
+                        car.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
                     }
                     else
                     {
@@ -520,8 +521,8 @@ public class CarListComp : MonoBehaviour
     }
 
     /// <summary>
-    /// Every car starts at skin 0, then saved pairs overwrite it; a saved index outside the car
-    /// count, or a bad pair, throws.
+    /// Every car starts at skin 0, then saved pairs overwrite it; a saved index beyond the car
+    /// count is skipped, and a bad pair throws.
     /// </summary>
     public static void LoadSkin()
     {
@@ -540,7 +541,10 @@ public class CarListComp : MonoBehaviour
                 var arr = s.Split(',');
                 var idxCar = int.Parse(arr[0]);
                 var skin = int.Parse(arr[1]);
-                listSkin[idxCar] = skin;
+                if (idxCar < listSkin.Count)
+                {
+                    listSkin[idxCar] = skin;
+                }
             }
         }
         // Saving again cuts old entries down to the current car count.
