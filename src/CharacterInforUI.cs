@@ -104,20 +104,29 @@ public class CharacterInforUI : MonoBehaviour
 
     private void UpdateChipInfor() {
         // Slot arrays must be at least as long as each chip list, otherwise indexing throws; slots
-        // past the list count keep whatever they showed before.
+        // past the list count are hidden.
         for(int i = 0; i < listCarChipWeapon.Count; i++){
             weaponSlotInfor[i].sprite = GetIconByTypeAndRarity(listCarChipWeapon[i].ChipType, listCarChipWeapon[i].ChipRarity);
             weaponSlotInfor[i].gameObject.SetActive(true);
+        }
+        for(int i = listCarChipWeapon.Count; i < weaponSlotInfor.Length; i++){
+            weaponSlotInfor[i].gameObject.SetActive(false);
         }
 
         for(int i = 0; i < listCarChipBody.Count; i++){
             bodySlotInfor[i].sprite = GetIconByTypeAndRarity(listCarChipBody[i].ChipType, listCarChipBody[i].ChipRarity);
             bodySlotInfor[i].gameObject.SetActive(true);
         }
+        for(int i = listCarChipBody.Count; i < bodySlotInfor.Length; i++){
+            bodySlotInfor[i].gameObject.SetActive(false);
+        }
 
         for(int i = 0; i < listCarChipSpecial.Count; i++){
             specialSlotInfor[i].sprite = GetIconByTypeAndRarity(listCarChipSpecial[i].ChipType, listCarChipSpecial[i].ChipRarity);
             specialSlotInfor[i].gameObject.SetActive(true);
+        }
+        for(int i = listCarChipSpecial.Count; i < specialSlotInfor.Length; i++){
+            specialSlotInfor[i].gameObject.SetActive(false);
         }
         // Only the combined list is cleared here, so the per-type lists keep growing unless
         // LoadBackCarChip clears them first.
