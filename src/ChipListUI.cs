@@ -158,6 +158,13 @@ public class ChipListUI : MonoBehaviour
 					ListChipItem.Add(chipItem);
 				}
 			}
+			// Items left inactive were not reused for any owned chip and are dropped from the list.
+			for (int i = ListChipItem.Count - 1; i >= 0; i--) {
+				if (!ListChipItem[i].gameObject.activeSelf) {
+					Destroy(ListChipItem[i].gameObject);
+					ListChipItem.RemoveAt(i);
+				}
+			}
         }
     }
 
@@ -558,9 +565,9 @@ public class ChipListUI : MonoBehaviour
                     else
                     {
 						UIManager.ShowMessage("Network error! Error code: " + res.ErrorCode);
-                        // When the server refuses, the chip selected in the current tab's slot is
-                        // removed, so the local setup moves back toward what was last saved.
-                        RemoveChip();
+                        // When the server refuses, the shown car is reloaded from its last saved
+                        // setup.
+                        InitData();
                     }
                 }
             }, null, 15);
