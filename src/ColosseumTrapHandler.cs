@@ -75,12 +75,13 @@ public class ColosseumTrapHandler : NetworkBehaviour
 
 		TrapCoroutine trap = new TrapCoroutine ();
 
-		// Waits TimeDelayActiveFlameTrap before scanning starts.
-		trap.coroutine = StartCoroutine (ActivatingFlameTrap (listTraps [i], i));
-
 		trap.index = i;
 
-		Coroutine_FlameTraps.Add (trap);
+		// Newest entry first, so a lookup by index finds the live scan before older ones.
+		Coroutine_FlameTraps.Insert (0, trap);
+
+		// Waits TimeDelayActiveFlameTrap before scanning starts.
+		trap.coroutine = StartCoroutine (ActivatingFlameTrap (listTraps [i], i));
 	}
 
 	public override void OnStartClient ()
@@ -119,6 +120,8 @@ public class ColosseumTrapHandler : NetworkBehaviour
 	IEnumerator ActivatingFlameTrap(GameObject trapObj, int index){
 
 		float t = 0;
+		// Lets the caller store this coroutine's handle before the first scan can stop it.
+		yield return null;
 		// Scans every frame for TimeActiveFlameTrap seconds unless a detection stops it first.
 		while (t < GameLogic.TimeActiveFlameTrap) {
 			t += Time.deltaTime;
