@@ -66,7 +66,7 @@ public class CreateRoomUI : MonoBehaviour
 		sendData.PutInt("car_chosen", CarListComp.selectedIdxCar);
 		sendData.PutInt("support_skill", SkillListComp.idSkillChosen);
 
-		if (togglePrivate.isOn)
+		if (togglePrivate.isOn && OverloadSFS.Instance.SFS != null)
 		{
 			// A private room uses the creator's own SmartFox user id as its password.
 			sendData.PutUtfString("Pass", OverloadSFS.Instance.SFS.MySelf.Id.ToString());
