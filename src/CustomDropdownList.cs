@@ -38,6 +38,7 @@ public class CustomDropdownList : MonoBehaviour
                 item.OnItemClick = () =>
                 {
                     ContentObj.gameObject.SetActive(false);
+                    TemplateObj.gameObject.SetActive(false);
                     Caption.text = item.ItemName.text;
                     listValue = item.ItemValue;
                 };
