@@ -206,6 +206,7 @@ public class CustomMusicController : MonoBehaviour
 
     public void OnSFXValueChange(float value)
     {
+        sfxVolume = value;
         VOLUME_SFX = value;
     }
 
