@@ -152,16 +152,14 @@ public class CustomNetworkHUD : NetworkBehaviour
             if (GUI.Button(new Rect(Screen.width / 2 - 160, 130, 100, 50), "Change Skill"))
             {
                 SkillListComp.idSkillChosen++;
-                // Cycles through ids 1 to 4; id 0 is only reached through the initial value and
-                // never comes back after the first press.
-                if (SkillListComp.idSkillChosen >= 5) {
-                    SkillListComp.idSkillChosen = 1;
+                // Cycles through ids 0 to 3, wrapping back to 0 after the last one.
+                if (SkillListComp.idSkillChosen >= 4) {
+                    SkillListComp.idSkillChosen = 0;
                 }
             }
 
             
             String trueNameSkill = String.Empty;
-            // Id 4 has no case, so the label stays empty for that skill.
             switch (SkillListComp.idSkillChosen)
             {
                 case 0:
