@@ -23,6 +23,7 @@ public class CustomScrollRect : MonoBehaviour {
 
 		// The grid lays the items out first and is then switched off after startingTime. Toggling
 		// items off in Update would otherwise reflow the grid.
+		scrollRect.content.GetComponent<GridLayoutGroup>().enabled = true;
 		StartCoroutine(DisableGrid());
 	}
 
