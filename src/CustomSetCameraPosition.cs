@@ -31,7 +31,7 @@ public class CustomSetCameraPosition : MonoBehaviour
         // Compares the aspect ratio as text and checks all three cases. For example, 16:10 is
         // "1.6" and uses Distance1610, while 16:9 is "1.777…" and matches none, so there is no
         // offset.
-        var ratio = ((float) Screen.width / Screen.height).ToString();
+        var ratio = ((float) Screen.width / Screen.height).ToString(System.Globalization.CultureInfo.InvariantCulture);
         if (ratio.Contains("1.3"))
             upDistance = camPos.forward * Distance43;
         if (ratio.Contains("1.5"))
