@@ -103,9 +103,9 @@ public class CustomToggleUI : MonoBehaviour
         var next = 0;
         var current = 0;
 
-        // If no panel is active in the hierarchy this loop never ends, and an empty UI array makes
-        // the modulo divide by zero.
-        while (true)
+        // Each panel is checked once, so nothing changes if no panel is active in the hierarchy
+        // or the UI array is empty.
+        for (var checkedCount = 0; checkedCount < UI.Length; checkedCount++)
         {
             next = current + 1;
             next %= UI.Length;
