@@ -158,6 +158,30 @@ public class FerrariSpecialSkill : BaseSpecialSkill
 
                 bullet.transform.GetChild(0).gameObject.SetActive(true);
 
+                if (listIgnoreCols != null)
+                {
+                    for (int i = 0; i < listIgnoreCols.Count; i++)
+                    {
+                        if (!listIgnoreCols[i].enabled || !listIgnoreCols[i].gameObject.activeSelf)
+                            continue;
+                        for (int j = 0; j < bullet.Colliders.Length; j++)
+                        {
+                            Physics.IgnoreCollision(bullet.Colliders[j], listIgnoreCols[i]);
+                        }
+                    }
+                }
+
+                for (int i = 0; i < ManualSingletonMono<MapContainer>.Instance.mapObjects.Length; i++)
+                {
+                    if (ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>() != null)
+                    {
+                        for (int j = 0; j < bullet.Colliders.Length; j++)
+                        {
+                            Physics.IgnoreCollision(bullet.Colliders[j], ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>());
+                        }
+                    }
+                }
+
                 if (MainGameObserver.gameMode == GameMode.TeamDeathMatch || MainGameObserver.gameMode == GameMode.CaptureThePoint)
                 {
                     SetIgnoreAllyColliders(true);
