@@ -170,10 +170,14 @@ public class FrostEffect : StatusEffect
 
             }
 
-            // Only offline play schedules the thaw here.
+            // Offline play and bots schedule the thaw here.
             if (pOffline != null)
             {
                 pOffline.StartCoroutine(EndFreeze_Coroutine());
+            }
+            else if (pBot != null)
+            {
+                pBot.StartCoroutine(EndFreeze_Coroutine());
             }
 
         }
@@ -228,8 +232,11 @@ public class FrostEffect : StatusEffect
             {
                 eventTarget = pOffline.carEvent;
             }
-            // Bots are not covered here; with neither controller set this subscription would need
-            // a non-null handler.
+            else if (pBot != null)
+            {
+                eventTarget = pBot.carEvent;
+            }
+            // With no controller set this subscription would need a non-null handler.
             eventTarget.OnTakeDamageFrostEvent += OnTakeFrostDamage;
         }
     }
