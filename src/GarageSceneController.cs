@@ -361,7 +361,7 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 		}
 		// Fetched at the end of Start, but AddListeners and RemoveListeners at the top of Start
 		// already touch invitation. If this is the first Start, the field is still null there and
-		// they would throw.
+		// they skip it.
 		invitation = GetComponent<InvitationController>();
 		
 		if (invitation == null)
@@ -1364,10 +1364,8 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 		{
 			string dateSave = PlayerPrefs.GetString(REWARD);
 			System.DateTime dateTimeSave = System.DateTime.Parse(dateSave);
-			// .Minutes is only the minutes part of the span, from 0 to 59, not the total. Two
-			// hours and 5 minutes therefore count as 5, and hours or days never reach the
-			// threshold.
-			int timePass = System.DateTime.Now.Subtract(dateTimeSave).Minutes;
+			// TotalMinutes counts the whole span, including hours and days.
+			int timePass = (int)System.DateTime.Now.Subtract(dateTimeSave).TotalMinutes;
 			if (timePass >= SGConfigManager.configRewardVideo.GetConfigByID(1).enableTime)
 			{
 				btnVideoReward.SetActive(Advertisement.IsReady("rewardedVideo"));
@@ -1377,13 +1375,12 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 
 	void SaveTimeGetReward()
 	{
-		// Stores now plus enableTime as a future time, so the next check measures time passed
-		// since that later moment.
-		System.DateTime timeGetReward = System.DateTime.Now.AddMinutes(SGConfigManager.configRewardVideo.GetConfigByID(1).enableTime);
+		// Stores the current time, so the next check measures time passed since the reward.
+		System.DateTime timeGetReward = System.DateTime.Now;
 		PlayerPrefs.SetString(REWARD, timeGetReward.ToString());
 		PlayerPrefs.Save();
 		// Invoke takes seconds, so this re-check runs after enableTime seconds although enableTime
-		// is added as minutes above.
+		// is measured in minutes.
 		Invoke("CheckRewardTime", SGConfigManager.configRewardVideo.GetConfigByID(1).enableTime);
 	}
 	
@@ -1465,8 +1462,7 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 				} else
 					return false;
 			} else {
-				// get news content & show popup	
-				StartCoroutine(GetImageAndShowNewsPopup_Coroutine(newsId));
+				// not shown before, so it can show
 				return true;
 
 			}
@@ -1553,9 +1549,9 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 	    }
 		else
 		{
-			// On resume, a lost connection sends the player back to login. Offline practice has a
-			// null sfs, so it is also sent there.
-			if(sfs == null || !sfs.IsConnected)
+			// On resume, a lost connection sends the player back to login. Offline practice is
+			// left where it is.
+			if(!isOfflineMode && (sfs == null || !sfs.IsConnected))
 			{
 				UIManager.ShowLoading();
 				OverloadSFS.Instance.ForceBackToLogin();
@@ -1585,8 +1581,11 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 			Singleton<SGPlayersManager>.Instance.PlayerMe.Statistics.rankChanged += UserRankChanged;
 		}
 
-		// invitation is dereferenced without a null check; see the note in Start.
-		invitation.OnNewInvitation += HandleOnNewInvitation;
+		// invitation may still be null here; see the note in Start.
+		if (invitation != null)
+		{
+			invitation.OnNewInvitation += HandleOnNewInvitation;
+		}
 		UIManager.OnEscapePressed += OnEscapePressed;
 
 		ChatLobbyUI.OnClickJoinRoom += JoinRoom;
@@ -1617,7 +1616,10 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 			OverloadSFS.Instance.OnExtensionResponseListener -= OnExtensionResponse;
 		}
 
-		invitation.OnNewInvitation -= HandleOnNewInvitation;
+		if (invitation != null)
+		{
+			invitation.OnNewInvitation -= HandleOnNewInvitation;
+		}
 		UIManager.OnEscapePressed -= OnEscapePressed;
 
 		ChatLobbyUI.OnClickJoinRoom -= JoinRoom;
