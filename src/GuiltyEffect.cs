@@ -20,9 +20,11 @@ public class GuiltyEffect : StatusEffect
     }
     private bool isGuilty;
     private GameObject laserFx;
+    private CarEventHandler ownerEvents;
     public override void ApplyEffect()
     {
         base.ApplyEffect();
+        UnsubscribeOwnerDie();
         BaseController owner = null;
         if (pOffline != null)
         {
@@ -31,13 +33,15 @@ public class GuiltyEffect : StatusEffect
             owner = ManualSingletonMono<SpawnManager>.Instance.listEnemyInScene.Find(r => r.id == ownerID);
             if (owner != null)
             {
-                owner.GetComponent<CarEventHandler>().OnDieEvent += HandleOnOwnerDieEvent;
+                ownerEvents = owner.GetComponent<CarEventHandler>();
+                ownerEvents.OnDieEvent += HandleOnOwnerDieEvent;
             }
             else
             {
                 if (ManualSingletonMono<SpawnManager>.Instance.player.id == ownerID)
                 {
-                    ManualSingletonMono<SpawnManager>.Instance.player.GetComponent<CarEventHandler>().OnDieEvent += HandleOnOwnerDieEvent;
+                    ownerEvents = ManualSingletonMono<SpawnManager>.Instance.player.GetComponent<CarEventHandler>();
+                    ownerEvents.OnDieEvent += HandleOnOwnerDieEvent;
                 }
             }
         }
@@ -45,7 +49,8 @@ public class GuiltyEffect : StatusEffect
         {
             if (Singleton<SGPlayersManager>.Instance.unetPlayers.ContainsKey(ownerID))
             {
-                Singleton<SGPlayersManager>.Instance.unetPlayers[ownerID].pNet.GetComponent<CarEventHandler>().OnDieEvent += HandleOnOwnerDieEvent;
+                ownerEvents = Singleton<SGPlayersManager>.Instance.unetPlayers[ownerID].pNet.GetComponent<CarEventHandler>();
+                ownerEvents.OnDieEvent += HandleOnOwnerDieEvent;
             }
 
         }
@@ -77,6 +82,7 @@ public class GuiltyEffect : StatusEffect
     public override void EndEffect()
     {
         base.EndEffect();
+        UnsubscribeOwnerDie();
         // Clearing isGuilty makes the coroutine exit after its current wait.
         isGuilty = false;
         if (target != null && target.GetComponent<CarProperties>() != null)
@@ -213,5 +219,13 @@ public class GuiltyEffect : StatusEffect
     {
         timeRemaining = 0;
         EndEffect();
+    }
+    private void UnsubscribeOwnerDie()
+    {
+        if (ownerEvents != null)
+        {
+            ownerEvents.OnDieEvent -= HandleOnOwnerDieEvent;
+            ownerEvents = null;
+        }
     }
 }
