@@ -63,7 +63,7 @@ public class HUDFPS : MonoBehaviour
             }
             
             // Any value of zero or more shows the icon; -1 hides it.
-            if (ping >= 0)
+            if (ping >= 0 && wifiIcon != null)
             {
                 if (!wifiIcon.gameObject.activeSelf)
                 {
