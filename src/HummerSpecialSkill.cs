@@ -61,9 +61,10 @@ public class HummerSpecialSkill : BaseSpecialSkill
             // Each effect is cloned so that duration and owner written below change this car's
             // copy rather than the shared asset.
             bullet.statusEffect[i] = (StatusEffect)Instantiate(bullet.statusEffect[i]);
-            // This reads props.Value even when props is null, so the loop relies on props being
-            // set whenever the template carries status effects.
-            bullet.statusEffect[i].duration = props.Value.durationEffect;
+            // The duration comes from props when they are set; otherwise the template's duration
+            // is kept.
+            if (props != null)
+                bullet.statusEffect[i].duration = props.Value.durationEffect;
             bullet.statusEffect[i].ownerID = bullet.OwnerId;
             if (bullet.statusEffect[i] is BurningEffect)
                 ((BurningEffect)bullet.statusEffect[i]).totalDamageBurning = (short)(_burningDamage * (1 + rateMineDamage));
