@@ -111,9 +111,9 @@ public class IceProjectile : BaseProjectile
 		}
 		int num = 0;
 		// Results fill the fixed six-slot array, so at most six cars in the sphere are processed.
-		Physics.SphereCastNonAlloc(trans.position, radiusImpact, trans.up, hit, 100f, 32768);
+		int hitCount = Physics.SphereCastNonAlloc(trans.position, radiusImpact, trans.up, hit, 100f, 32768);
 		// Slots that hold no transform are skipped.
-		for (int i = 0; i < hit.Length; i++)
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (hit[i].transform == null)
 			{
