@@ -457,7 +457,7 @@ public class InventoryUI : MonoBehaviour
     {
         contentChipsParent.GetComponent<GridLayoutGroup>().enabled = true;
 
-        for (var i = 0; i < ListFilteredChipItem.Count; i++)
+        for (var i = ListFilteredChipItem.Count - 1; i >= 0; i--)
         {
             MoveToShowList(ListFilteredChipItem[i]);
         }
