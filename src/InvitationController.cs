@@ -41,6 +41,16 @@ public class InvitationController : MonoBehaviour {
         yield return null;
     }
 
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.INVITATION, OnInvitationReceived);
+            sfs.RemoveEventListener(SFSEvent.INVITATION_REPLY, OnInvitationReply);
+            sfs.RemoveEventListener(SFSEvent.INVITATION_REPLY_ERROR, OnInvitationReplyError);
+        }
+    }
+
     // event handlers
     void OnInvitationReceived(BaseEvent evt)
     {
