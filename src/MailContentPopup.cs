@@ -150,9 +150,11 @@ public class MailContentPopup : UIDialog
         }
         else if (typeBox == TypeBox.System)
         {
-            // The claim and OK buttons are not reset in this branch, so they keep whatever state
-            // the last gift mail left them in.
+            // The claim button is hidden and OK is shown, whatever state the last gift mail left
+            // them in.
             groupGiftUI.SetActive(false);
+            buttonClaim.SetActive(false);
+            buttonOK.SetActive(true);
             lbContentMessage.text = _content;
             lbContent.text = string.Empty;
             groupSystemMsgUI.SetActive(true);
