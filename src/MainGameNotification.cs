@@ -169,9 +169,9 @@ public class MainGameNotification : ManualSingletonMono<MainGameNotification>
 				actionNotice.canvasGroup.alpha = 0;
 				DOTween.To(()=> actionNotice.canvasGroup.alpha,x=> actionNotice.canvasGroup.alpha = x, 1f, 0.25f);
 
-                // As written, this branch runs whenever any kill notice is pending, whatever the
-                // mode. The team-colour branch below runs only when the kill dictionary is empty.
-                if ((dictKillNotice.Count > 0 && MainGameObserver.gameMode == GameMode.CaptureThePoint) || dictKillNotice.Count > 0)
+                // Kill and capture notices carry whether they are on the player's side. The others
+                // carry whether the sender is on Team A, which the team-colour branch below reads.
+                if (objNotice.typeNotice == TypeNotice.KILL || objNotice.typeNotice == TypeNotice.CAPTURE_FLAG)
                 {
                     if (objNotice.isPlayerTeam) actionNotice.bg.color = ColorUtils.GetColorByHex(ColorUtils.NOTI_SIDE_ALLY);
                     else actionNotice.bg.color = ColorUtils.GetColorByHex(ColorUtils.NOTI_SIDE_ENEMY);
