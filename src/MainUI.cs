@@ -577,7 +577,7 @@ public class MainUI : ManualSingletonMono<MainUI>
 		{
 			rightImg.color = Color.white;
 		}
-		else
+		else if(h < 0)
 		{
 			leftImg.color = Color.white;
 		}
@@ -621,7 +621,7 @@ public class MainUI : ManualSingletonMono<MainUI>
 		{
 			upImg.color = Color.white;
 		}
-		else
+		else if(v < 0)
 		{
 			downImg.color = Color.white;
 			curTimeAutoMove = 0;
