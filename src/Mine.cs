@@ -23,6 +23,7 @@ public class Mine : BaseProjectile
 
     #region Private properties
     private byte idxMine = 0;	// To identify Mine for destroy or burst
+    private int burstCount = 0;	// Changes on burst so a pending expiry for an earlier life is skipped
     #endregion
 
     #region Monobehaviour functions
@@ -127,7 +128,9 @@ public class Mine : BaseProjectile
 
     private IEnumerator<float> OnDestroyMine_Coroutine()
     {
+        int startBurstCount = burstCount;
         yield return Timing.WaitForSeconds(timeDestroy);
+        if (startBurstCount != burstCount) yield break;
 
         Transform ts = PathologicalGames.PoolManager.Pools[DefinedPoolName.COLLIDE_HIT].Spawn(collideBulletFx.name);
         // Collider is disabled before despawn so nothing triggers during the expiry effect.
@@ -147,7 +150,8 @@ public class Mine : BaseProjectile
         ts.position = transform.position;
         ts.rotation = Quaternion.Euler(-90, 0, 0);
 
-        // Stops the expiry coroutine path on this object before returning it to the pool.
+        // Ends the expiry path on this object before returning it to the pool.
+        burstCount++;
         StopAllCoroutines();
         var sp = PathologicalGames.PoolManager.Pools[DefinedPoolName.PROJECTILES];
         sp.Despawn(transform);
