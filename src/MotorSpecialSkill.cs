@@ -39,7 +39,7 @@ public class MotorSpecialSkill : BaseSpecialSkill
         }
         if (transform.root.GetComponent<AIController>() != null)
         {
-            bullet.kineticDamage = (short)(bullet.kineticDamage * transform.root.GetComponent<AIController>().damagePercent);
+            originLaserDamage = bullet.kineticDamage = (short)(bullet.kineticDamage * transform.root.GetComponent<AIController>().damagePercent);
         }
 
         //if attacker is destroyed
@@ -61,12 +61,13 @@ public class MotorSpecialSkill : BaseSpecialSkill
 
     private short originLaserDamage;
     private float originDuration;
+    private float buffDamagePercent;
 
     public override void BuffDamageSpecialSkill(float _buffPercent)
     {
         base.BuffDamageSpecialSkill(_buffPercent);
-        // Buff from the base, e.g. 100 at 0.2 gives 120, but the next shot's FireLaser overwrites
-        // this from the base without the buff.
+        // Buff from the base, e.g. 100 at 0.2 gives 120; the buff is kept for the next shot's FireLaser.
+        buffDamagePercent = _buffPercent;
         bullet.kineticDamage = (short)(originLaserDamage + originLaserDamage * _buffPercent);
     }
 
@@ -101,7 +102,7 @@ public class MotorSpecialSkill : BaseSpecialSkill
         var criticalDamage = isCriticalDamage ? bullet.CriticalDamage : 0f;
         // Critical and extra damage add up as fractions: 100 with crit 0.5 and extra 0.2 gives
         // 170.
-        bullet.kineticDamage = (short)(originLaserDamage * (1 + criticalDamage + extraDmg));
+        bullet.kineticDamage = (short)(originLaserDamage * (1 + buffDamagePercent) * (1 + criticalDamage + extraDmg));
         bullet.timeDestroy = originDuration * (1 + extraDuration);
         if (listIgnoreCols != null)
         {
