@@ -19,6 +19,8 @@ public class NapalmBombProjectile : BaseProjectile
 
     #region Private properties
     private byte idxMine = 0;	// To identify Mine for destroy or burst
+    private int fireCount = 0;	// Distinguishes timers left from an earlier spawn
+    private bool hasBurst = false;
     #endregion
 
     #region Monobehaviour functions
@@ -37,6 +39,8 @@ public class NapalmBombProjectile : BaseProjectile
         idxMine = incrementMine;
         // Example: owner 3, counter 7 gives "NapalmBomb_3_7".
         name = "NapalmBomb_" + ownerId + "_" + idxMine;
+        hasBurst = false;
+        fireCount++;
         Timing.RunCoroutine(OnDestroyMine_Coroutine());
     }
 
@@ -79,7 +83,9 @@ public class NapalmBombProjectile : BaseProjectile
 
     private IEnumerator<float> OnDestroyMine_Coroutine()
     {
+        int count = fireCount;
         yield return Timing.WaitForSeconds(timeDestroy);
+        if (hasBurst || count != fireCount) yield break;
         // Expiry bursts with no direct target, so every car in range is hit.
         BurstMine(null);
         var sp = PathologicalGames.PoolManager.Pools[DefinedPoolName.PROJECTILES];
@@ -104,6 +110,7 @@ public class NapalmBombProjectile : BaseProjectile
             }
         }
 
+        hasBurst = true;
         ExplosionAOE(other);
         StopAllCoroutines();
         var sp = PathologicalGames.PoolManager.Pools[DefinedPoolName.PROJECTILES];
