@@ -25,6 +25,7 @@ public class NapalmMissileProjectile : BaseProjectile
 
     private bool stopChase;
     private bool isDestroyed;
+    private IEnumerator<float> lifetimeCoroutine;
 
     public override void DoAfterFire()
     {
@@ -88,7 +89,8 @@ public class NapalmMissileProjectile : BaseProjectile
         }
 
         // Lifetime expiry. If nothing is hit, the missile despawns after timeDestroy seconds.
-        Timing.RunCoroutine(Destroy_Coroutine(timeDestroy));
+        lifetimeCoroutine = Destroy_Coroutine(timeDestroy);
+        Timing.RunCoroutine(lifetimeCoroutine);
     }
 
     protected override void DoBulletFixedUpdate()
@@ -171,7 +173,10 @@ public class NapalmMissileProjectile : BaseProjectile
             tail.gameObject.SetActive(false);
         }
 
-        Timing.KillCoroutine(Destroy_Coroutine(1f));
+        if (lifetimeCoroutine != null)
+        {
+            Timing.KillCoroutine(lifetimeCoroutine);
+        }
         // Despawns one second after impact, which leaves time for the trail and tail effects to
         // hide.
         Timing.RunCoroutine(Destroy_Coroutine(1f));
