@@ -108,7 +108,12 @@ public class OtherPlayeProfileUI : UIDialog
         {
             // redirect=false makes the Graph API return JSON holding data.url instead of the image
             // itself.
-            FB.API(("/" + FB_ID + "/picture?redirect=false&type=large"), HttpMethod.GET, ProfilePhotoCallback);
+            string requestedId = FB_ID;
+            FB.API(("/" + FB_ID + "/picture?redirect=false&type=large"), HttpMethod.GET, result =>
+            {
+                if (requestedId == FB_ID)
+                    ProfilePhotoCallback(result);
+            });
         }
     }
 
@@ -133,10 +138,12 @@ public class OtherPlayeProfileUI : UIDialog
     /// </summary>
     IEnumerator GetTextureFromLink(string url)
     {
+        string id = FB_ID;
         WWW w = new WWW(url);
         yield return w;
-        RImg_Avatar.texture = w.texture;
-        DictAvatar.Add(FB_ID, w.texture);
+        if (id == FB_ID)
+            RImg_Avatar.texture = w.texture;
+        DictAvatar[id] = w.texture;
 
     }
     /// <summary>
