@@ -64,7 +64,7 @@ public class OverloadAssetBundle : ManualSingletonMono<OverloadAssetBundle> {
             yield return StartCoroutine(request);
         }
 
-        loadAssetBundleManifestFailed = request.IsDownloadingError;
+        loadAssetBundleManifestFailed = request != null && request.IsDownloadingError;
         isInitialized = true;
     }
 
