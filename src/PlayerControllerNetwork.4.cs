@@ -422,8 +422,9 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 
         if (MainGameObserver.gameMode == GameMode.DeathMatch)
         {
-            spawnPos = NetworkManager.singleton.GetStartPosition().position;
-            spawnRot = NetworkManager.singleton.GetStartPosition().rotation;
+            Transform startPos = NetworkManager.singleton.GetStartPosition();
+            spawnPos = startPos.position;
+            spawnRot = startPos.rotation;
         }
 
         GameObject newPlayer = (GameObject)Instantiate(NetworkManager.singleton.spawnPrefabs[idxPlayerPrefab], spawnPos, spawnRot);
