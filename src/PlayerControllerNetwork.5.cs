@@ -121,6 +121,9 @@ public partial class PlayerControllerNetwork : BaseControllerNetwork
 					if( botIdx != -1 && botIdx < BotUnetManager.Instance.listBotCurHP.Count ) {
 						_damages.Add( element.totalDamage );
 						_lastHitIds.Add( element.lastHitId );
+					} else {
+						_damages.Add( 0 );
+						_lastHitIds.Add( 0 );
 					}
 					element.totalDamage = 0;
 				} else {
