@@ -575,6 +575,11 @@ public class PrepareBattleUI : MonoBehaviour
             // Only teammates other than you move this index forward. Indexes of 3 or more are
             // skipped, so at most two teammates are shown.
             int charSlotIndex = 1;
+            for (int s = 1; s < teamSlots.Length; s++)
+            {
+                teamSlots[s].gameObject.SetActive(false);
+                teamSlots[s].uid = string.Empty;
+            }
             for (int i = 0; i < currentRoom.PlayerList.Count; i++)
             {
                 User user = currentRoom.PlayerList[i];
