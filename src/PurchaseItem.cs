@@ -426,7 +426,7 @@ public class PurchaseItem : MonoBehaviour
                         SetTextAmount(this.TextAmountCoin, config.coinPurchase);
                         SetTextAmount(this.TextAmountShard, config.skinShardPurchase);
                         SetTextAmount(this.TextAmountScrap, config.scrapPurchase);
-                        SetTextAmount(this.TextAmountBoost, config.dayExpBoost, true);
+                        SetTextAmount(this.TextAmountBoost, config.dayExpBoost * 24, true);
                     }
                 }
                 break;
