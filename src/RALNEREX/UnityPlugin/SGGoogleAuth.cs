@@ -134,8 +134,6 @@ namespace RALNEREX.UnityPlugin
             else { isSignedIn = true; }
             
             finishSignout = true;
-
-            account = null;
         }
 
         /// <summary>
