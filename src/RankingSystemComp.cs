@@ -175,6 +175,7 @@ public class RankingSystemComp : ManualSingletonMono<RankingSystemComp>
 			rankingItem.lbScore.text = score.ToString();
 			rankingItem.fbid = fbid;
 			rankingItem.exp = exp;
+			rankingItem.listMostCharacterPlayed.Clear();
 
 			// Every most-played entry whose nickname matches this row is copied in, keyed by car
 			// id, so a later entry for the same car overwrites the earlier count.
