@@ -42,12 +42,12 @@ public class RankingUI : MonoBehaviour {
 
                 var obj = SGGameObjectUtils.LoadGameObject(rankingSoloContent.transform, rankSlotSoloPrefab.gameObject);
                 var rankSlotUI = obj.GetComponent<RankSlotUI>();
-                // The indexer throws if RankingInGame has no entry for this player yet.
-                var userDetail = ManualSingletonMono<RankingInGame>.Instance.dictUserDetailInfo[item.Value.pNet.unetId];
+                // RankingInGame may have no entry for this player yet; the level is left blank then.
+                var dictUserDetail = ManualSingletonMono<RankingInGame>.Instance.dictUserDetailInfo;
 
                 if (rankSlotUI != null) {
                     rankSlotUI.unetID = item.Value.pNet.unetId;
-                    rankSlotUI.lbLevelPlayer.text = "Lv. " + userDetail.level;
+                    rankSlotUI.lbLevelPlayer.text = dictUserDetail.ContainsKey(item.Value.pNet.unetId) ? "Lv. " + dictUserDetail[item.Value.pNet.unetId].level : string.Empty;
                     rankSlotUI.lbPlayername.text = item.Value.pNet.nickName + string.Empty;
                     rankSlotUI.lbKill.text = item.Value.pNet.countKilled + string.Empty;
                     rankSlotUI.lbDead.text = item.Value.pNet.countDead + string.Empty;
@@ -127,11 +127,11 @@ public class RankingUI : MonoBehaviour {
     void AddTeamRankingItem(KeyValuePair<uint, PlayerModel> player, ref int idx) {
         var obj = SGGameObjectUtils.LoadGameObject(rankingTeamContent.transform, rankSlotTeamPrefab.gameObject);
         var rankSlotUI = obj.GetComponent<RankSlotUI>();
-        var userDetail = ManualSingletonMono<RankingInGame>.Instance.dictUserDetailInfo[player.Value.pNet.unetId];
+        var dictUserDetail = ManualSingletonMono<RankingInGame>.Instance.dictUserDetailInfo;
 
         if (rankSlotUI != null) {
             rankSlotUI.unetID = player.Value.pNet.unetId;
-            rankSlotUI.lbLevelPlayer.text = "Lv. " + userDetail.level;
+            rankSlotUI.lbLevelPlayer.text = dictUserDetail.ContainsKey(player.Value.pNet.unetId) ? "Lv. " + dictUserDetail[player.Value.pNet.unetId].level : string.Empty;
             rankSlotUI.lbPlayername.text = player.Value.pNet.nickName + string.Empty;
             rankSlotUI.lbKill.text = player.Value.pNet.countKilled + string.Empty;
             rankSlotUI.lbDead.text = player.Value.pNet.countDead + string.Empty;
