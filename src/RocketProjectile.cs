@@ -27,6 +27,8 @@ public class RocketProjectile : BaseProjectile
 
     private bool stopChase;
 
+    private IEnumerator<float> destroyHandle;
+
     public override void DoAfterFire()
     {
         base.DoAfterFire();
@@ -77,7 +79,8 @@ public class RocketProjectile : BaseProjectile
         }
 
         // Despawns after timeDestroy seconds if nothing is hit.
-        Timing.RunCoroutine(Destroy_Coroutine(timeDestroy));
+        destroyHandle = Destroy_Coroutine(timeDestroy);
+        Timing.RunCoroutine(destroyHandle);
     }
 
     protected override void DoBulletFixedUpdate()
@@ -152,9 +155,13 @@ public class RocketProjectile : BaseProjectile
             tail.gameObject.SetActive(false);
         }
 
-        Timing.KillCoroutine(Destroy_Coroutine(1f));
+        if (destroyHandle != null)
+        {
+            Timing.KillCoroutine(destroyHandle);
+        }
         // Despawns one second after the explosion is spawned.
-        Timing.RunCoroutine(Destroy_Coroutine(1f));
+        destroyHandle = Destroy_Coroutine(1f);
+        Timing.RunCoroutine(destroyHandle);
     }
     
     private IEnumerator<float> Destroy_Coroutine(float _timeDestroy)
