@@ -23,6 +23,8 @@ public class RollingBombProjectile : BaseProjectile
 
     private bool isCollideFx;
 
+    private IEnumerator<float> lifetimeCoroutine;
+
     public override void DoAfterFire()
     {
         base.DoAfterFire();
@@ -56,7 +58,8 @@ public class RollingBombProjectile : BaseProjectile
         rigid.velocity = speed / 10f * rigid.velocity.normalized;
 
         // On expiry the bomb despawns with an explosion effect.
-        Timing.RunCoroutine(Destroy_Coroutine(timeDestroy, true));
+        lifetimeCoroutine = Destroy_Coroutine(timeDestroy, true);
+        Timing.RunCoroutine(lifetimeCoroutine);
     }
 
     protected override void DoBulletUpdate()
@@ -142,15 +145,19 @@ public class RollingBombProjectile : BaseProjectile
                     // The force runs from the hit car toward the bomb, scaled by forceImpact. At
                     // 3000, a one-unit gap gives an impulse of 3000.
                     Vector3 force = (trans.position - other.transform.position) * forceImpact;
-                    Vector3 knockPos = car.com.localPosition;
+                    Vector3 knockPos = car.com.position;
                     other.transform.root.GetComponent<RCCCarControllerV2>().rigid.AddForceAtPosition(force, knockPos, ForceMode.Impulse);
                 }
             }
         }
 
         // Replaces the lifetime timer with a one-second despawn that spawns no further explosion.
-        Timing.KillCoroutine(Destroy_Coroutine(1f, true));
-        Timing.RunCoroutine(Destroy_Coroutine(1f, false));
+        if (lifetimeCoroutine != null)
+        {
+            Timing.KillCoroutine(lifetimeCoroutine);
+        }
+        lifetimeCoroutine = Destroy_Coroutine(1f, false);
+        Timing.RunCoroutine(lifetimeCoroutine);
     }
 
     private void DestroyProjectile(bool explosiveFx = true)
