@@ -14,11 +14,13 @@ public sealed class SFSUtils
 	private const int GENERATE_ID_MIN_SIZE 		= 30;
 
     private static Queue<string> _cacheGeneratedId;
+	private static long _lastTick;
 
 	/// <summary>
 	/// Ids come from a cache refilled to 100 whenever fewer than 30 remain. Each is the current
-	/// tick count in base64 with '+', '/' and padding removed, so entries made in the same refill
-	/// can repeat.
+	/// tick count (raised past the previous id's value) in base64 with '+', '/' and padding removed.
+	/// Removing them can make two ticks read the same, so an id already queued is made again from
+	/// the next tick.
 	/// </summary>
 	public static string MessageIdentifier { 
 		get {
@@ -32,8 +34,14 @@ public sealed class SFSUtils
 			    if (_cacheGeneratedId.Count < GENERATE_ID_MIN_SIZE)
 			    {
 				    for (int i = (GENERATE_ID_QUEUE_SIZE - _cacheGeneratedId.Count); i > 0; i--)
-					    _cacheGeneratedId.Enqueue(Convert.ToBase64String(BitConverter.GetBytes(DateTime.Now.Ticks))
-						    .Replace("+", string.Empty).Replace("/", string.Empty).TrimEnd(new char[]{'='}));
+				    {
+					    string id;
+					    do
+						    id = Convert.ToBase64String(BitConverter.GetBytes(_lastTick = Math.Max(_lastTick + 1, DateTime.Now.Ticks)))
+							    .Replace("+", string.Empty).Replace("/", string.Empty).TrimEnd(new char[]{'='});
+					    while (_cacheGeneratedId.Contains(id));
+					    _cacheGeneratedId.Enqueue(id);
+				    }
 			    }
                 generatedValue = _cacheGeneratedId.Dequeue();
             }
