@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -56,7 +57,7 @@ public class SkillData
         skillLevelMax = skill.maxPoint;
         bonusValue = skill.value.Split(';');
         // The first entry of the semicolon-separated config value is the full-level bonus.
-        skillValue = float.Parse(bonusValue[0]);
+        skillValue = float.Parse(bonusValue[0], CultureInfo.InvariantCulture);
         skillDescription = skill.describe;
         skillType = (SkillTreeType)skill.skillType;
         skillUnit = skill.unit;
