@@ -193,7 +193,7 @@ public class SkillTreeUI : MonoBehaviour
     public void OnButtonRemoveClicked()
     {
         // Refunds every learned level, then removes the skills in reverse of dictionary order.
-        // learnedSkills itself is not cleared here.
+        // learnedSkills is cleared once the trees have been updated.
         List<LearnedSkillDetail> removeLearnSkill = new List<LearnedSkillDetail>();
         foreach (KeyValuePair<int, int> item in learnedSkills)
         {
@@ -212,9 +212,10 @@ public class SkillTreeUI : MonoBehaviour
         {
             GetSkillTreeByType(GetSkillTypeById(removeLearnSkill[i].id)).RemoveSkill(removeLearnSkill[i].id);
         }
+        learnedSkills.Clear();
         OnSkillSelect(selectedItem);
 
-        ButtonApply.interactable = false;
+        ButtonApply.interactable = CheckSkillChanged();
     }
 
     /// <summary>
@@ -336,6 +337,8 @@ public class SkillTreeUI : MonoBehaviour
 
             currentSkillPoint = SkillPoint;
 
+            oldLearnedSkills = new Dictionary<int, int>();
+            learnedSkills = new Dictionary<int, int>();
             foreach (KeyValuePair<int, string> skill in SGPlayersManager.Instance.PlayerMe.ListPlayerSkills)
             {
                 if (pageID == skill.Key)
