@@ -281,15 +281,19 @@ public class SkinListComp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The ID is added to listOwnedSkin before confirmation, and this list is what the unlock
-	/// request sends.
+	/// The unlock request sends a copy of listOwnedSkin with the ID added; the ID joins
+	/// listOwnedSkin itself only when the server confirms the unlock.
 	/// </summary>
 	public void OnUnlockSkinByGem()
 	{
 		int valueType = 1;
 		int id = configSkins[selectedIdxSkin].id;
 		int costGem = configSkins[selectedIdxSkin].costGem;
-		listOwnedSkin.Add(id);
+		List<int> requestSkins = new List<int>(listOwnedSkin);
+		if (!requestSkins.Contains(id))
+		{
+			requestSkins.Add(id);
+		}
 		if (Singleton<SGPlayersManager>.Instance.PlayerMe.Property.Gem < costGem)
 		{
 			string no = "Not Enough Gem! Do you want to buy more?";
@@ -313,7 +317,7 @@ public class SkinListComp : MonoBehaviour
 				{
 					// The cost is reread when the dialog answers, so it follows selectedIdxSkin at
 					// that moment rather than at the click.
-					OnUnlockSkinRequest(groupSkinID, listOwnedSkin, id, valueType, configSkins[selectedIdxSkin].costGem);
+					OnUnlockSkinRequest(groupSkinID, requestSkins, id, valueType, configSkins[selectedIdxSkin].costGem);
 				}
 				return true;
 			});
@@ -325,7 +329,11 @@ public class SkinListComp : MonoBehaviour
 		int valueType = 2;
 		int id = configSkins[selectedIdxSkin].id;
 		int costCraft = configSkins[selectedIdxSkin].costCraft;
-		listOwnedSkin.Add(id);
+		List<int> requestSkins = new List<int>(listOwnedSkin);
+		if (!requestSkins.Contains(id))
+		{
+			requestSkins.Add(id);
+		}
 		// When shards are short, the player is offered to buy the shortfall with gems instead of
 		// unlocking.
 		if (Singleton<SGPlayersManager>.Instance.PlayerMe.Property.CraftSkin < costCraft)
@@ -338,7 +346,7 @@ public class SkinListComp : MonoBehaviour
 			{
 				if (call == MessageBox.DialogResult.Yes)
 				{
-					OnUnlockSkinRequest(groupSkinID, listOwnedSkin, id, valueType, configSkins[selectedIdxSkin].costCraft);
+					OnUnlockSkinRequest(groupSkinID, requestSkins, id, valueType, configSkins[selectedIdxSkin].costCraft);
 				}
 				return true;
 			});
@@ -375,6 +383,10 @@ public class SkinListComp : MonoBehaviour
 					ManualSingletonMono<GarageSceneController>.Instance.playerPropComp.lbScraftSkin.text = res.userCraftSkin.ToString();
 					ManualSingletonMono<GarageSceneController>.Instance.playerPropComp.lbGem.text = res.userGem.ToString();
 					Singleton<SGPlayersManager>.Instance.PlayerMe.ListCarSkins[_groupID] = res.strSkinID;
+					if (_groupID == groupSkinID && !listOwnedSkin.Contains(_skinID))
+					{
+						listOwnedSkin.Add(_skinID);
+					}
 					listSkinItem[selectedIdxSkin].LoadSkinCarModel(selectedIdxSkin);
 					List<ConfigSkinRecord> skinsByGroup = SGConfigManager.configSkin.GetSkinsByGroup(_groupID);
 					for (int i = 0; i < skinsByGroup.Count; i++)
