@@ -24,9 +24,9 @@ public class SlowEffect : StatusEffect
         {
             RCCCarControllerV2 carCont = target.GetComponent<RCCCarControllerV2>();
             Vector3 _speed = carCont.rigid.velocity;
-            // Horizontal velocity is multiplied by slowValuePercent while max speed uses 1 minus
-            // it; with 0.3, velocity drops to 30% and the cap to 70% of originSpeed.
-            carCont.rigid.velocity = new Vector3(_speed.x * slowValuePercent, _speed.y, _speed.z * slowValuePercent);
+            // Horizontal velocity and max speed are both scaled by 1 minus slowValuePercent;
+            // with 0.3, velocity drops to 70% and the cap to 70% of originSpeed.
+            carCont.rigid.velocity = new Vector3(_speed.x * (1 - slowValuePercent), _speed.y, _speed.z * (1 - slowValuePercent));
             carCont.maxspeed = carCont.originSpeed * (1 - slowValuePercent);
 
             // The floating text shows only on the first application while still slowed.
