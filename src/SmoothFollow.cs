@@ -142,9 +142,9 @@ public class SmoothFollow : MonoBehaviour
 		if (Physics.Linecast(carSpot, camSpot, out hit, CamOcclusion)) {
 			//	Line of sight check
 			float tempDist = Vector3.Distance(carSpot, hit.point);
-			// For example, distance 10 with a hit 2 away gives 5. This repeats every frame while
+			// For example, a hit 2 away gives distance 2. This holds every frame while
 			// blocked and stays within 1..originDistance.
-			distance /= tempDist;
+			distance = tempDist;
 			distance = Mathf.Clamp(distance, 1, originDistance);
 			isOccluding = true;
 			camSmoothTarget.distance = distance;
