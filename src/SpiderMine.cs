@@ -103,8 +103,8 @@ public class SpiderMine : BaseProjectile
     }
 
     /// <summary>
-    /// A reused buffer that holds at most 6 hits. Slots left over from earlier casts are not
-    /// cleared.
+    /// A reused buffer that holds at most 6 hits. Only the slots filled by the latest cast are
+    /// read.
     /// </summary>
     RaycastHit[] hit = new RaycastHit[6];
     protected override void DoBulletUpdate()
@@ -133,9 +133,9 @@ public class SpiderMine : BaseProjectile
                         Transform enemyTarget = null;
 
                         int layerMask = 1 << 15;
-                        Physics.SphereCastNonAlloc(trans.position, targetRange, trans.up, hit, 100f, layerMask);
+                        int hitCount = Physics.SphereCastNonAlloc(trans.position, targetRange, trans.up, hit, 100f, layerMask);
 
-                        for (int i = 0; i < hit.Length; i++)
+                        for (int i = 0; i < hitCount; i++)
                         {
                             if (hit[i].transform == null)
                             {
@@ -194,9 +194,9 @@ public class SpiderMine : BaseProjectile
                     Transform enemyTarget = null;
 
                     int layerMask = 1 << 15;
-                    Physics.SphereCastNonAlloc(trans.position, targetRange, trans.up, hit, 100f, layerMask);
+                    int hitCount = Physics.SphereCastNonAlloc(trans.position, targetRange, trans.up, hit, 100f, layerMask);
 
-                    for (int i = 0; i < hit.Length; i++)
+                    for (int i = 0; i < hitCount; i++)
                     {
                         if (hit[i].transform == null)
                         {
@@ -284,7 +284,7 @@ public class SpiderMine : BaseProjectile
                 // target's HP reaches zero.
                 if (isPlayerMeProjectile())
                 {
-                    PlayerControllerNetwork.playerMeObject.GetComponent<PlayerSkillCommands>().CallCmdDestroySpiderMine(idxGrenade, ownerId);
+                    PlayerControllerNetwork.playerMeObject.GetComponent<PlayerSkillCommands>().CallCmdDestroySpiderMine(idxId, ownerId);
                 }
             }
         }
