@@ -59,8 +59,8 @@ public class TotalBonusUI : MonoBehaviour {
 		GetEquippedChips(chipList.tempCarID);
 		Dictionary<int, float> totalBonus = GetTotalBonusList();
 		GetBasicInfo(chipList.tempCarID);
-		UpdateInfo(totalBonus);
 		GetSpecialSkilInfo(chipList.tempCarID, totalBonus);
+		UpdateInfo(totalBonus);
 		GetBonusDetails(totalBonus);
 	}
 
@@ -73,8 +73,8 @@ public class TotalBonusUI : MonoBehaviour {
 		// Sums the bonuses from the chip set just copied in, so SetEquippedChips must run first.
 		Dictionary<int, float> totalBonus = GetTotalBonusList();
 		GetBasicInfo(chipList.tempCarID);
-		UpdateInfo(totalBonus);
 		GetSpecialSkilInfo(chipList.tempCarID, totalBonus);
+		UpdateInfo(totalBonus);
 		GetBonusDetails(totalBonus);
 	}
 
@@ -481,8 +481,8 @@ public class TotalBonusUI : MonoBehaviour {
 			if (attributeConfig.group == 1) { // Basic special skill
 				if (totalBonus.Key == 301) {
 					if (totalBonus.Value > 0) {
-						// Uses configSpecialSkill from the previous refresh, since
-						// GetSpecialSkilInfo runs after this method.
+						// Uses configSpecialSkill set by GetSpecialSkilInfo, which runs
+						// before this method.
 						specialSkillUI.lbMaxStackValue.text = (configSpecialSkill.maxStack + totalBonus.Value) + "<color=#00FF01FF>(+" + totalBonus.Value + ")</color>";
 					} else if (totalBonus.Value < 0) {
 						specialSkillUI.lbMaxStackValue.text = (configSpecialSkill.maxStack + totalBonus.Value) + "<color=#FF0000FF>(" + totalBonus.Value + ")</color>";
