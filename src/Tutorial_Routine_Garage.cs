@@ -163,9 +163,11 @@ public class Tutorial_Routine_Garage : MonoBehaviour {
 			} 
 			else 
 			{
-				// Once false, this static flag stays false for the session, so later garage visits
-				// skip the checks and hide the tutorial.
-				PlayTutorial = false;
+				// The static flag turns false once step 4 is saved and then stays false for the
+				// session, so later garage visits skip the checks and hide the tutorial.
+				PlayTutorial = SGPlayersManager.Instance.PlayerMe.Property.StepTutorial < 4;
+				gameObject.SetActive (false);
+				return;
 			}
 		}
 		gameObject.SetActive (PlayTutorial);
