@@ -83,7 +83,7 @@ public class UIWrapScrollRect : MonoBehaviour
     {
         // Width covers every column; itemSize 100, gap.x 10, totalItem 100 and maxPerLine 2 give
         // 110 * 100 / 2 = 5500.
-        Content.SetWidth((itemSize + gap.x) * totalItem / maxPerLine);
+        Content.SetWidth((itemSize + gap.x) * Mathf.CeilToInt((float)totalItem / maxPerLine));
         items = scrollRect.content.GetComponentsInChildren<UIWrapScrollRectItem>(true);
         Array.Sort(items, delegate(UIWrapScrollRectItem a, UIWrapScrollRectItem b) { return a.Depth.CompareTo(b.Depth); });
         for (int i = 0; i < items.Length; i++)
@@ -127,7 +127,7 @@ public class UIWrapScrollRect : MonoBehaviour
             {
                 if (FirstItem)
                 {
-                    var pos2 = FirstItem.position;
+                    var pos2 = scrollRect.transform.InverseTransformPoint(FirstItem.position) - (Vector3)scrollRect.transform.AsRectTransform().rect.min;
                     if (pos2.x < Left)
                     {
                         for (int i = 0; i < maxPerLine; i++)
@@ -142,7 +142,7 @@ public class UIWrapScrollRect : MonoBehaviour
             {
                 if (LastItem)
                 {
-                    var pos2 = LastItem.position;
+                    var pos2 = scrollRect.transform.InverseTransformPoint(LastItem.position) - (Vector3)scrollRect.transform.AsRectTransform().rect.min;
                     if (pos2.x > Right)
                     {
                         for (int i = 0; i < maxPerLine; i++)
@@ -166,7 +166,7 @@ public class UIWrapScrollRect : MonoBehaviour
         firstItemInfo.realIndex = lastItemInfo.realIndex + 1;
         // Column comes from integer division; with realIndex 7, maxPerLine 3, itemSize 100 and
         // gap.x 10, x = 2 * 110 + 50 = 270.
-        Vector2 pos = new Vector2(Mathf.FloorToInt(firstItemInfo.realIndex / maxPerLine) * (itemSize + gap.x) + itemSize * 0.5f, 0);
+        Vector2 pos = new Vector2(Mathf.FloorToInt((float)firstItemInfo.realIndex / maxPerLine) * (itemSize + gap.x) + itemSize * 0.5f, 0);
         pos.y = (firstItemInfo.DataIndex % maxPerLine) * -(itemSize + gap.y);
         firstItemInfo.transform.localPosition = pos;
         // Moving the item into the last sibling slot keeps FirstItem and LastItem pointing at the
@@ -183,7 +183,7 @@ public class UIWrapScrollRect : MonoBehaviour
         if (!IsInfinity && firstItemInfo && firstItemInfo.realIndex <= 0) return;
 
         lastItemInfo.realIndex = firstItemInfo.realIndex - 1;
-        Vector2 pos = new Vector2(Mathf.FloorToInt(lastItemInfo.realIndex / maxPerLine) * (itemSize + gap.x) + itemSize * 0.5f, 0);
+        Vector2 pos = new Vector2(Mathf.FloorToInt((float)lastItemInfo.realIndex / maxPerLine) * (itemSize + gap.x) + itemSize * 0.5f, 0);
         pos.y = (lastItemInfo.DataIndex % maxPerLine) * -(itemSize + gap.y);
         lastItemInfo.transform.localPosition = pos;
         // The item takes the first sibling slot, so it becomes FirstItem.
