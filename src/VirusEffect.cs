@@ -124,6 +124,11 @@ public class VirusEffect : StatusEffect
                 pOffline.StopCoroutine(virusCoroutine);
             }
 
+            if (pBot != null)
+            {
+                pBot.StopCoroutine(virusCoroutine);
+            }
+
             virusCoroutine = null;
         }
         
@@ -131,6 +136,10 @@ public class VirusEffect : StatusEffect
         if (pOnline != null)
         {
             pOnline.carEvent.OnDieEvent -= HandleOnDieEvent;
+        }
+        else if (pBot != null)
+        {
+            pBot.carEvent.OnDieEvent -= HandleOnDieEvent;
         }
         else if (pOffline != null)
         {
@@ -170,7 +179,10 @@ public class VirusEffect : StatusEffect
                         pOnline.TotalDamage += _dmgSec;
                         pOnline.LastHitNetId = ownerID;
                         pOnline.CallCmdHealHP(ownerID, (short) (_dmgSec * hpAbsorb));
-                        ((AmbulancePassiveSkill) ownerCarProp.skillManager.passiveSkill).fx.GetComponent<ParticleSystem>().Play();
+                        if (ownerCarProp != null && ownerCarProp.typePassiveSkill == PassiveSkills.AmbulancePassiveSkill)
+                        {
+                            ((AmbulancePassiveSkill) ownerCarProp.skillManager.passiveSkill).fx.GetComponent<ParticleSystem>().Play();
+                        }
                     }
                     else if (pBot != null)
                     {
@@ -241,6 +253,11 @@ public class VirusEffect : StatusEffect
             if (pOnline != null)
             {
                 pOnline.StopCoroutine(virusCoroutine);
+            }
+
+            if (pBot != null)
+            {
+                pBot.StopCoroutine(virusCoroutine);
             }
 
             if (pOffline != null)
