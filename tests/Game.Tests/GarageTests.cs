@@ -40,9 +40,13 @@ public class GarageTests : IDisposable
         Play.Input("on CarListComp/content/carItemPrefab(Clone) CarItemComp.OnItemClick", "CarListComp.ButtonShowSkinList",
             "on SkinListComp/content/SkinItemPrefab(Clone)[2] SkinItemComp.OnItemClick", "SkinListComp.OnUnlockSkinByGem");
         Assert.Equal("Do you want to unlock this skin for 100 Gems?", Play.Shown(Box));
+        Play.Input("UIMessageBox.OnClickedButton2", "SkinListComp.OnUnlockSkinByGem"); // No, then again
         Play.Input("UIMessageBox.OnClickedButton1", "wait 1");
         Assert.Equal("Skin Unlocked !", Play.Shown(Box));
         Assert.Equal("1;2", Me.ListCarSkins[0]);
+        // The owned skins sent hold the unlocked one once, though its first unlock was refused.
+        var owned = Play.Sent(SGSFRequestType.UNLOCK_SKIN).Single().GetSFSArray(1);
+        Assert.Equal(new[] { 2 }, Enumerable.Range(0, owned.Size()).Select(owned.GetInt));
     }
 
     [Fact]
@@ -87,6 +91,14 @@ public class GarageTests : IDisposable
     }
 
     [Fact]
+    public void AnEquippedStackChipShowsItsBonusOnTheChipScreen()
+    {
+        Play.Garage(null, """{ "tb_car_chip": [null, null, { "SPECIFIC_CHIP": "200002" }], "tb_inventory_chip": [null, { "ID_CHIP": 200002, "LEVEL": 1 }] }""");
+        Play.Input("tap InventoryUI/Body", "wait 1");
+        Assert.EndsWith("(+1)</color>", StandIn.AtPath("ChipListUI/TotalBonusUI").GetComponent<TotalBonusUI>().specialSkillUI.lbMaxStackValue.text);
+    }
+
+    [Fact]
     public void LearnedSkillsAreAppliedAndAResetEmptiesThePage()
     {
         Play.Garage("""{ "LEARN_SKILL": { "body": [1, "1:2"] }, "RESET_SKILL": { "body": [1] } }""");
@@ -99,6 +111,17 @@ public class GarageTests : IDisposable
         Play.Input("SkillTreeUI.OnButtonResetClicked", "UIMessageBox.OnClickedButton1", "wait 1");
         Assert.Equal("", Me.ListPlayerSkills[1]);
         Assert.Equal("0", Play.Shown("SkillTreeUI/Offense/1/skillLevel"));
+    }
+
+    [Fact]
+    public void RemovingEverySavedSkillIsAppliedAsAnEmptyPage()
+    {
+        Play.Garage("""{ "RESET_SKILL": { "body": [1] } }""", """{ "tb_skill": [{ "LEARNED_SKILL": "1:2" }] }""");
+        Play.Input("SkillTreeUI.OnButtonRemoveClicked");
+        Assert.True(StandIn.AtPath("SkillTreeUI").GetComponent<SkillTreeUI>().ButtonApply.interactable);
+        Play.Input("SkillTreeUI.OnButtonApplyClicked", "wait 1");
+        Assert.Single(Play.Sent(SGSFRequestType.RESET_SKILL));
+        Assert.Equal("", Me.ListPlayerSkills[1]);
     }
 
     [Fact]
@@ -177,8 +200,12 @@ public class GarageTests : IDisposable
         Play.Garage("""{ "READ_MAIL": { "body": [5, 0] }, "REWARD_GIFTBOX": { "body": [9, 0, 2000, 50, 25, 2, 1, 0, 0, 0, 0, 0, 1700000000000] } }""",
             """{ "tb_user_mail": [{ "ID": 5, "SENDER": "Admin", "TITLE": "Welcome", "MESSAGE": "Hello driver" }],"""
             + """ "tb_giftbox_private": [{ "ID": 9, "TITLE": "Gift", "MESSAGE": "For you", "COIN_REWARD": 500 }] }""");
-        Play.Input("GarageSceneController.OnButtonMailBoxClicked", "wait 1", "on " + Mailbox + "contentSystem/itemPrefab(Clone) MailItem.OnClickedOpen", "wait 1");
+        Play.Input("GarageSceneController.OnButtonMailBoxClicked", "wait 1", "on " + Mailbox + "contentReward/itemPrefab(Clone) MailItem.OnClickedOpen",
+            "wait 1", "on " + Mailbox + "contentSystem/itemPrefab(Clone) MailItem.OnClickedOpen", "wait 1");
         Assert.Equal("Hello driver", Play.Shown(Popup + "lbContentMessage"));
+        // A message opened after a gift has OK, not the gift's Claim.
+        Assert.True(MailContentPopup.Instance.buttonOK.activeSelf);
+        Assert.False(MailContentPopup.Instance.buttonClaim.activeSelf);
         Assert.Equal("1", Play.Shown("GarageUI/lbMailCount"));
         Play.Input("MailContentPopup.OnClickedOK", "wait 1");
         Assert.Empty(Me.MailSystem.dictPrivateMailBox);

@@ -141,6 +141,14 @@ public class SmartFoxLayerTests : IDisposable
     }
 
     [Fact]
+    public void RequestsMadeTogetherCarryDistinctIds()
+    {
+        // The request manager keeps one request an id, so a second one under the same id would never get its reply.
+        var ids = Enumerable.Range(0, 250).Select(i => new BuyCoinRequest(1).GetRequestId()).ToList();
+        Assert.Equal(ids.Count, ids.Distinct().Count());
+    }
+
+    [Fact]
     public void AnUnansweredRequestIsDroppedAfterItsTimeout()
     {
         // Connected but not logged in: the server ignores the request.
