@@ -85,11 +85,11 @@ public static class DataCompression
 		// rotation. Index 4 gives x = 1 and index 7 gives w = 1.
 		if( compressedRot.maxIndex >= 4 && compressedRot.maxIndex <= 7 )
 		{
-			float num = compressedRot.maxIndex == 4 ? 1f : 0f;
-			float num2 = compressedRot.maxIndex == 5 ? 1f : 0f;
-			float num3 = compressedRot.maxIndex == 6 ? 1f : 0f;
-			float num4 = compressedRot.maxIndex == 7 ? 1f : 0f;
-			return new Quaternion( num, num2, num3, num4 );
+			float x = compressedRot.maxIndex == 4 ? 1f : 0f;
+			float y = compressedRot.maxIndex == 5 ? 1f : 0f;
+			float z = compressedRot.maxIndex == 6 ? 1f : 0f;
+			float w = compressedRot.maxIndex == 7 ? 1f : 0f;
+			return new Quaternion( x, y, z, w );
 		}
 
 		// Rotation is divides to get back to original state (same as open/close range for floats)

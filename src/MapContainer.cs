@@ -10,19 +10,19 @@ public class MapContainer : ManualSingletonMono<MapContainer> {
     void Start () {
         // Headless servers skip this, so mapObjects stays null there.
         if (OverloadSFS.isServerHeadless == false) {
-            GameObject[] temp = GameObject.FindGameObjectsWithTag("Map");
-            GameObject[] temp2 = GameObject.FindGameObjectsWithTag("Ground");
+            GameObject[] maps = GameObject.FindGameObjectsWithTag("Map");
+            GameObject[] grounds = GameObject.FindGameObjectsWithTag("Ground");
             // "Map" objects come first and "Ground" objects follow them in one array.
-            mapObjects = new GameObject[temp.Length + temp2.Length];
+            mapObjects = new GameObject[maps.Length + grounds.Length];
             int i = 0;
-            for (int j = 0; j < temp.Length; j++)
+            for (int j = 0; j < maps.Length; j++)
             {
-                mapObjects[i] = temp[j];
+                mapObjects[i] = maps[j];
                 i++;
             }
-            for (int j = 0; j < temp2.Length; j++)
+            for (int j = 0; j < grounds.Length; j++)
             {
-                mapObjects[i] = temp2[j];
+                mapObjects[i] = grounds[j];
                 i++;
             }
         }
