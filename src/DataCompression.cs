@@ -103,21 +103,17 @@ public static class DataCompression
 		// max index contains index of value that was not sent and needs to bere-added
 		if( compressedRot.maxIndex == 0 )
 		{
-			Quaternion newQuat = new Quaternion( d, a, b, c );
-			return newQuat;
+			return new Quaternion( d, a, b, c );
 		}
 		else if( compressedRot.maxIndex == 1 )
 		{
-			Quaternion newQuat = new Quaternion( a, d, b, c );
-			return newQuat;
+			return new Quaternion( a, d, b, c );
 		}
 		else if( compressedRot.maxIndex == 2 )
 		{
-			Quaternion newQuat = new Quaternion( a, b, d, c );
-			return newQuat;
+			return new Quaternion( a, b, d, c );
 		}
 
-		Quaternion newQuat2 = new Quaternion( a, b, c, d );
-		return newQuat2;
+		return new Quaternion( a, b, c, d );
 	}
 }
