@@ -1425,7 +1425,7 @@ public class GarageSceneController : ManualSingletonMono<GarageSceneController>
 			var listImgUrl = conf.newsImage.Trim ().Split (';');
 			for (int i = 0; i < listImgUrl.Length; i++) {
 				Utils.GetImageFromUrl (this.GetComponent<MonoBehaviour>(), listImgUrl [i], (cb) => {
-					if (!!cb)
+					if (cb)
 						listTexture.Add (cb);
 					else
 						listTexture.Add (null);
