@@ -106,30 +106,7 @@ public class FerrariSpecialSkill : BaseSpecialSkill
                     }
                 }
                 
-                if (listIgnoreCols != null)
-                {
-                    for (int i = 0; i < listIgnoreCols.Count; i++)
-                    {
-                        if (!listIgnoreCols[i].enabled || !listIgnoreCols[i].gameObject.activeSelf)
-                            continue;
-                        for (int j = 0; j < bullet.Colliders.Length; j++)
-                        {
-                            Physics.IgnoreCollision(bullet.Colliders[j], listIgnoreCols[i]);
-                        }
-                    }
-                }
-                
-                // The flame passes through all map object colliders.
-                for (int i = 0; i < ManualSingletonMono<MapContainer>.Instance.mapObjects.Length; i++)
-                {
-                    if (ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>() != null)
-                    {
-                        for (int j = 0; j < bullet.Colliders.Length; j++)
-                        {
-                            Physics.IgnoreCollision(bullet.Colliders[j], ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>());
-                        }
-                    }
-                }
+                IgnoreOwnAndMapColliders(listIgnoreCols);
 
                 // Friendly fire is avoided only in team modes by ignoring ally colliders.
                 if (MainGameObserver.gameMode == GameMode.TeamDeathMatch || MainGameObserver.gameMode == GameMode.CaptureThePoint)
@@ -158,29 +135,8 @@ public class FerrariSpecialSkill : BaseSpecialSkill
 
                 bullet.transform.GetChild(0).gameObject.SetActive(true);
 
-                if (listIgnoreCols != null)
-                {
-                    for (int i = 0; i < listIgnoreCols.Count; i++)
-                    {
-                        if (!listIgnoreCols[i].enabled || !listIgnoreCols[i].gameObject.activeSelf)
-                            continue;
-                        for (int j = 0; j < bullet.Colliders.Length; j++)
-                        {
-                            Physics.IgnoreCollision(bullet.Colliders[j], listIgnoreCols[i]);
-                        }
-                    }
-                }
-
-                for (int i = 0; i < ManualSingletonMono<MapContainer>.Instance.mapObjects.Length; i++)
-                {
-                    if (ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>() != null)
-                    {
-                        for (int j = 0; j < bullet.Colliders.Length; j++)
-                        {
-                            Physics.IgnoreCollision(bullet.Colliders[j], ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>());
-                        }
-                    }
-                }
+                // Disabling the colliders dropped their ignore state, so it is set again.
+                IgnoreOwnAndMapColliders(listIgnoreCols);
 
                 if (MainGameObserver.gameMode == GameMode.TeamDeathMatch || MainGameObserver.gameMode == GameMode.CaptureThePoint)
                 {
@@ -195,6 +151,34 @@ public class FerrariSpecialSkill : BaseSpecialSkill
         }
 
         return false;
+    }
+
+    private void IgnoreOwnAndMapColliders(List<Collider> listIgnoreCols)
+    {
+        if (listIgnoreCols != null)
+        {
+            for (int i = 0; i < listIgnoreCols.Count; i++)
+            {
+                if (!listIgnoreCols[i].enabled || !listIgnoreCols[i].gameObject.activeSelf)
+                    continue;
+                for (int j = 0; j < bullet.Colliders.Length; j++)
+                {
+                    Physics.IgnoreCollision(bullet.Colliders[j], listIgnoreCols[i]);
+                }
+            }
+        }
+
+        // The flame passes through all map object colliders.
+        for (int i = 0; i < ManualSingletonMono<MapContainer>.Instance.mapObjects.Length; i++)
+        {
+            if (ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>() != null)
+            {
+                for (int j = 0; j < bullet.Colliders.Length; j++)
+                {
+                    Physics.IgnoreCollision(bullet.Colliders[j], ManualSingletonMono<MapContainer>.Instance.mapObjects[i].GetComponent<Collider>());
+                }
+            }
+        }
     }
 
     private void SetIgnoreAllyColliders(bool ignore)
