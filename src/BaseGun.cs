@@ -183,12 +183,12 @@ public class BaseGun : MonoBehaviour
 
                 if(bullet.statusEffect!= null)
                 {
-                    // Copies effect references, not clones, so setting ownerID changes the
-                    // template's shared effect objects.
+                    // Each shot gets its own clones, so setting ownerID leaves the template's
+                    // effects, and earlier shots of a gun sharing it, untouched.
                     b.statusEffect.Clear();
                     for (int i = 0; i < bullet.statusEffect.Count; i++)
                     {
-                        b.statusEffect.Add(bullet.statusEffect[i]);
+                        b.statusEffect.Add(Instantiate(bullet.statusEffect[i]));
                         b.statusEffect[i].ownerID = ownerId;
                     }
                 }
