@@ -88,9 +88,8 @@ public class IceCreamSpecialSkill : BaseSpecialSkill
         // Rotation comes from the car root, not from dir.
         projectile.transform.rotation = transform.root.rotation;
         projectile.stunDuration = ((IceProjectile)bullet).stunDuration * (1 + extraDuration);
-        // Only kinetic damage is copied to the pooled projectile; a pooled instance keeps whatever
-        // explosive damage it had before.
         projectile.kineticDamage = (short)(((IceProjectile)bullet).kineticDamage * (1 + extraDmg));
+        projectile.explosiveDamage = (short)(((IceProjectile)bullet).explosiveDamage * (1 + extraDmg));
         //ignore current car
         if (listIgnoreCols != null)
         {

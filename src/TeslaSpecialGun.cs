@@ -20,7 +20,6 @@ public class TeslaSpecialGun : BaseSpecialSkill
         {
             bullet.kineticDamage = (short)(props.Value.kineticDamage * rootCarProps.statStaminaPercent / 100f);
             bullet.explosiveDamage = (short)(props.Value.explosiveDamage * rootCarProps.statStaminaPercent / 100f);
-            // timeDestroy is stored on the template but not copied to spawned projectiles.
             bullet.timeDestroy = props.Value.timeDestroy;
             if (bullet is TeslaProjectile)
             {
@@ -58,11 +57,12 @@ public class TeslaSpecialGun : BaseSpecialSkill
         var projectile = projectileTrans.GetComponent<TeslaProjectile>();
         projectile.projectileName = projectileName;
         projectile.OwnerId = ownerId;
+        projectile.timeDestroy = bullet.timeDestroy;
         projectile.transform.position = position;
         projectile.transform.rotation = dir;
         projectile.stunDuration = ((TeslaProjectile)bullet).stunDuration * (1 + extraStunDuration);
-        // Like the ice skill, only kinetic damage reaches the pooled projectile.
         projectile.kineticDamage = (short)(((TeslaProjectile)bullet).kineticDamage * (1 + extraDmg));
+        projectile.explosiveDamage = (short)(((TeslaProjectile)bullet).explosiveDamage * (1 + extraDmg));
         //ignore current car
         if (listIgnoreCols != null)
         {

@@ -48,4 +48,56 @@ public class ProjectilePoolTests : IDisposable
         Assert.True(shot.gameObject.activeInHierarchy);
         Assert.Equal(1, pool.group.childCount);
     }
+
+    [Fact]
+    public void TwoGunsSharingABulletTemplateKeepEachShotsEffectWithItsOwnShooter()
+    {
+        StandIn.Assets["Prefabs/Projectiles/MachineBullet"] = new[] { typeof(MachineProjectile) };
+        var template = Resources.Load<GameObject>("Prefabs/Projectiles/MachineBullet").GetComponent<MachineProjectile>();
+        template.statusEffect.Add(ScriptableObject.CreateInstance<SlowEffect>());
+        StandIn.Root("Music", typeof(CustomMusicController));
+        MachineGun Gun(uint owner)
+        {
+            var gunObject = new GameObject("MachineGun");
+            gunObject.SetActive(false);
+            gunObject.transform.SetParent(StandIn.Root("Car" + owner, typeof(CarProperties)).transform);
+            var gun = gunObject.AddComponent<MachineGun>();
+            gun.projectileName = "MachineBullet";
+            gun.bullet = template;
+            gunObject.SetActive(true);
+            gun.OwnerId = owner;
+            return gun;
+        }
+        MachineGun first = Gun(7), second = Gun(8);
+        StandIn.Step();
+
+        Assert.True(first.Fire(Vector3.zero, Quaternion.identity, null));
+        Assert.True(second.Fire(Vector3.zero, Quaternion.identity, null));
+        var group = PoolManager.Pools[DefinedPoolName.PROJECTILES].group;
+        Assert.Equal(7u, group.GetChild(0).GetComponent<MachineProjectile>().statusEffect[0].ownerID);
+        Assert.Equal(8u, group.GetChild(1).GetComponent<MachineProjectile>().statusEffect[0].ownerID);
+    }
+
+    [Fact]
+    public void TheTeslaSkillsShotCarriesTheDamageAndLifetimeItWasGiven()
+    {
+        StandIn.Assets["Prefabs/Projectiles/TeslaBullet"] = new[] { typeof(TeslaProjectile), typeof(Rigidbody) };
+        StandIn.Assets["Ability/StatusEffect/StunTesla"] = new[] { typeof(StunEffect) };
+        StandIn.Root("Music", typeof(CustomMusicController));
+        var skillObject = new GameObject("TeslaSpecialGun");
+        skillObject.transform.SetParent(StandIn.Root("Car", typeof(CarProperties)).transform);
+        var skill = skillObject.AddComponent<TeslaSpecialGun>();
+        skill.projectileName = "TeslaBullet";
+        // The skill's own template, apart from the prefab the pool makes its shots from.
+        skill.bullet = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Projectiles/TeslaBullet")).GetComponent<TeslaProjectile>();
+        skill.InitSpecialSkill(new SpecialSkillProperties { maxStack = 1, kineticDamage = 100, explosiveDamage = 80, timeDestroy = 3 });
+        StandIn.Step();
+        skill.OnUpdate();
+
+        Assert.True(skill.OnUse(Vector3.zero, Quaternion.identity, null));
+        var shot = PoolManager.Pools[DefinedPoolName.PROJECTILES].group.GetChild(0).GetComponent<TeslaProjectile>();
+        Assert.Equal(100, shot.kineticDamage);
+        Assert.Equal(80, shot.explosiveDamage);
+        Assert.Equal(3f, shot.timeDestroy);
+    }
 }
