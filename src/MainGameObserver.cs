@@ -434,7 +434,7 @@ public class MainGameObserver : NetworkBehaviour
                 // the end sequence again.
                 CancelInvoke();
 				
-				RewardEndMatch (false);
+				RewardEndMatch (teamWin == 0);
 
 				CallRpcEndGame (teamWin);
 			}

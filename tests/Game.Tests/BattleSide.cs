@@ -136,6 +136,9 @@ public static class BattleSide
 
     public static object Observer(string member) => Get(MainGameObserver.Instance, member);
 
+    /// <summary>The wins this world's player has been told of (RpcWinPlayer counts them for the review popup).</summary>
+    public static int Wins() => AskReviewPopup.countWinMatch;
+
     public static object Point(string member) => Get(UnityEngine.Object.FindObjectOfType<CaptureThePoint>(), member);
 
     /// <summary>A member of a loaded table's record: "configGameLogic.record.TimeRespawn", "configCapturePoint.Records.0.timeRequireCapture".</summary>

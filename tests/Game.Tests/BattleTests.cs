@@ -273,6 +273,18 @@ public class BattleTests
         }
     }
 
+    [Fact]
+    public void InACustomCaptureRoomTheSideLeftWhenTheOtherEmptiesIsTheWinner()
+    {
+        using (var m = new Match(mode: 2, group: "customteamcapture", third: true))
+        {
+            m.Input(m.ClientB, "GameOptionUI.OnClickedQuit");
+            m.Run(2);
+            Assert.Equal(true, m.Server.Call(nameof(BattleSide.Observer), "isEndGame"));
+            Assert.All(new[] { m.ClientA, m.ClientC }, w => Assert.Equal(1, w.Call(nameof(BattleSide.Wins))));
+        }
+    }
+
     #region Capture the point
     static float CaptureTime(Match m, string field) =>
         Convert.ToSingle(m.Server.Call(nameof(BattleSide.Config), "configCapturePoint.Records.0." + field));
