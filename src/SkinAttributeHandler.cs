@@ -54,6 +54,9 @@ public class SkinAttributeHandler
                 case SkinAttribute.MaxHP:
                     AddMaxHP(value);
                     break;
+                case SkinAttribute.SupportSkillCoolDown:
+                    ReduceSupportSkillCoolDown(value);
+                    break;
                 case SkinAttribute.BadEffectDuration:
                     AddDurationBadEffect(value);
                     break;
@@ -75,6 +78,18 @@ public class SkinAttributeHandler
             {
                 // Set through the Network property so the new maximum reaches the clients.
                 pOnline.NetworkmaxHP = (short)(pOnline.maxHP + (short)(pOnline.maxHP * (value / 100f)));
+            }
+        }
+    }
+
+    private void ReduceSupportSkillCoolDown(int value)
+    {
+        if (value != 0)
+        {
+            // A percentage off each support skill's cooldown: value 10 turns 20 s into 18 s.
+            for (int i = 0; i < carProps.skillManager.supportSkills.Count; i++)
+            {
+                carProps.skillManager.supportSkills[i].timeCooldown *= (1 - value / 100f);
             }
         }
     }

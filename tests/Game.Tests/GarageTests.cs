@@ -246,6 +246,22 @@ public class GarageTests : IDisposable
     }
 
     [Fact]
+    public void ASkinsCooldownBonusShortensTheSupportSkillsInPractice()
+    {
+        Play.Garage();
+        Play.Input("GarageSceneController.OnClickedButtonPlay", "wait 1", "PlayModeUI.OnClickedPracticeMode", "wait 1");
+        // The skin chosen (as the skin list sets it) takes 20% off the support skills' cooldowns (ConfigSkinAttribute 2).
+        PrepareBattleUI.skinId = 1;
+        var skin = SGConfigManager.configSkin.Records.First(r => r.id == 1);
+        skin.idAttribute = 2;
+        skin.value = 20;
+        Play.Input("PrepareBattleUI.OnClickedPlayPractice", "wait 10");
+
+        var shield = UnityEngine.Object.FindObjectOfType<PlayerController>().carProps.skillManager.supportSkills[0];
+        Assert.Equal(20 * 0.8f, shield.timeCooldown);
+    }
+
+    [Fact]
     public void ASecondSkillPageChosenBeforeAMatchIsThePlayersPage()
     {
         Play.Garage();
