@@ -372,7 +372,7 @@ public class BaseSpecialSkill : MonoBehaviour
 		if (MainGameObserver.Instance != null) {
 			if (Singleton<SGPlayersManager>.Instance.unetPlayers.ContainsKey (ownerId)) {
 				if (Singleton<SGPlayersManager>.Instance.unetPlayers [ownerId].pNet != null) {
-					if (Singleton<SGPlayersManager>.Instance.unetPlayers [ownerId].pNet.team == ownerTeam) {
+					if (Singleton<SGPlayersManager>.Instance.unetPlayers [ownerId].pNet.CompareTag ("Ally")) {
 						return true;
 					} else {
 						return false;
@@ -380,7 +380,7 @@ public class BaseSpecialSkill : MonoBehaviour
 				}
 			} else {
 				AIController _b = BotUnetManager.Instance.listBotCarController.Find (r => r.id == ownerId);
-				if (_b != null && _b.team == ownerTeam) {
+				if (_b != null && _b.CompareTag ("Ally")) {
 					return true;
 				} else {
 					return false;

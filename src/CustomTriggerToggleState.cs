@@ -29,14 +29,14 @@ public class CustomTriggerToggleState : MonoBehaviour
         if (isOn) {
             if (OnTriggerName != string.Empty) {
                 animator.SetTrigger(OnTriggerName);
-                // The trigger is set and reset in the same call, so it only counts if the animator
-                // consumes it on its next update.
-                animator.ResetTrigger(OnTriggerName);
+                // Clears a pending trigger of the other state, so a quick toggle back and forth
+                // plays only the last one.
+                animator.ResetTrigger(OffTriggerName);
             }
         } else {
             if (OffTriggerName != string.Empty) {
                 animator.SetTrigger(OffTriggerName);
-                animator.ResetTrigger(OffTriggerName);
+                animator.ResetTrigger(OnTriggerName);
             }
         }
     }

@@ -69,7 +69,8 @@ public class RankingUI : MonoBehaviour {
                     rt.anchoredPosition = new Vector3(0, -74 - (148 - 32) * idx);
 
                     // Row 0 keeps the prefab's rank icon; rows 1 and 2 get the second and third
-                    // icons, later rows hide it. Order follows dictionary enumeration, not score.
+                    // icons, later rows hide it. Rows follow the dictionary, which RankingInGame keeps
+                    // sorted by kills and then deaths.
                     if (idx == 1) {
                         rankSlotUI.rankIcon.sprite = imgTop2.sprite;
                     }

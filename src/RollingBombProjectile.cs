@@ -142,9 +142,9 @@ public class RollingBombProjectile : BaseProjectile
             {
                 if (!car.immuneShock)
                 {
-                    // The force runs from the hit car toward the bomb, scaled by forceImpact. At
+                    // The force runs from the bomb to the hit car, scaled by forceImpact. At
                     // 3000, a one-unit gap gives an impulse of 3000.
-                    Vector3 force = (trans.position - other.transform.position) * forceImpact;
+                    Vector3 force = (other.transform.position - trans.position) * forceImpact;
                     Vector3 knockPos = car.com.position;
                     other.transform.root.GetComponent<RCCCarControllerV2>().rigid.AddForceAtPosition(force, knockPos, ForceMode.Impulse);
                 }
